@@ -1,0 +1,22 @@
+namespace ZaltaTo.Captin.Domain.Chat
+{
+    using System;
+
+    public class UnreadChatMessage : BaseEntity<Guid>
+    {
+        public UnreadChatMessage()
+        {
+            this.CreatedDateTime = DateTime.UtcNow;
+        }
+
+        public int UnreadChatMessageCount { get; set; }
+
+        public Agent Sender { get; set; }
+
+        public Guid SenderId { get; set; }
+
+        public Agent Recipient { get; set; }
+
+        public Guid RecipientId { get; set; }
+    }
+}

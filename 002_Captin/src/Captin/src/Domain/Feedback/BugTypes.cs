@@ -1,0 +1,9 @@
+namespace ZaltaTo.Captin.Domain.Feedback
+{
+    public enum BugTypes
+    {
+        All,
+        Crash,
+        Performance,
+    }
+}

@@ -1,0 +1,10 @@
+namespace ZaltaTo.Captin.Domain.Lead
+{
+    public enum LeadReviewType
+    {
+        Unknown,
+        CloseTheLead,
+        FollowUp,
+        DeadEndLead,
+    }
+}

@@ -1,0 +1,10 @@
+namespace ZaltaTo.Captin.Domain.Lead
+{
+    public enum TipStatus
+    {
+        Open,
+        Duplicate,
+        NonCredible,
+        Stale,
+    }
+}

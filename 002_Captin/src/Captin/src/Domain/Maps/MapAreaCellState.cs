@@ -1,0 +1,9 @@
+namespace ZaltaTo.Captin.Domain.Maps
+{
+    public enum MapAreaGridCellState
+    {
+        Open,
+        Cleared,
+        Ignore,
+    }
+}

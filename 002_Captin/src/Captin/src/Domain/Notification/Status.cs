@@ -1,0 +1,9 @@
+namespace ZaltaTo.Captin.Domain.Notification
+{
+    public enum Status
+    {
+        Available,
+        Later,
+        NotNow,
+    }
+}

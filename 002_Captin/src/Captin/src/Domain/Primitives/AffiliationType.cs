@@ -1,0 +1,12 @@
+namespace ZaltaTo.Captin.Domain
+{
+    public enum AffiliationType
+    {
+        Friend,
+        Relative,
+        Neighbor,
+        Witness,
+        LawEnforcement,
+        Others,
+    }
+}

@@ -1,0 +1,10 @@
+namespace ZaltaTo.Captin.Domain
+{
+    public enum Classification
+    {
+        Secret,
+        Confidential,
+        Sensitive,
+        Unclassified,
+    }
+}

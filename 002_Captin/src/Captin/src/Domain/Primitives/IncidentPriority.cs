@@ -1,0 +1,9 @@
+namespace ZaltaTo.Captin.Domain
+{
+    public enum IncidentPriority
+    {
+        High,
+        Normal,
+        Low,
+    }
+}

@@ -1,0 +1,8 @@
+namespace ZaltaTo.Captin.Domain
+{
+    public enum IncidentType
+    {
+        Live,
+        Training,
+    }
+}

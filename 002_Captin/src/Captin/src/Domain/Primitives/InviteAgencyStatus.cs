@@ -1,0 +1,10 @@
+namespace ZaltaTo.Captin.Domain
+{
+    public enum InviteAgencyStatus
+    {
+        Accepted,
+        Rejected,
+        Pending,
+        Cancelled,
+    }
+}

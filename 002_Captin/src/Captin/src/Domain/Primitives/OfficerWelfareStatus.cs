@@ -1,0 +1,10 @@
+namespace ZaltaTo.Captin.Domain
+{
+    public enum OfficerWelfareStatus
+    {
+        Okay,
+        NeedHelp,
+        NeedMedical,
+        Unresponsive,
+    }
+}

@@ -1,0 +1,9 @@
+namespace ZaltaTo.Captin.Domain
+{
+    public enum TaskPriority
+    {
+        High,
+        Medium,
+        Low,
+    }
+}

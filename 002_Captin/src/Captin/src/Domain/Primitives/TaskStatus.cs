@@ -1,0 +1,10 @@
+namespace ZaltaTo.Captin.Domain
+{
+    public enum TaskStatus
+    {
+        Unassigned,
+        Assigned,
+        Abandoned,
+        Completed,
+    }
+}

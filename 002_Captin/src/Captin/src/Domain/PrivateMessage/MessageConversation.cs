@@ -1,0 +1,14 @@
+namespace ZaltaTo.Captin.Domain.Message
+{
+    using System.Collections.Generic;
+
+    public class MessageConversation
+    {
+        public MessageConversation()
+        {
+            this.Participants = new List<Agent>();
+        }
+
+        public List<Agent> Participants { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace ZaltaTo.Captin.Domain.Message
+{
+    public class PrivateMessageConversation : MessageConversation
+    {
+        public PrivateMessageConversation()
+        {
+        }
+    }
+}

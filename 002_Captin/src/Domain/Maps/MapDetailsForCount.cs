@@ -1,0 +1,15 @@
+namespace ZaltaTo.Captin.Domain.Maps
+{
+    using System;
+    using ZaltaTo.Captin.Infrastructure.Geospatial;
+
+    public class MapDetailsForCount
+    {
+        public Guid Id { get; set; }
+        public string MapType { get; set; }
+
+        public string Description { get; set; }
+
+        public GeoPosition Location { get; set; }
+    }
+}

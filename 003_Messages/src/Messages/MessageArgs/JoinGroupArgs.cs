@@ -1,0 +1,7 @@
+namespace ZaltaTo.Captin.Messages.CaptinMessageArgs
+{
+    public class JoinGroupArgs : CaptinMessageArgsBase
+    {
+        public string GroupName { get; set; }
+    }
+}

@@ -1,0 +1,6 @@
+namespace ZaltaTo.Captin.Messages.CaptinMessageArgs
+{
+    public class SystemBroadcastMessageArgs : CaptinMessageArgsBase
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace ZaltaTo.Captin.Messages.CaptinMessageArgs
+{
+    public class TorrerioIncidentActivationArgs : CaptinMessageArgsBase
+    {
+        public decimal Latitude { get; set; }
+
+        public decimal Longitude { get; set; }
+    }
+}

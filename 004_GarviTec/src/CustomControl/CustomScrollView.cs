@@ -1,0 +1,10 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Internals;
+
+namespace GarviTec.CustomControl
+{
+	[Preserve(AllMembers = true)]
+	public class CustomScrollView : ScrollView
+	{
+	}
+}

@@ -1,0 +1,14 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace GarviTec.Views.Mobile
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class BriefDigitalArtifactTabletView : Grid
+    {
+        public BriefDigitalArtifactTabletView()
+        {
+            InitializeComponent();
+        }
+    }
+}

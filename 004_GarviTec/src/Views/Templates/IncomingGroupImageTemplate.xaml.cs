@@ -1,0 +1,23 @@
+using FFImageLoading.Forms;
+using System;
+using Xamarin.Forms;
+using Xamarin.Forms.Internals;
+using Xamarin.Forms.Xaml;
+
+namespace GarviTec.Views.Templates
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    [Preserve(AllMembers = true)]
+    public partial class IncomingGroupImageTemplate : Grid
+    {
+        public IncomingGroupImageTemplate()
+        {
+            InitializeComponent();
+        }
+
+        private async void ImageTapped(object sender, EventArgs e)
+        {
+            await Navigation.PushAsync(new ImagePreviewPage(ffImage.Source));
+        }
+    }
+}

@@ -1,0 +1,18 @@
+using Xamarin.Essentials;
+
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace TORRERIO.Core.Views
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    [Xamarin.Forms.Internals.Preserve(AllMembers = true)]
+    public partial class RecordAudioTabView : ContentView
+    {
+        public RecordAudioTabView()
+        {
+            InitializeComponent();
+
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace TORRERIO.Core.Interface
+{
+    public interface DownloadFileFromUrl
+    {
+        void DownloadFile(string path);
+
+    }
+
+}

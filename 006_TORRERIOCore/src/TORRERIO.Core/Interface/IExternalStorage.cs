@@ -1,0 +1,7 @@
+namespace TORRERIO.Core.Interface
+{
+    public interface IExternalStorage
+    {
+        string GetPath(string type = null);
+    }
+}

@@ -1,0 +1,7 @@
+namespace TORRERIO.Core.Interface
+{
+    public interface IVideoPlayer
+    {
+        void PlayVideo(string filePath);
+    }
+}

@@ -1,0 +1,14 @@
+using TORRERIO.Core;
+using TORRERIO.Core.Views;
+using Xamarin.Forms;
+using Xamarin.Forms.Internals;
+using Xamarin.Forms.Xaml;
+
+namespace TORRERIO.Core.Views
+{
+	[XamlCompilation (XamlCompilationOptions.Compile)]
+	[Preserve (AllMembers = true)]
+	public partial class Styles : ResourceDictionary
+	{
+	}
+}

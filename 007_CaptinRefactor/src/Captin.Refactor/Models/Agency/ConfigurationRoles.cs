@@ -1,0 +1,10 @@
+namespace ZaltaTo.Captin.Models.Agency
+{
+    public enum ConfigurationRoles
+    {
+        AppAdmin,
+        IncidentCommander,
+        IncidentLeadCoordinator,
+        FieldOfficer
+    }
+}

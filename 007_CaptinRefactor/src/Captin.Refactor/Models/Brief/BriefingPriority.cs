@@ -1,0 +1,12 @@
+using Xamarin.Forms.Internals;
+
+namespace ZaltaTo.Captin.Models.Brief
+{
+    [Preserve(AllMembers = true)]
+    public enum BriefingPriority
+    {
+        High,
+        Normal,
+        Low,
+    }
+}

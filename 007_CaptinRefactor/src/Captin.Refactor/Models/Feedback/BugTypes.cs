@@ -1,0 +1,12 @@
+using Xamarin.Forms.Internals;
+
+namespace ZaltaTo.Captin.Models.Feedback
+{
+    [Preserve(AllMembers = true)]
+    public enum BugTypes
+    {
+        All,
+        Crash,
+        Performance
+    }
+}

@@ -1,0 +1,13 @@
+using System.ComponentModel;
+using Xamarin.Forms.Internals;
+
+namespace ZaltaTo.Captin.Models.Lead
+{
+    public enum DispositionLeadType
+    {
+        [Description("Required")]
+        Required,
+        [Description("Not Required")]
+        NotRequired,
+    }
+}

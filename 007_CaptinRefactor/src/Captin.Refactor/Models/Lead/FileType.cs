@@ -1,0 +1,17 @@
+using System.ComponentModel;
+using Xamarin.Forms.Internals;
+
+namespace ZaltaTo.Captin.Models.Lead
+{
+    public enum FileType
+    {
+        [Description("Video")]
+        Video,
+        [Description("Audio")]
+        Audio,
+        [Description("Photo")]
+        Photo,
+        [Description("Notes")]
+        Notes
+    }
+}

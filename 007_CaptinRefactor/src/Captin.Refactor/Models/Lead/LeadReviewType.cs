@@ -1,0 +1,13 @@
+using Xamarin.Forms.Internals;
+
+namespace ZaltaTo.Captin.Models.Lead
+{
+    [Preserve(AllMembers = true)]
+    public enum LeadReviewType
+    {
+        Unknown,
+        CloseTheLead,
+        FollowUp,
+        DeadEndLead,
+    }
+}

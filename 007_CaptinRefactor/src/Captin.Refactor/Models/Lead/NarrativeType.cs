@@ -1,0 +1,15 @@
+using System.ComponentModel;
+using Xamarin.Forms.Internals;
+
+namespace ZaltaTo.Captin.Models.Lead
+{
+    public enum NarrativeType
+    {
+        [Description("Lead")]
+        Lead,
+        [Description("Event")]
+        Event,
+        [Description("Disposition")]
+        Disposition
+    }
+}

@@ -1,0 +1,10 @@
+namespace ZaltaTo.Captin.Models.Lead
+{
+    public enum TipStatus
+    {
+        Open,
+        Duplicate,
+        NonCredible,
+        Stale,
+    }
+}

@@ -1,0 +1,55 @@
+using Xamarin.Forms.Internals;
+
+namespace ZaltaTo.Captin.Models.Notifications
+{
+    [Preserve(AllMembers = true)]
+    public enum NotificationType
+    {
+        OfficerWelfareCheck,
+        Message,
+        Chat,
+        GroupChat,
+        OfficerWelfareCheckResponse,
+        InviteAgency,
+        ResponseToInviteAgency,
+        RefreshBrief,
+        RefreshLead,
+        CloseIncident,
+        Lead,
+        Team,
+        AddIncident,
+        DeleteIncident,
+        RemovedIncident,
+        AssignTeamToLead,
+        RemoveTeamFromLead,
+        ReassignLead,
+        LeadReview,
+        CloseLead,
+        RemoveFromTeam,
+        AddBrief,
+        DeleteBrief,
+        MemberRemoved,
+        MemberAdded,
+        DeleteLead,
+        UpdateBrief,
+        CreateConfigurationTeam,
+        UpdateConfigurationTeam,
+        DeleteConfigurationTeam,
+        CreateTemplate,
+        UpdateTemplate,
+        DeleteTemplate,
+        CreateAgency,
+        UpdateAgency,
+        CreateUser,
+        UpdateUser,
+        LockUser,
+        UnlockUser,
+        AssignOrRemoveRole,
+        CreateTip,
+        UpdateTip,
+        DeleteTip,
+        CreateRole,
+        UpdateRole,
+        DeleteRole
+    }
+}

@@ -1,0 +1,12 @@
+using Xamarin.Forms.Internals;
+
+namespace ZaltaTo.Captin.Models.Location
+{
+	[Preserve (AllMembers = true)]
+	public class GeoPosition
+	{
+        public double? Latitude { get; set; } = 0.0;
+
+        public double? Longitude { get; set; } = 0.0;
+    }
+}
