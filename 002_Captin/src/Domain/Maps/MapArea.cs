@@ -3,6 +3,7 @@ namespace ZaltaTo.Captin.Domain.Maps
     using System;
     using System.Collections.Generic;
     using ZaltaTo.Captin.Infrastructure.Geospatial;
+    using ZaltaTo.Captin.Models.Location;
 
     public class MapArea : BaseEntity<Guid>
     {

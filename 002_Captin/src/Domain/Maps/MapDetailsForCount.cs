@@ -2,6 +2,7 @@ namespace ZaltaTo.Captin.Domain.Maps
 {
     using System;
     using ZaltaTo.Captin.Infrastructure.Geospatial;
+    using ZaltaTo.Captin.Models.Location;
 
     public class MapDetailsForCount
     {

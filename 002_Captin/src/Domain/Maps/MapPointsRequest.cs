@@ -2,6 +2,7 @@ namespace ZaltaTo.Captin.Domain.Maps
 {
     using System.Collections.Generic;
     using ZaltaTo.Captin.Infrastructure.Geospatial;
+    using ZaltaTo.Captin.Models.Location;
 
     public class MapPointsRequest
     {

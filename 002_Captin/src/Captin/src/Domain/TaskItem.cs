@@ -3,6 +3,8 @@ namespace ZaltaTo.Captin.Domain
     using System;
     using System.Collections.Generic;
     using ZaltaTo.Captin.Infrastructure.Geospatial;
+    using ZaltaTo.Captin.Models.Agency;
+    using ZaltaTo.Captin.Models.Location;
 
     public class TaskItem : BaseEntity<Guid>
     {

@@ -6,6 +6,13 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations.Schema;
 using System.Linq;
+using ZaltaTo.Captin.Models.ActivityLog;
+using ZaltaTo.Captin.Models.Agency;
+using ZaltaTo.Captin.Models.Brief;
+using ZaltaTo.Captin.Models.Configuration;
+using ZaltaTo.Captin.Models.CrimeScene;
+using ZaltaTo.Captin.Models.Evidence;
+using ZaltaTo.Captin.Models.Location;
 
 namespace ZaltaTo.Captin.Domain
 {

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using ZaltaTo.Captin.Models.Agency;
 
 namespace ZaltaTo.Captin.Domain
 {

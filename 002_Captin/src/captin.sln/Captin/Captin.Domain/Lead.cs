@@ -5,6 +5,8 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations.Schema;
 using System.Linq;
+using ZaltaTo.Captin.Models.Agency;
+using ZaltaTo.Captin.Models.Location;
 
 namespace ZaltaTo.Captin.Domain
 {

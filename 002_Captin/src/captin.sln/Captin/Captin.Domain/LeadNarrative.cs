@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using ZaltaTo.Captin.Models.Agency;
 
 namespace ZaltaTo.Captin.Domain
 {

@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using ZaltaTo.Captin.Models.Agency;
+using ZaltaTo.Captin.Models.Configuration;
 
 namespace ZaltaTo.Captin.Domain
 {

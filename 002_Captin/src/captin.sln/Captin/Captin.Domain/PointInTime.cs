@@ -1,5 +1,6 @@
 using ZaltaTo.Captin.Infrastructure.Geospatial;
 using System;
+using ZaltaTo.Captin.Models.Location;
 
 namespace ZaltaTo.Captin.Domain
 {

@@ -2,6 +2,8 @@ using ZaltaTo.Captin.Domain.Lead;
 using ZaltaTo.Captin.Infrastructure.Geospatial;
 using System;
 using System.Collections.Generic;
+using ZaltaTo.Captin.Models.Agency;
+using ZaltaTo.Captin.Models.Location;
 
 namespace ZaltaTo.Captin.Domain
 {

@@ -1,4 +1,5 @@
 using ZaltaTo.Captin.Infrastructure.Geospatial;
+using ZaltaTo.Captin.Models.Location;
 
 namespace ZaltaTo.Captin.Models.CustomMaps
 {

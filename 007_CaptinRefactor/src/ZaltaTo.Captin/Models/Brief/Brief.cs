@@ -22,5 +22,20 @@ namespace ZaltaTo.Captin.Models.Brief
 			BriefUpdates = new ObservableCollection<BriefUpdate>();
 			DigitalArtifacts = new ObservableCollection<DigitalArtifact>();
 		}
+
+		public static Brief CreateNew(Agent author, string title, string content, System.Collections.Generic.List<DigitalArtifact> digitalArtifacts, BriefingPriority priority)
+		{
+			return new Brief
+			{
+				Id = Guid.NewGuid(),
+				BriefAuthor = author,
+				BriefAuthorId = author.Id,
+				Title = title,
+				Content = content,
+				CreatedUTC = DateTime.UtcNow,
+				Priority = priority,
+				DigitalArtifacts = new ObservableCollection<DigitalArtifact>(digitalArtifacts)
+			};
+		}
 	}
 }

@@ -1,6 +1,7 @@
 namespace ZaltaTo.Captin.Domain.Chat
 {
     using System;
+    using ZaltaTo.Captin.Models.Agency;
 
     public class UnreadChatMessage : BaseEntity<Guid>
     {

@@ -1,6 +1,8 @@
 namespace ZaltaTo.Captin.Domain.Chat
 {
     using System;
+    using ZaltaTo.Captin.Models.Agency;
+    using ZaltaTo.Captin.Models.GroupChat;
 
     public class UnreadGroupChatMessage : BaseEntity<Guid>
     {

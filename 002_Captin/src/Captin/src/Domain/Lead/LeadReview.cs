@@ -1,6 +1,7 @@
 namespace ZaltaTo.Captin.Domain.Lead
 {
     using System;
+    using ZaltaTo.Captin.Models.Agency;
 
     public class LeadReview : BaseEntity<Guid>
     {

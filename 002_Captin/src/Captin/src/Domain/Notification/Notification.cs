@@ -2,6 +2,8 @@ namespace ZaltaTo.Captin.Domain.Notification
 {
     using System;
     using ZaltaTo.Captin.Domain.OfficerWelfare;
+    using ZaltaTo.Captin.Models.Agency;
+    using ZaltaTo.Captin.Models.GroupChat;
 
     public class Notification : BaseEntity<Guid>
     {

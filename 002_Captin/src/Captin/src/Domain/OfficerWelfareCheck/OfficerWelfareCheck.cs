@@ -3,12 +3,13 @@ namespace ZaltaTo.Captin.Domain.OfficerWelfare
     using System;
     using System.Collections.Generic;
     using ZaltaTo.Captin.Domain.Notification;
+    using ZaltaTo.Captin.Models.Agency;
 
     public class OfficerWelfareCheck : BaseEntity<Guid>
     {
         public OfficerWelfareCheck()
         {
-            this.Notifications = new List<Notification.Notification>();
+            this.Notifications = new List<Notification>();
             this.CreatedDateTime = DateTime.UtcNow;
         }
 
@@ -26,6 +27,6 @@ namespace ZaltaTo.Captin.Domain.OfficerWelfare
 
         public Guid AgentId { get; set; }
 
-        public virtual ICollection<Notification.Notification> Notifications { get; set; }
+        public virtual ICollection<Notification> Notifications { get; set; }
     }
 }

@@ -1,6 +1,7 @@
 namespace ZaltaTo.Captin.Domain.Message
 {
     using System;
+    using ZaltaTo.Captin.Models.Agency;
 
     public class Message : BaseEntity<Guid>
     {

@@ -1,6 +1,7 @@
 namespace ZaltaTo.Captin.Domain.Message
 {
     using System.Collections.Generic;
+    using ZaltaTo.Captin.Models.Agency;
 
     public class MessageConversation
     {

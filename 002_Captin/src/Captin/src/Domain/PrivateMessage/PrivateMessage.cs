@@ -2,6 +2,7 @@ namespace ZaltaTo.Captin.Domain.Message
 {
     using System;
     using System.Collections.Generic;
+    using ZaltaTo.Captin.Models.Agency;
 
     public class PrivateMessage : Message
     {

@@ -2,6 +2,8 @@ namespace ZaltaTo.Captin.Domain.Template
 {
     using System;
     using System.Collections.Generic;
+    using ZaltaTo.Captin.Models.Agency;
+    using ZaltaTo.Captin.Models.Configuration;
 
     public class ConfigurationTemplate : BaseEntity<Guid>
     {

@@ -1,6 +1,7 @@
 namespace ZaltaTo.Captin.Domain.Tips
 {
     using System;
+    using ZaltaTo.Captin.Models.Agency;
 
     public class Keyword : BaseEntity<Guid>
     {
