@@ -164,7 +164,7 @@ namespace ZaltaTo.Captin.Client {
 
     Task<ApiResult<FileData>> GetIncidentReport(Guid incidentId, Guid agentId, string authToken, CancellationToken token);
     Task<ApiResult<List<Agent>>> GetAgentsFromTierLevel(Guid incidentId, int tierLevel, string authToken, CancellationToken token);
-    Task<ApiResult<(int, int)>> GetTierLevelbyIncidentId(Guid incidentId, string authToken, CancellationToken token);
+    Task<ApiResult<(int OwnersTier, int LocalTier)>> GetTierLevelbyIncidentId(Guid incidentId, string authToken, CancellationToken token);
     Task<ApiResult<Incident>> GetCurrentIncident(Guid incidentId, string authToken, CancellationToken token, int skip = 0, int take = 0);
 
 

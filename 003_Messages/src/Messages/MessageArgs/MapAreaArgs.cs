@@ -11,7 +11,8 @@ using System;
         {
             Add,
             Delete,
-            Update
+            Update,
+            DeleteAndUpdate
         }
     }
 }

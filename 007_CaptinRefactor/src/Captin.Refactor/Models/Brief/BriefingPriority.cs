@@ -8,5 +8,7 @@ namespace ZaltaTo.Captin.Models.Brief
         High,
         Normal,
         Low,
+        HighPriority = High,
+        NormalPriority = Normal,
     }
 }

@@ -9,6 +9,12 @@ namespace ZaltaTo.Captin.Models.Directory
         [Description("Deactivated")]
         Deactivated,
         [Description("All")]
-        All
+        All,
+        [Description("Activated")]
+        Active = Activated,
+        [Description("Deactivated")]
+        DeActive = Deactivated,
+        [Description("Deactivated")]
+        Inactive = Deactivated
     }
 }

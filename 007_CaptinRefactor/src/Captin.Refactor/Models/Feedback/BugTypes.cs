@@ -7,6 +7,9 @@ namespace ZaltaTo.Captin.Models.Feedback
     {
         All,
         Crash,
-        Performance
+        Performance,
+        Bug,
+        Problem,
+        Feedback
     }
 }

@@ -9,5 +9,9 @@ namespace ZaltaTo.Captin.Models.Lead
         Required,
         [Description("Not Required")]
         NotRequired,
+        [Description("Open")]
+        Open,
+        [Description("Close")]
+        Close,
     }
 }

@@ -12,6 +12,10 @@ namespace ZaltaTo.Captin.Models.Lead
         [Description("Photo")]
         Photo,
         [Description("Notes")]
-        Notes
+        Notes,
+        [Description("Notes")]
+        Text = Notes,
+        [Description("Audio")]
+        VOICE_NOTE = Audio
     }
 }

@@ -9,5 +9,9 @@ namespace ZaltaTo.Captin.Models.Lead
         CloseTheLead,
         FollowUp,
         DeadEndLead,
+        Approve,
+        ApproveWithCorrections,
+        Disapprove,
+        ApproveSendToLDA,
     }
 }

@@ -10,6 +10,10 @@ namespace ZaltaTo.Captin.Models.Lead
         [Description("Event")]
         Event,
         [Description("Disposition")]
-        Disposition
+        Disposition,
+        [Description("Lead")]
+        Case = Lead,
+        [Description("Disposition")]
+        RecommendedDisposition = Disposition
     }
 }

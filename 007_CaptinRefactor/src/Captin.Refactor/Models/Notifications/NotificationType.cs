@@ -50,6 +50,17 @@ namespace ZaltaTo.Captin.Models.Notifications
         DeleteTip,
         CreateRole,
         UpdateRole,
-        DeleteRole
+        DeleteRole,
+        ChatMessage,
+        GroupChatMessage,
+        GroupMessage,
+        PrivateMessage,
+        NewMessegeTrigger,
+        OfficerWelfareCheckTrigger,
+        PrivateMessageTrigger,
+        PrivateChatTrigger,
+        GroupChatTrigger,
+        InvestigativeLeadTrigger,
+        InvestigativeTeamTrigger
     }
 }

@@ -13,6 +13,14 @@ namespace ZaltaTo.Captin.Models.OfficerWelfareCheck
         [Description("Every 90 minutes")]
         Each90minutes,
         [Description("Every 120 minutes")]
-        Each2hours
+        Each2hours,
+        [Description("Every 30 minutes")]
+        ThirtyMin = Each30minutes,
+        [Description("Every 60 minutes")]
+        OneHr = Each60minutes,
+        [Description("Every 90 minutes")]
+        OneHrThirtyMin = Each90minutes,
+        [Description("Every 120 minutes")]
+        TwoHr = Each2hours
     }
 }

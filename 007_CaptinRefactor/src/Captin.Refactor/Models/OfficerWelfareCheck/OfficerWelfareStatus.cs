@@ -15,6 +15,22 @@ namespace ZaltaTo.Captin.Models.OfficerWelfareCheck
         [Description("Unresponsive")]
         Unresponsive,
         [Description("None")]
-        None
+        None,
+        [Description("Okay")]
+        Yes = Okay,
+        [Description("Okay")]
+        YES = Okay,
+        [Description("Need Help")]
+        No = NeedHelp,
+        [Description("Need Help")]
+        NO = NeedHelp,
+        [Description("Need Medical")]
+        NeedsMedicalAssistance = NeedMedical,
+        [Description("Need Medical")]
+        NEED_MEDICAL_ASSIST = NeedMedical,
+        [Description("None")]
+        Available = None,
+        [Description("None")]
+        na = None
     }
 }

@@ -5,5 +5,7 @@ namespace ZaltaTo.Captin.Domain.Maps
         Open,
         Cleared,
         Ignore,
+        Dirty = Open,
+        SafeForUse = Cleared,
     }
 }

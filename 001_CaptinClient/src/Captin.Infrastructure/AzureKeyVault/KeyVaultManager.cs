@@ -1,0 +1,68 @@
+using System;
+using System.IO;
+using System.Threading.Tasks;
+using Azure.Storage.Blobs;
+using Azure.Storage.Sas;
+using Xamarin.Forms.Internals;
+using ZaltaTo.Captin.Infrastructure.Helper;
+
+namespace ZaltaTo.Captin.Infrastructure.AzureKeyVault
+{
+    /// <summary>
+    /// Puts the app's media on blob storage and signs their URLs so they can be read.
+    /// The storage account is the setting TORRERIO_BLOB_CONNECTION (default: the development storage on 127.0.0.1).
+    /// </summary>
+    [Preserve(AllMembers = true)]
+    public static class KeyVaultManager
+    {
+        private const string ContainerName = "torrerio";
+
+        private static BlobContainerClient container;
+
+        private static BlobContainerClient Container
+        {
+            get
+            {
+                if (container == null)
+                {
+                    string connectionString = Environment.GetEnvironmentVariable("TORRERIO_BLOB_CONNECTION");
+                    container = new BlobContainerClient(string.IsNullOrEmpty(connectionString) ? "UseDevelopmentStorage=true" : connectionString, ContainerName);
+                }
+                return container;
+            }
+        }
+
+        /// <summary>
+        /// Uploads the file at srcPath, or the bytes in data under the name srcPath, and returns the blob's URL
+        /// </summary>
+        public static async Task<string> UploadFile(AzureOperationHelper azureOperationHelper, bool isDataArray)
+        {
+            await Container.CreateIfNotExistsAsync();
+            var blob = Container.GetBlobClient(Guid.NewGuid() + Path.GetExtension(azureOperationHelper.srcPath));
+            if (isDataArray)
+            {
+                await blob.UploadAsync(new BinaryData(azureOperationHelper.data));
+            }
+            else
+            {
+                await blob.UploadAsync(azureOperationHelper.srcPath);
+            }
+            return blob.Uri.ToString();
+        }
+
+        public static Task<string> UploadFileFromUWP(AzureOperationHelper azureOperationHelper)
+        {
+            return UploadFile(azureOperationHelper, azureOperationHelper.data != null);
+        }
+
+        /// <summary>
+        /// The signed query ("?sv=...") that makes the blob at blobUrl readable for a day (and writable with canWrite)
+        /// </summary>
+        public static string GetFileAccessSignature(string blobUrl, bool canWrite = false)
+        {
+            var blob = Container.GetBlobClient(Uri.UnescapeDataString(new Uri(blobUrl).Segments[^1]));
+            var permissions = canWrite ? BlobSasPermissions.Read | BlobSasPermissions.Write : BlobSasPermissions.Read;
+            return blob.GenerateSasUri(permissions, DateTimeOffset.UtcNow.AddDays(1)).Query;
+        }
+    }
+}

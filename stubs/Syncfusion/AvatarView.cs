@@ -1,0 +1,26 @@
+// Stand-in for Syncfusion Xamarin controls (not served here): SfAvatarView (holds its image or initials; nothing is drawn).
+using Xamarin.Forms;
+
+namespace Syncfusion.XForms.AvatarView
+{
+    public enum ContentType { Default, Initials, Image, Custom }
+    public enum AvatarShape { Circle, Square }
+    public enum AvatarSize { ExtraLarge, Large, Medium, Small, ExtraSmall }
+
+    public class SfAvatarView : View
+    {
+        public static readonly BindableProperty ContentTypeProperty = Bp.Of<SfAvatarView>(nameof(ContentType), typeof(ContentType), ContentType.Default);
+        public static readonly BindableProperty ImageSourceProperty = Bp.Of<SfAvatarView>(nameof(ImageSource), typeof(ImageSource));
+        public static readonly BindableProperty AvatarNameProperty = Bp.Of<SfAvatarView>(nameof(AvatarName), typeof(string));
+        public static readonly BindableProperty AvatarShapeProperty = Bp.Of<SfAvatarView>(nameof(AvatarShape), typeof(AvatarShape), AvatarShape.Circle);
+        public static readonly BindableProperty AvatarSizeProperty = Bp.Of<SfAvatarView>(nameof(AvatarSize), typeof(AvatarSize), AvatarSize.Medium);
+        public static readonly BindableProperty CornerRadiusProperty = Bp.Of<SfAvatarView>(nameof(CornerRadius), typeof(Thickness), default(Thickness));
+
+        public ContentType ContentType { get => (ContentType)GetValue(ContentTypeProperty); set => SetValue(ContentTypeProperty, value); }
+        public ImageSource ImageSource { get => (ImageSource)GetValue(ImageSourceProperty); set => SetValue(ImageSourceProperty, value); }
+        public string AvatarName { get => (string)GetValue(AvatarNameProperty); set => SetValue(AvatarNameProperty, value); }
+        public AvatarShape AvatarShape { get => (AvatarShape)GetValue(AvatarShapeProperty); set => SetValue(AvatarShapeProperty, value); }
+        public AvatarSize AvatarSize { get => (AvatarSize)GetValue(AvatarSizeProperty); set => SetValue(AvatarSizeProperty, value); }
+        public Thickness CornerRadius { get => (Thickness)GetValue(CornerRadiusProperty); set => SetValue(CornerRadiusProperty, value); }
+    }
+}

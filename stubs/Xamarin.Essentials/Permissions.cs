@@ -1,0 +1,27 @@
+// Stand-in for Xamarin.Essentials (not served here): Permissions, every request is granted.
+using System.Threading.Tasks;
+
+namespace Xamarin.Essentials
+{
+    public enum PermissionStatus
+    {
+        Unknown = 0,
+        Denied = 1,
+        Granted = 3,
+    }
+
+    public static class Permissions
+    {
+        public static Task<PermissionStatus> RequestAsync<TPermission>() where TPermission : BasePermission, new() =>
+            new TPermission().RequestAsync();
+
+        public abstract class BasePermission
+        {
+            public virtual Task<PermissionStatus> RequestAsync() => Task.FromResult(PermissionStatus.Granted);
+        }
+
+        public class LocationWhenInUse : BasePermission
+        {
+        }
+    }
+}
