@@ -39,7 +39,7 @@ namespace ZaltaTo.Captin.Infrastructure.Data
 
         public void SetBit(int index)
         {
-            while (index >= Segments.Count)
+            while (index / SegmentSize >= Segments.Count)
             {
                 Segments.Add(0);
             }
