@@ -93,6 +93,7 @@ namespace Syncfusion.XForms.PopupLayout
         }
 
         public event EventHandler<CancelEventArgs> Closing;
+        public event EventHandler Closed;
 
         public PopupView PopupView { get => (PopupView)GetValue(PopupViewProperty); set => SetValue(PopupViewProperty, value); }
         public bool IsOpen { get => (bool)GetValue(IsOpenProperty); set => SetValue(IsOpenProperty, value); }
@@ -126,6 +127,8 @@ namespace Syncfusion.XForms.PopupLayout
                 }
             }
             PopupView?.SetOpen(open);
+            if (!open)
+                Closed?.Invoke(this, EventArgs.Empty);
         }
     }
 

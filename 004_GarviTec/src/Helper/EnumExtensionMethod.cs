@@ -7,9 +7,9 @@ using Xamarin.Forms.Internals;
 namespace GarviTec.Helper
 {
 	[Preserve(AllMembers = true)]
-	public class EnumExtension
+	public static class EnumExtension
 	{
-		public static string GetDescription(Enum value)
+		public static string GetDescription(this Enum value)
 		{
 			var fi = value.GetType().GetMember(value.ToString()).FirstOrDefault();
 			var attribute = (fi == null ? null : fi.GetCustomAttribute(typeof(DescriptionAttribute))) as DescriptionAttribute;

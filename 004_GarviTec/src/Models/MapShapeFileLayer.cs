@@ -1,6 +1,7 @@
 using GarviTec.ViewModels.Maps;
 using ZaltaTo.Captin.Domain.Maps;
 using ZaltaTo.Captin.Models.MapAreas;
+using MapArea = ZaltaTo.Captin.Models.MapAreas.MapArea;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using Xamarin.Forms;

@@ -74,7 +74,7 @@ namespace GarviTec.Views
             }
         }
 
-        private sealed partial class TemplateLoader
+        private sealed partial class SentMessageTemplate
         {
             internal object[] parentValues;
             internal Styles root;

@@ -1,4 +1,5 @@
 using Xamarin.Forms;
+using ZaltaTo.TORRERIO;
 
 namespace TORRERIO.Core.Views
 {

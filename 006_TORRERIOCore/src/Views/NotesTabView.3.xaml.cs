@@ -7,8 +7,6 @@ using Xamarin.Forms.Xaml;
 
 namespace TORRERIO.Core.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
-    [Preserve(AllMembers = true)]
     public partial class NotesTabView : ContentView
     {
         private object GetResource(string key)

@@ -290,7 +290,14 @@ namespace Xamarin.Forms.Xaml
                 return ConvertString(primitive == typeof(string) ? element.Value : element.Value.Trim(), primitive, null, element);
             }
             if (ns == XamlLoader.FormsUri && local == "DataTemplate")
-                return MakeDataTemplate(element);
+            {
+                // A named template (x:Name on the DataTemplate itself) is in the enclosing namescope, as in Xamarin.Forms.
+                var template = MakeDataTemplate(element);
+                string name = (string)element.Attribute(XName.Get("Name", XamlLoader.XamlUri));
+                if (name != null)
+                    Register(name, template, element);
+                return template;
+            }
             if (ns == XamlLoader.FormsUri && local == "OnPlatform")
                 return EvaluateOnPlatform(element);
 
@@ -398,7 +405,15 @@ namespace Xamarin.Forms.Xaml
                     Assign(target, member, element.Value.Trim(), element, null);
                 return;
             }
-            foreach (var child in element.Elements())
+            var children = element.Elements().ToList();
+            // Several children of a ResourceDictionary property: each is added to it (a dictionary without x:Key is merged), as in Xamarin.Forms.
+            if (children.Count > 1 && member.Get(target) is ResourceDictionary resources)
+            {
+                foreach (var child in children)
+                    AddResource(resources, CreateValue(child), child);
+                return;
+            }
+            foreach (var child in children)
                 Assign(target, member, CreateValue(child), child, child);
         }
 

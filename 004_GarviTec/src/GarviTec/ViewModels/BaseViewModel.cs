@@ -31,6 +31,8 @@ namespace GarviTec.ViewModels
         public static string GroupChatPageDeniedErrorMessage = AppResource.NoAccessToViewGroupChatMessage;
         public static string LeadDeniedErrorMessage = AppResource.NoAccessToViewLeadMessage;
         public static string TeamDeniedErrorMessage = AppResource.NoAccessToViewTeamMessage;
+        public static string AudioUploadError = AppResource.AzureAudioUploadErrorMessage;
+        public static string LocationErrorMessage = AppResource.LocationDeniedMessage;
         #endregion
 
         #region Fields
@@ -101,7 +103,7 @@ namespace GarviTec.ViewModels
         /// <summary>
         /// Shows alert popup.
         /// </summary>
-        public static async Task ShowPopup(string title, string message, string buttonText)
+        public static async Task ShowPopup(string title, string message, string buttonText = "OK")
         {
             if (string.IsNullOrWhiteSpace(message))
             {

@@ -9,6 +9,11 @@ namespace GarviTec.Views
 	[global::Xamarin.Forms.Internals.PreserveAttribute(AllMembers = true)]
 	public partial class Styles : global::Xamarin.Forms.ResourceDictionary
 	{
+		public Styles()
+		{
+			InitializeComponent();
+		}
+
 		[global::System.Diagnostics.CodeAnalysis.SuppressMessageAttribute("Microsoft.Performance", "CA1823", Justification = "Generated code.")]
 		[global::System.Diagnostics.CodeAnalysis.SuppressMessageAttribute("Microsoft.Maintainability", "CA1502", Justification = "Generated code.")]
 		[global::System.Diagnostics.CodeAnalysis.SuppressMessageAttribute("Microsoft.Maintainability", "CA1506", Justification = "Generated code.")]

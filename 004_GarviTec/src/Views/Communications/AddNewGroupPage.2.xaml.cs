@@ -13,20 +13,8 @@ namespace GarviTec.Views.Communications
     /// <summary>
     /// Add new group page.
     /// </summary>
-    [XamlCompilation(XamlCompilationOptions.Compile)]
-    [Preserve(AllMembers = true)]
     public partial class AddNewGroupPage : ContentPage
     {
-        /// <summary>
-        /// Initializes a new instance of the <see cref="T:GarviTec.Views.Communications.AddNewGroupPage"/> class.
-        /// </summary>
-        public AddNewGroupPage()
-        {
-            InitializeComponent();
-
-            this.BindingContext = new AddNewGroupViewModel();
-        }
-
         /// <summary>
         /// Creates the view shown for each selected member of the new group.
         /// </summary>

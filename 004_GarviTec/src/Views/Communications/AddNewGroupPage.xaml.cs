@@ -8,7 +8,6 @@ using GarviTec.ViewModels.Communications;
 using System.Linq;
 
 namespace GarviTec.Views.Communications {
-    [XamlCompilation(XamlCompilationOptions.Compile), Preserve(AllMembers = true)]
     public partial class AddNewGroupPage : ContentPage {
         public AddNewGroupPage(ObservableCollection<object> selectedGroupMembers = null) {
             this.InitializeComponent();
@@ -19,11 +18,6 @@ namespace GarviTec.Views.Communications {
             {
                 Navigation.RemovePage(this);
             });
-        }
-
-        private void BackButton_Tapped(object sender, EventArgs e)
-        {
-            Navigation.PopAsync();
         }
 
         protected override void OnDisappearing()

@@ -8,6 +8,8 @@ namespace GarviTec.Views.Communications
 
         private sealed partial class GroupMemberTemplate {
 
+            internal object[] parentValues;
+
             internal object LoadDataTemplate() {
                 global::Xamarin.Forms.Grid grid = new global::Xamarin.Forms.Grid();
                 global::Xamarin.Forms.Internals.NameScope.SetNameScope(grid, new global::Xamarin.Forms.Internals.NameScope());

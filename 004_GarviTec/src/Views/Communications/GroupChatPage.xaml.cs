@@ -1,3 +1,6 @@
+using System;
+using GarviTec.Models;
+using GarviTec.ViewModels.Communications;
 using GarviTec.Views.Templates;
 using Xamarin.Forms;
 
@@ -8,5 +11,11 @@ namespace GarviTec.Views.Communications
         private readonly DataTemplate incomingGroupImageTemplate = new DataTemplate(() => new IncomingGroupImageTemplate());
 
         private readonly DataTemplate outgoingImageTemplate = new DataTemplate(() => new OutgoingImageTemplate());
+
+        public GroupChatPage(Chat chat, Guid? groupId = null, bool isOpenMultipleWindow = false)
+        {
+            InitializeComponent();
+            BindingContext = new GroupChatViewModel(chat, groupId, Navigation, isOpenMultipleWindow);
+        }
     }
 }

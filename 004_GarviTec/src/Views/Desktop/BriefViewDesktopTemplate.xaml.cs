@@ -9,14 +9,8 @@ using Syncfusion.XForms.Border;
 
 namespace GarviTec.Views.Desktop
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class BriefViewDesktopTemplate : Grid
     {
-        public BriefViewDesktopTemplate()
-        {
-            InitializeComponent();
-        }
-
         private View CreateBriefItem()
         {
             var stack = new StackLayout

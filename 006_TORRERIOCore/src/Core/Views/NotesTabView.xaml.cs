@@ -7,8 +7,6 @@ using Xamarin.Forms.Xaml;
 
 namespace TORRERIO.Core.Views
 {
-    [Preserve(AllMembers = true)]
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class NotesTabView : ContentView
     {
         public NotesTabView()

@@ -6,6 +6,7 @@ using ZaltaTo.Captin.Client.Services.Response;
 using ZaltaTo.Captin.Domain.Maps;
 using ZaltaTo.Captin.Models.Agency;
 using ZaltaTo.Captin.Models.MapAreas;
+using MapArea = ZaltaTo.Captin.Models.MapAreas.MapArea;
 using ZaltaTo.Captin.Models.Maps;
 using GarviTec.ViewModels;
 using GarviTec.DependencyInjection;

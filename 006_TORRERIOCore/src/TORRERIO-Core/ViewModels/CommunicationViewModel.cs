@@ -52,7 +52,7 @@ namespace TORRERIO.Core.ViewModels
 
         private async void ShowChatPage(object obj)
         {
-            await PageNavigation.NavigationAsync(new ChatTabbedPage(), true, 0, isModelPage: true);
+            await PageNavigation.NavigationAsync(new ChatTabbedPage(), true, 0);
         }
         private async void NavigateToBugReportPage(object obj) => await Application.Current.MainPage.Navigation.PushAsync(new TORRERIO.Core.Views.BugReportPage());
 

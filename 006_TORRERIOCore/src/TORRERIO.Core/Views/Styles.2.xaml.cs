@@ -16,8 +16,6 @@ using Syncfusion.XForms.ComboBox;
 
 namespace TORRERIO.Core.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
-    [Xamarin.Forms.Internals.Preserve(AllMembers = true)]
     public partial class Styles : ResourceDictionary
     {
         internal View CreateSentMessageView()

@@ -7,6 +7,7 @@ using TORRERIO.Core.Converters;
 using TORRERIO.Core.ViewModels;
 using ZaltaTo.Captin.Client;
 using ZaltaTo.Captin.Messages;
+using CaptinMessageArgs = ZaltaTo.Captin.Messages.CaptinMessageArgs;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using GarviTec;

@@ -18,6 +18,7 @@ namespace TORRERIO.Core.ViewModels
     using ZaltaTo.Captin.Infrastructure.AzureKeyVault;
     using ZaltaTo.Captin.Models.Agency;
     using ZaltaTo.Captin.Models.Lead;
+    using Models = global::Models;
     using ZaltaTo.Captin.Models.Resources;
     using ZaltaTo.TORRERIO;
     using Xamarin.Forms;

@@ -14,6 +14,7 @@ namespace TORRERIO.Core.ViewModels
     using ZaltaTo.Captin.Models;
     using ZaltaTo.Captin.Models.Agency;
     using ZaltaTo.Captin.Models.Lead;
+    using Models = global::Models;
     using ZaltaTo.Captin.Models.Resources;
     using ZaltaTo.TORRERIO;
     using Xamarin.Forms;

@@ -3,6 +3,7 @@ using GarviTec.CustomControl;
 using GarviTec.Validator;
 using GarviTec.ViewModels.Communications;
 using Syncfusion.ListView.XForms;
+using Syncfusion.XForms.AvatarView;
 using Syncfusion.XForms.ComboBox;
 using Syncfusion.XForms.EffectsView;
 using System;
@@ -16,14 +17,15 @@ namespace GarviTec.Views.Communications
     [Preserve(AllMembers = true)]
     public partial class AddGroupParticipantPage : ContentPage
     {
+        private ActivityIndicator activityIndicator;
+        private BorderlessEntry searchDirectory;
+        private SfComboBox agencyComboBox;
+        private Label emptyMessageLabel;
+        private SfListView membersList;
+
         public AddGroupParticipantPage()
         {
             InitializeComponent();
-        }
-
-        private void BackButton_Tapped(object sender, EventArgs e)
-        {
-            ((AddGroupParticipantViewModel)BindingContext).CloseCommand.Execute(null);
         }
 
         private void InitializeComponent()
@@ -309,6 +311,107 @@ namespace GarviTec.Views.Communications
 
             pageGrid.Children.Add(contentGrid);
             Content = pageGrid;
+        }
+
+        /// <summary>
+        /// A member row of the list (Views/Communications/AddGroupParticipantPage.xaml)
+        /// </summary>
+        private object LoadMemberItemTemplate()
+        {
+            return CreateMemberRow(GetResource<object>);
+        }
+
+        /// <summary>
+        /// A selected member row: the row with the tick mark
+        /// </summary>
+        private object LoadSelectedMemberItemTemplate()
+        {
+            var row = CreateMemberRow(GetResource<object>);
+            row.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Auto });
+
+            var tickLabel = new Label
+            {
+                Margin = new Thickness(0, 0, 20, 0),
+                FontFamily = GetResource<string>("Icons"),
+                FontSize = 16,
+                HorizontalOptions = LayoutOptions.EndAndExpand,
+                HorizontalTextAlignment = TextAlignment.End,
+                Text = GetResource<string>("TickIcon"),
+                TextColor = GetResource<Color>("SelectionTickMarkColor"),
+                VerticalOptions = LayoutOptions.CenterAndExpand,
+                VerticalTextAlignment = TextAlignment.Center
+            };
+            Grid.SetColumn(tickLabel, 2);
+            row.Children.Add(tickLabel);
+
+            return row;
+        }
+
+        /// <summary>
+        /// The participant row: the avatar (the initials, or the profile image when there is one) and the name
+        /// </summary>
+        internal static Grid CreateMemberRow(Func<string, object> findResource)
+        {
+            var grid = new Grid
+            {
+                Margin = new Thickness(0, 4, 0, 4),
+                VerticalOptions = LayoutOptions.CenterAndExpand
+            };
+            grid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Auto });
+            grid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
+
+            var styledAvatar = new SfAvatarView
+            {
+                CornerRadius = new Thickness(25),
+                HeightRequest = 35,
+                IsVisible = false,
+                WidthRequest = 35,
+                VerticalOptions = LayoutOptions.Start,
+                Style = (Style)findResource("AvatarViewStyle")
+            };
+            var styledAvatarTrigger = new DataTrigger(typeof(SfAvatarView))
+            {
+                Binding = new Binding("ProfileImageUri", converter: (IValueConverter)findResource("NullToVisibilityConverter")),
+                Value = "True"
+            };
+            styledAvatarTrigger.Setters.Add(new Setter { Property = VisualElement.IsVisibleProperty, Value = true });
+            styledAvatar.Triggers.Add(styledAvatarTrigger);
+            grid.Children.Add(styledAvatar);
+
+            var imageAvatar = new SfAvatarView
+            {
+                CornerRadius = new Thickness(25),
+                HeightRequest = 35,
+                IsVisible = false,
+                WidthRequest = 35,
+                HorizontalOptions = LayoutOptions.Center,
+                VerticalOptions = LayoutOptions.Start,
+                ContentType = ContentType.Custom
+            };
+            var profileImage = new UriImageSource();
+            profileImage.SetBinding(UriImageSource.UriProperty, "ProfileImageUri");
+            imageAvatar.ImageSource = profileImage;
+            var imageAvatarTrigger = new DataTrigger(typeof(SfAvatarView))
+            {
+                Binding = new Binding("ProfileImageUri", converter: (IValueConverter)findResource("NullToVisibilityConverter")),
+                Value = "False"
+            };
+            imageAvatarTrigger.Setters.Add(new Setter { Property = VisualElement.IsVisibleProperty, Value = true });
+            imageAvatar.Triggers.Add(imageAvatarTrigger);
+            grid.Children.Add(imageAvatar);
+
+            var nameLabel = new Label
+            {
+                FontSize = 16,
+                TextColor = (Color)findResource("ProfileNameColor"),
+                VerticalOptions = LayoutOptions.CenterAndExpand,
+                VerticalTextAlignment = TextAlignment.Center
+            };
+            Grid.SetColumn(nameLabel, 1);
+            nameLabel.SetBinding(Label.TextProperty, "Name");
+            grid.Children.Add(nameLabel);
+
+            return grid;
         }
 
         private T GetResource<T>(string key)

@@ -15,8 +15,6 @@ using ZaltaTo.Captin.Models.Directory;
 
 namespace GarviTec.Views.Communications
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
-    [Preserve(AllMembers = true)]
     public partial class AddGroupParticipantPage : ContentPage
     {
         public AddGroupParticipantPage(string pageName = null)

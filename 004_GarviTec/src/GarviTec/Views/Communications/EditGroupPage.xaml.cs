@@ -8,8 +8,6 @@ using Xamarin.Forms.Xaml;
 
 namespace GarviTec.Views.Communications
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
-    [Preserve(AllMembers = true)]
     public partial class EditGroupPage : ContentPage
     {
         private void __InitComponentRuntime()

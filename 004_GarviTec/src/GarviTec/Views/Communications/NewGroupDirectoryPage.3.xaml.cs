@@ -8,6 +8,8 @@ namespace GarviTec.Views.Communications
     {
         private sealed partial class bk
         {
+            internal object[] parentValues;
+
             internal object LoadDataTemplate()
             {
                 var grid = new Grid

@@ -5,6 +5,13 @@ using Xamarin.Forms.Internals;
 
 namespace GarviTec.Views.Desktop {
     public partial class BriefViewDesktopTemplate : Grid {
+        private BriefViewDesktopTemplate briefView;
+        private DataTemplate dataTemplate;
+        private CollectionView listview;
+        private Label emptyMessage;
+        private ActivityIndicator activityIndicator;
+        private SfButton addBriefButton;
+
         private void InitializeComponent() {
             briefView = this;
             dataTemplate = new DataTemplate(CreateBriefImageTemplateContent);
@@ -157,6 +164,12 @@ namespace GarviTec.Views.Desktop {
 
             Children.Add(grid);
         }
+
+        private object CreateBriefImageTemplateContent() => CreateBriefItem();
+
+        private object CreateBriefItemTemplateContent() => CreateBriefItemTemplate().CreateContent();
+
+        private object CreateBriefFooterTemplateContent() => CreateLoadMoreBriefTemplate();
 
         private object FindStaticResource(string key) {
             if (Resources != null && Resources.TryGetValue(key, out var value))

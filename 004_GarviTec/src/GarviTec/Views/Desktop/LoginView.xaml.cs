@@ -14,6 +14,9 @@ namespace GarviTec.Views.Desktop
     [Preserve(AllMembers = true)]
     public partial class LoginView : ContentView
     {
+        private ActivityIndicator activityIndicator;
+        private Button loginButton;
+
         public LoginView()
         {
             InitializeComponent();
@@ -327,39 +330,6 @@ namespace GarviTec.Views.Desktop
                 return value;
             }
             return null;
-        }
-
-        private void Entry_Focused(object sender, FocusEventArgs e)
-        {
-            (this.FindByName("loginButton") as Button).IsEnabled = false;
-        }
-
-        private void LoginEmail_TextChanged(object sender, TextChangedEventArgs e)
-        {
-            //------ ValidateEmail ------//
-            (sender as Entry).Text = (sender as Entry).Text.TrimAllWhitespaces();
-            var emailValidator = App.Current.Container.GetService<IEmailValidator>();
-            if (emailValidator.IsEmailValid((sender as Entry).Text))
-            {
-                this.loginButton.IsEnabled = true;
-            }
-            else
-            {
-                this.loginButton.IsEnabled = false;
-            }
-        }
-
-        private void LoginEmail_Unfocused(object sender, FocusEventArgs e)
-        {
-            //------ ValidateEmail ------//
-            (sender as Entry).Text = (sender as Entry).Text.TrimAllWhitespaces();
-            var emailValidator = App.Current.Container.GetService<IEmailValidator>();
-            (this.BindingContext as LoginViewModel).IsLoginEmailInvalid = !emailValidator.IsEmailValid((sender as Entry).Text);
-        }
-
-        private void LoginPassword_TextChanged(object sender, TextChangedEventArgs e)
-        {
-            (sender as Entry).Text = (sender as Entry).Text.TrimAllWhitespaces();
         }
     }
 }

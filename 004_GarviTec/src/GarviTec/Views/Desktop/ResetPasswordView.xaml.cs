@@ -1,5 +1,6 @@
 using GarviTec.ViewModels;
 using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
 
 namespace GarviTec.Views.Desktop
 {

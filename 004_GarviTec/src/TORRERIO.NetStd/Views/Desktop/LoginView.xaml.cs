@@ -5,15 +5,8 @@ using Xamarin.Forms.Xaml;
 
 namespace GarviTec.Views.Desktop
 {
-    [Preserve(AllMembers = true)]
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class LoginView : ContentView
     {
-        public LoginView()
-        {
-            InitializeComponent();
-        }
-
         private void LoginEmail_TextChanged(object sender, TextChangedEventArgs e)
         {
             if (BindingContext is LoginViewModel viewModel)

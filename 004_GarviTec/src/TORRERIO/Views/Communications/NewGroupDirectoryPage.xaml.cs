@@ -13,19 +13,12 @@ using Xamarin.Forms.Xaml;
 
 namespace GarviTec.Views.Communications
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
-    [Preserve(AllMembers = true)]
     public partial class NewGroupDirectoryPage : ContentPage
     {
         private ActivityIndicator activityIndicator;
         private BorderlessEntry searchDirectory;
         private SfListView membersList;
         private Label emptyMessageLabel;
-
-        public NewGroupDirectoryPage()
-        {
-            InitializeComponent();
-        }
 
         private void InitializeComponent()
         {
@@ -302,6 +295,22 @@ namespace GarviTec.Views.Communications
             Content = rootGrid;
         }
 
+        /// <summary>
+        /// A member row of the list (the row of Views/Communications/AddGroupParticipantPage.xaml)
+        /// </summary>
+        private object LoadItemTemplate()
+        {
+            return AddGroupParticipantPage.CreateMemberRow(GetResource);
+        }
+
+        /// <summary>
+        /// A selected member row: the row with the tick mark
+        /// </summary>
+        private object LoadSelectedItemTemplate()
+        {
+            return new bk { parentValues = new object[] { this } }.LoadDataTemplate();
+        }
+
         private object GetResource(string key)
         {
             if (Resources != null && Resources.TryGetValue(key, out var value))
@@ -309,34 +318,6 @@ namespace GarviTec.Views.Communications
             if (Application.Current != null && Application.Current.Resources.TryGetValue(key, out value))
                 return value;
             return null;
-        }
-
-        private void searchDirectory_TextChanged(object sender, Xamarin.Forms.TextChangedEventArgs e)
-        {
-            (BindingContext as NewGroupDirectoryViewModel).DirectorySearchActivatedCommand(sender, e);
-        }
-
-        private void agencyComboBox_SelectionChanged(object sender, Syncfusion.XForms.ComboBox.SelectionChangedEventArgs e)
-        {
-            if (sender != null && e != null && this.BindingContext != null)
-            {
-                if (e.AddedItems.Count > 0)
-                    (BindingContext as NewGroupDirectoryViewModel).AgencyChangedCommand(e.AddedItems[0] as Agency);
-            }
-        }
-
-        private void agentStatusComboBox_SelectionChanged(object sender, Syncfusion.XForms.ComboBox.SelectionChangedEventArgs e)
-        {
-            if (sender != null && e != null && BindingContext != null)
-            {
-                if (e.AddedItems.Count > 0)
-                    (BindingContext as NewGroupDirectoryViewModel).AgentStatusChangedCommand(e.AddedItems[0] as IncidentReceivedMessageTypeModel);
-            }
-        }
-
-        private void BackButton_Tapped(object sender, EventArgs e)
-        {
-            Terminate(sender, e);
         }
 
         private void Terminate(object sender, EventArgs e)

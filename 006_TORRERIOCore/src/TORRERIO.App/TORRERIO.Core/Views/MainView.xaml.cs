@@ -16,7 +16,7 @@ using Xamarin.Forms.Internals;
 using Xamarin.Forms.PlatformConfiguration;
 using Xamarin.Forms.Xaml;
 using static GarviTec.ViewModels.BaseViewModel;
-using static ZaltaTo.Captin.Messages.CaptinMessageArgs;
+using ZaltaTo.Captin.Messages.CaptinMessageArgs;
 
 namespace TORRERIO.Core.Views
 {

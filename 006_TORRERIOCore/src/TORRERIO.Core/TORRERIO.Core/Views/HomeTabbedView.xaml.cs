@@ -309,6 +309,7 @@ namespace TORRERIO.Core.Views
 							{
 								Device.BeginInvokeOnMainThread(async () =>
 								{
+									ActivateAgent(homeViewModel, captinClient, cancellationToken);
 								});
 							}
 							// DeActivate controller
@@ -316,6 +317,7 @@ namespace TORRERIO.Core.Views
 							{
 								homeViewModel.IsActive = false;
 								Device.BeginInvokeOnMainThread (async () => {
+									DeactivateAgent(homeViewModel, args, captinClient, cancellationToken);
 								});
 							}
 							homeViewModel.IsBusy = false;

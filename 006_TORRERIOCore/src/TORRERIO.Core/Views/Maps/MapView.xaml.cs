@@ -13,6 +13,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 using ZaltaTo.Captin.Infrastructure.Geospatial;
+using ZaltaTo.Captin.Models.Location;
 using TORRERIO.Core.ViewModels;
 using GarviTec.Models;
 

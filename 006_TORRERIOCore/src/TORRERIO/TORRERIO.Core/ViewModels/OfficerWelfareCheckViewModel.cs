@@ -525,10 +525,10 @@ namespace TORRERIO.Core.ViewModels
                 var permissionGranted = false;
                 if (Xamarin.Essentials.DeviceInfo.Platform == Xamarin.Essentials.DevicePlatform.Android)
                 {
-                    var isPermissionGranted = await DependencyService.Get<GarviTec.ViewModels.Communications.IReadImagesVideoPermission>().CheckStatusAsync();
+                    var isPermissionGranted = await DependencyService.Get<IReadImagesVideoPermission>().CheckStatusAsync();
                     if (isPermissionGranted != Xamarin.Essentials.PermissionStatus.Granted)
                     {
-                        isPermissionGranted = await DependencyService.Get<GarviTec.ViewModels.Communications.IReadImagesVideoPermission>().RequestAsync();
+                        isPermissionGranted = await DependencyService.Get<IReadImagesVideoPermission>().RequestAsync();
                     }
                     permissionGranted = isPermissionGranted == Xamarin.Essentials.PermissionStatus.Granted;
                 }

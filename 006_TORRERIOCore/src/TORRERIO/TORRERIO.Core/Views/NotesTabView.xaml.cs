@@ -19,11 +19,6 @@ namespace TORRERIO.Core.Views
         private SfListView listView;
         private Label emptyMessage;
 
-        public NotesTabView()
-        {
-            InitializeComponent();
-        }
-
         private void InitializeComponent()
         {
             notesTabView = this;

@@ -17,10 +17,9 @@ namespace GarviTec.Views.Communications
     [Preserve(AllMembers = true)]
     public partial class AddNewGroupPage : ContentPage
     {
-        public AddNewGroupPage()
-        {
-            InitializeComponent();
-        }
+        private AddNewGroupPage NewGroup;
+        private ActivityIndicator activityIndicator;
+        private ImageButton profilePictureButton;
 
         async void BackButton_Tapped(object sender, EventArgs e)
         {
@@ -41,6 +40,8 @@ namespace GarviTec.Views.Communications
             Resources = resources;
 
             NewGroup = this;
+            NameScope.SetNameScope(this, new NameScope());
+            NameScope.GetNameScope(this).RegisterName("NewGroup", NewGroup);
             Title = "New Group";
             NavigationPage.SetHasBackButton(this, Device.RuntimePlatform != Device.UWP);
 

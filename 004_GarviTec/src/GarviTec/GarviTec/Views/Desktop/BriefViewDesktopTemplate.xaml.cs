@@ -20,21 +20,8 @@ using GarviTec.Models.Desktop;
 
 namespace GarviTec.Views.Desktop
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class BriefViewDesktopTemplate : Grid
     {
-        #region Constructor
-        public BriefViewDesktopTemplate()
-        {
-            InitializeComponent();
-        }
-
-        #endregion
-
-        private void SfCheckBox_StateChanged(System.Object sender, Syncfusion.XForms.Buttons.StateChangedEventArgs e)
-        {
-        }
-
         private object GetStaticResource(string key)
         {
             if (Resources != null && Resources.TryGetValue(key, out object value))

@@ -1,0 +1,19 @@
+using GarviTec.ViewModels.Communications;
+using Xamarin.Forms;
+using Xamarin.Forms.Internals;
+using Xamarin.Forms.Xaml;
+
+namespace GarviTec.Views.Communications
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    [Preserve(AllMembers = true)]
+
+    public partial class GroupChatView : ContentView
+    {
+        public GroupChatView()
+        {
+            InitializeComponent();
+            BindingContext = new RecentGroupChatViewModel(Navigation);
+        }
+    }
+}

@@ -1,0 +1,12 @@
+namespace TORRERIO.Core.Models.Enums
+{
+    /// <summary>
+    /// Where the video player takes its video from.
+    /// </summary>
+    public enum VideoPlayerSource
+    {
+        Url,
+        LocalFile,
+        Resource
+    }
+}

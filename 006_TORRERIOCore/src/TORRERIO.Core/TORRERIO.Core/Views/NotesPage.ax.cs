@@ -1,0 +1,12 @@
+namespace TORRERIO.Core.Views
+{
+	using Xamarin.Forms;
+
+	public partial class NotesPage : ContentPage
+	{
+		private sealed partial class ax
+		{
+			internal object[] parentValues;
+		}
+	}
+}

@@ -1,0 +1,27 @@
+// Stand-in for Xamarin.Android (not served here): the program's Main, compiled into the app head — it launches the app's [Activity] as Android would and hands standard input to the screen stand-in.
+using System;
+using System.Reflection;
+using Android.App;
+
+namespace Android
+{
+    internal static class AndroidMain
+    {
+        // Creates the activity and calls OnCreate(null), OnStart, OnResume on the main thread; then runs commands until `quit` or the end of input,
+        // and pauses the activity (Application.OnSleep saves Properties) before the process ends.
+        static int Main(string[] args)
+        {
+            Type activityType = ActivityThread.FindActivity(Assembly.GetEntryAssembly());
+            ActivityThread.Start(activityType);
+            Xamarin.Forms.Internals.UIDispatcher.WaitIdle(TimeSpan.FromSeconds(30));
+            if (Screen.Current == null)
+            {
+                Console.Error.WriteLine($"{activityType.Name} loaded no application (see the error above).");
+                return 1;
+            }
+            Screen.Current.Run(Console.In);
+            ActivityThread.Pause();
+            return 0;
+        }
+    }
+}

@@ -1,0 +1,648 @@
+// Stand-in for Xamarin.Android (not served here): the screen and touch stand-in — prints the page on top as a person would read it and takes taps, typing and picks as commands.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Threading;
+using Xamarin.Forms;
+using Xamarin.Forms.Internals;
+using ActivityThread = Android.App.ActivityThread;
+using NotificationManager = Android.App.NotificationManager;
+using SfBusyIndicator = Syncfusion.SfBusyIndicator.XForms.SfBusyIndicator;
+using SfButton = Syncfusion.XForms.Buttons.SfButton;
+using SfChat = Syncfusion.XForms.Chat.SfChat;
+using SfComboBox = Syncfusion.XForms.ComboBox.SfComboBox;
+using SfExpander = Syncfusion.XForms.Expander.SfExpander;
+using SfListView = Syncfusion.ListView.XForms.SfListView;
+using SfPopupLayout = Syncfusion.XForms.PopupLayout.SfPopupLayout;
+using SfRichTextEditor = Syncfusion.XForms.RichTextEditor.SfRichTextEditor;
+using SfTabView = Syncfusion.XForms.TabView.SfTabView;
+using ToggleButton = Syncfusion.XForms.Buttons.ToggleButton;
+
+namespace Android
+{
+    // Started by FormsAppCompatActivity.LoadApplication. After each change (page shown, navigation, alert, bindings settled) it prints
+    // the page on top when the printed text changed; Command runs one line of the command language (the launcher feeds it standard input).
+    public sealed class Screen
+    {
+        // Layers, searched in this order by tap/type/pick: an open alert hides the page from touch.
+        const int AlertLayer = 0, PopupLayer = 1, PageLayer = 2, ShadeLayer = 3;
+
+        sealed class Target
+        {
+            public int Layer;
+            public string Name;
+            public string Text;
+            public Func<bool> Tap;
+            public Func<string, bool> Type;
+            public Func<string, bool> Enter;
+            public Func<int, bool> Pick;
+        }
+
+        static readonly object s_lock = new object();
+        static Screen s_current;
+
+        readonly object _printLock = new object();
+        readonly AutoResetEvent _changed = new AutoResetEvent(false);
+        List<Target> _targets = new List<Target>();
+        List<SfPopupLayout> _openPopups = new List<SfPopupLayout>();
+        string _text = "";
+        Xamarin.Forms.Application _app;
+
+        Screen()
+        {
+            Xamarin.Forms.Application.MainPageChanged += (s, e) => _changed.Set();
+            AlertHub.Opened += (s, e) => _changed.Set();
+            AlertHub.Closed += (s, e) => _changed.Set();
+            NotificationManager.Changed += (s, e) => _changed.Set();
+            new Thread(Loop) { IsBackground = true, Name = "Screen stand-in" }.Start();
+        }
+
+        // Where screens and echoes are printed (standard output; a test may set its own writer, or null for silence).
+        public static TextWriter Output { get; set; } = Console.Out;
+
+        // How long tap/type/pick look for an element that is not (yet) on screen, and how long `wait` waits.
+        public static TimeSpan FindTimeout { get; set; } = TimeSpan.FromSeconds(3);
+        public static TimeSpan WaitTimeout { get; set; } = TimeSpan.FromSeconds(15);
+
+        public static Screen Current => s_current;
+
+        // The application shown.
+        public Xamarin.Forms.Application Application => _app;
+
+        // The last printed screen (header line included).
+        public string Text
+        {
+            get
+            {
+                lock (_printLock)
+                    return _text;
+            }
+        }
+
+        public static Screen Show(Xamarin.Forms.Application application)
+        {
+            lock (s_lock)
+            {
+                s_current ??= new Screen();
+                s_current._app = application;
+            }
+            application.PageAppearing += (s, e) => s_current._changed.Set();
+            application.PageDisappearing += (s, e) => s_current._changed.Set();
+            s_current._changed.Set();
+            return s_current;
+        }
+
+        // Reprints after each change, and every quarter second for bindings updated off the main thread.
+        void Loop()
+        {
+            string lastError = null;
+            while (true)
+            {
+                _changed.WaitOne(250);
+                try
+                {
+                    if (UIDispatcher.WaitIdle(TimeSpan.FromSeconds(2)))
+                        Refresh();
+                }
+                catch (Exception e) when (e.GetBaseException().Message != lastError)
+                {
+                    lastError = e.GetBaseException().Message;
+                    Console.Error.WriteLine("(screen stand-in: cannot render the page: " + lastError + ")");
+                }
+                catch (Exception)
+                {
+                }
+            }
+        }
+
+        // Renders the screen now and prints it if it changed (or if forced); returns it.
+        public string Refresh(bool force = false)
+        {
+            (string text, List<Target> targets, List<SfPopupLayout> popups) = UIDispatcher.Invoke(() => new Frame(this).Build());
+            lock (_printLock)
+            {
+                _targets = targets;
+                _openPopups = popups;
+                if (force || text != _text)
+                {
+                    _text = text;
+                    Output?.Write(text);
+                    Output?.Flush();
+                }
+            }
+            return text;
+        }
+
+        // True once the screen shows this text (case-insensitive).
+        public bool WaitFor(string text, TimeSpan timeout)
+        {
+            DateTime end = DateTime.UtcNow + timeout;
+            while (true)
+            {
+                UIDispatcher.WaitIdle(TimeSpan.FromSeconds(1));
+                if (Refresh().IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0)
+                    return true;
+                if (DateTime.UtcNow > end)
+                    return false;
+                Thread.Sleep(50);
+            }
+        }
+
+        // Runs commands from a reader (standard input, a piped script) until `quit` or the end of input.
+        public void Run(TextReader input)
+        {
+            Refresh();
+            string line;
+            while ((line = input.ReadLine()) != null)
+                if (!Command(line))
+                    return;
+            UIDispatcher.WaitIdle(TimeSpan.FromSeconds(5));
+            Refresh();
+        }
+
+        void Say(string line)
+        {
+            lock (_printLock)
+            {
+                Output?.WriteLine(line);
+                Output?.Flush();
+            }
+        }
+
+        // One command; false for `quit`. Unknown commands and elements print one line and change nothing.
+        public bool Command(string line)
+        {
+            line = (line ?? "").Trim();
+            if (line.Length == 0 || line.StartsWith("#"))
+                return true;
+            Say("> " + line);
+            int space = line.IndexOf(' ');
+            string verb = (space < 0 ? line : line.Substring(0, space)).ToLowerInvariant();
+            string rest = space < 0 ? "" : line.Substring(space + 1).Trim();
+            try
+            {
+                if (!Execute(verb, rest))
+                    return false;
+                UIDispatcher.WaitIdle(TimeSpan.FromSeconds(10));
+                Refresh();
+            }
+            catch (Exception e)
+            {
+                Say($"({verb} failed: {e.GetBaseException().Message})");
+            }
+            return true;
+        }
+
+        bool Execute(string verb, string rest)
+        {
+            switch (verb)
+            {
+                case "quit":
+                case "exit":
+                    return false;
+                case "tap":
+                    Tap(rest);
+                    break;
+                case "type":
+                    TypeText(rest);
+                    break;
+                case "enter":
+                    Enter(rest);
+                    break;
+                case "pick":
+                    Pick(rest);
+                    break;
+                case "back":
+                    Back();
+                    break;
+                case "answer":
+                    if (!AlertHub.Answer(rest))
+                        Say(AlertHub.Current == null ? "(no alert is open)" : $"(the alert has no button \"{rest}\")");
+                    break;
+                case "file":
+                    string path = Path.GetFullPath(rest.Trim('"'));
+                    AppDomain.CurrentDomain.SetData("torrerio.next-file", path);
+                    Say(File.Exists(path) ? $"(the next camera, gallery or file pick returns {path})" : $"(no such file: {path}; the next pick returns it anyway)");
+                    break;
+                case "wait":
+                    if (!WaitFor(rest, WaitTimeout))
+                        Say($"(\"{rest}\" did not show within {WaitTimeout.TotalSeconds:0} s)");
+                    break;
+                case "sleep":
+                    Thread.Sleep(int.TryParse(rest, out int ms) ? ms : 1000);
+                    break;
+                case "pause":
+                    ActivityThread.Pause();
+                    break;
+                case "resume":
+                    ActivityThread.Resume();
+                    break;
+                case "show":
+                    UIDispatcher.WaitIdle(TimeSpan.FromSeconds(10));
+                    Refresh(force: true);
+                    break;
+                case "help":
+                    Say("commands: tap NAME|TEXT, type NAME|PLACEHOLDER TEXT, enter NAME, pick LIST INDEX, back, answer BUTTON, file PATH, wait TEXT, sleep MS, pause, resume, show, quit");
+                    break;
+                default:
+                    Say($"(unknown command \"{verb}\"; try help)");
+                    break;
+            }
+            return true;
+        }
+
+        // ---- finding what a command names ----
+
+        // The first target the filter accepts whose name, text, or (last) text part matches; waits FindTimeout for it to show.
+        Target Find(string key, Func<Target, bool> filter)
+        {
+            DateTime end = DateTime.UtcNow + FindTimeout;
+            while (true)
+            {
+                List<Target> targets;
+                lock (_printLock)
+                    targets = _targets.Where(filter).OrderBy(t => t.Layer).ToList();
+                Target found = targets.FirstOrDefault(t => Same(t.Name, key)) ?? targets.FirstOrDefault(t => Same(t.Text, key))
+                    ?? targets.FirstOrDefault(t => t.Text != null && t.Text.IndexOf(key, StringComparison.OrdinalIgnoreCase) >= 0);
+                if (found != null || DateTime.UtcNow > end)
+                    return found;
+                Thread.Sleep(100);
+                UIDispatcher.WaitIdle(TimeSpan.FromSeconds(1));
+                Refresh();
+            }
+        }
+
+        static bool Same(string a, string b) => a != null && string.Equals(a.Trim(), b.Trim(), StringComparison.OrdinalIgnoreCase);
+
+        void Tap(string key)
+        {
+            Target target = Find(key, t => t.Tap != null);
+            if (target == null)
+                Say($"(nothing to tap called \"{key}\")");
+            else if (!target.Tap())
+                Say($"(tapped \"{key}\": nothing happens)");
+        }
+
+        // `type NAME TEXT`: NAME may hold spaces (a placeholder) or be quoted; the longest leading words that name a field win.
+        void TypeText(string rest)
+        {
+            (Target target, string text) = SplitTarget(rest, t => t.Type != null);
+            if (target == null)
+                Say($"(nothing to type into called \"{rest}\")");
+            else if (!target.Type(text))
+                Say("(that field takes no typing)");
+        }
+
+        void Enter(string key)
+        {
+            Target target = Find(key, t => t.Enter != null);
+            if (target == null)
+                Say($"(nothing to press enter in called \"{key}\")");
+            else
+                target.Enter(key);
+        }
+
+        void Pick(string rest)
+        {
+            int space = rest.LastIndexOf(' ');
+            if (space < 0 || !int.TryParse(rest.Substring(space + 1), out int index))
+            {
+                Say("(pick LIST INDEX: the index is a number, 0 for the first item)");
+                return;
+            }
+            string key = rest.Substring(0, space).Trim().Trim('"');
+            Target target = Find(key, t => t.Pick != null);
+            if (target == null)
+                Say($"(no list called \"{key}\")");
+            else if (!target.Pick(index))
+                Say($"(\"{key}\" has no item {index})");
+        }
+
+        (Target, string) SplitTarget(string rest, Func<Target, bool> filter)
+        {
+            if (rest.StartsWith("\""))
+            {
+                int close = rest.IndexOf('"', 1);
+                if (close > 0)
+                    return (Find(rest.Substring(1, close - 1), filter), rest.Substring(close + 1).TrimStart());
+            }
+            List<Target> targets;
+            lock (_printLock)
+                targets = _targets.Where(filter).OrderBy(t => t.Layer).ToList();
+            string[] words = rest.Split(' ');
+            for (int n = words.Length; n >= 1; n--)
+            {
+                string key = string.Join(" ", words.Take(n));
+                Target exact = targets.FirstOrDefault(t => Same(t.Name, key)) ?? targets.FirstOrDefault(t => Same(t.Text, key));
+                if (exact != null)
+                    return (exact, string.Join(" ", words.Skip(n)));
+            }
+            int space = rest.IndexOf(' ');
+            string first = space < 0 ? rest : rest.Substring(0, space);
+            return (Find(first, filter), space < 0 ? "" : rest.Substring(space + 1));
+        }
+
+        void Back()
+        {
+            if (AlertHub.Current != null)
+            {
+                AlertHub.Answer(null);
+                return;
+            }
+            SfPopupLayout popup;
+            lock (_printLock)
+                popup = _openPopups.LastOrDefault(p => p.ClosePopupOnBackButtonPressed);
+            if (popup != null)
+            {
+                UIDispatcher.Invoke(() => popup.Dismiss());
+                return;
+            }
+            if (!UserInput.Back())
+                Say("(back: the app would close; it stays open here)");
+        }
+
+        // ---- rendering (on the main thread) ----
+
+        sealed class Frame
+        {
+            readonly Screen _screen;
+            readonly List<(int Depth, string Text)> _lines = new List<(int, string)>();
+            readonly List<Target> _targets = new List<Target>();
+            readonly List<SfPopupLayout> _popups = new List<SfPopupLayout>();
+            int _layer = PageLayer;
+
+            public Frame(Screen screen)
+            {
+                _screen = screen;
+            }
+
+            public (string, List<Target>, List<SfPopupLayout>) Build()
+            {
+                Page page = NavigationHelpers.GetVisiblePage(_screen._app);
+                string title = page == null ? "(no page)" : string.IsNullOrWhiteSpace(page.Title) ? page.GetType().Name : page.Title;
+                if (page != null)
+                    WalkPage(page);
+                AlertRequest alert = AlertHub.Current;
+                if (alert != null)
+                {
+                    _targets.RemoveAll(t => t.Layer <= PageLayer);
+                    _layer = AlertLayer;
+                    Line(0, (alert.Kind == AlertKind.Alert ? "## Alert: " : "## Choose: ") + (alert.Title ?? ""));
+                    if (!string.IsNullOrWhiteSpace(alert.Message))
+                        Line(1, alert.Message);
+                    foreach (string button in alert.Buttons)
+                        Add(new Target { Text = button, Tap = () => AlertHub.Answer(button) });
+                    Line(1, string.Join(" ", alert.Buttons.Select(Btn)));
+                }
+                _layer = ShadeLayer;
+                foreach ((int id, Android.App.Notification n) in NotificationManager.Posted)
+                {
+                    Line(0, "## Notification: " + string.Join(" - ", new[] { n.ContentTitle, n.ContentText }.Where(s => !string.IsNullOrEmpty(s))));
+                    if (n.ContentIntent != null)
+                        Add(new Target { Text = n.ContentTitle ?? n.ContentText, Tap = () => Deliver(n.ContentIntent) });
+                    foreach (Android.App.Notification.Action action in n.Actions)
+                        Add(new Target { Text = action.Title, Tap = () => Deliver(action.Intent) });
+                    if (n.Actions.Count > 0)
+                        Line(1, string.Join(" ", n.Actions.Select(a => Btn(a.Title))));
+                }
+                var text = new StringBuilder();
+                text.Append("--- ").Append(title).Append(" ---\n");
+                foreach ((int depth, string line) in _lines)
+                    text.Append(' ', 2 + 2 * depth).Append(line.Replace("\r", "").Replace("\n", " / ")).Append('\n');
+                return (text.ToString(), _targets, _popups);
+            }
+
+            static bool Deliver(Android.Content.Intent intent)
+            {
+                ActivityThread.NewIntent(intent);
+                return true;
+            }
+
+            static string Btn(string text) => "( " + text + " )";
+
+            void Line(int depth, string text) => _lines.Add((depth, text));
+
+            void Add(Target target)
+            {
+                target.Layer = _layer;
+                _targets.Add(target);
+            }
+
+            void WalkPage(Page page)
+            {
+                var tools = new List<string>();
+                for (Element e = page.Parent; e != null; e = e.Parent)
+                {
+                    if (e is FlyoutPage flyout && !flyout.IsPresented && flyout.Flyout != null)
+                    {
+                        tools.Add(Btn("menu"));
+                        Add(new Target { Name = "menu", Text = "menu", Tap = () => UIDispatcher.Invoke(() => flyout.IsPresented = true) });
+                        break;
+                    }
+                }
+                foreach (ToolbarItem item in page.ToolbarItems)
+                {
+                    string text = item.Text ?? item.StyleId ?? "tool";
+                    tools.Add(Btn(text));
+                    Add(new Target { Name = item.StyleId, Text = item.Text, Tap = () => UIDispatcher.Invoke(() => { item.Activate(); return item.IsEnabled; }) });
+                }
+                if (tools.Count > 0)
+                    Line(0, "Toolbar: " + string.Join(" ", tools));
+                foreach (Element child in page.LogicalChildren)
+                    if (!(child is ToolbarItem))
+                        Walk(child, 0, null);
+            }
+
+            // A tap on an element: what Xamarin.Forms does with it, else the list item holding it.
+            static Func<bool> TapOf(Element element, Func<bool> itemTap) => () => UserInput.Tap(element) || (itemTap?.Invoke() ?? false);
+
+            static bool Tappable(Element element, Func<bool> itemTap)
+            {
+                if (itemTap != null)
+                    return true;
+                for (Element e = element; e != null && !(e is Page); e = e.Parent)
+                {
+                    if ((e is View view && view.GestureRecognizers.OfType<TapGestureRecognizer>().Any()) || e.Parent is IItemsHost)
+                        return true;
+                }
+                return false;
+            }
+
+            static string Field(string label, string value, bool password)
+            {
+                string shown = string.IsNullOrEmpty(value) ? "          " : password ? new string('*', value.Length) : value;
+                return $"{label}: [{shown}]";
+            }
+
+            void Walk(Element e, int d, Func<bool> itemTap)
+            {
+                if (e == null || (e is VisualElement visual && !visual.IsVisible))
+                    return;
+                string name = e.StyleId;
+                switch (e)
+                {
+                    case Label label:
+                        string text = label.FormattedText?.ToString() ?? label.Text;
+                        if (string.IsNullOrWhiteSpace(text))
+                            return;
+                        Line(d, text);
+                        Add(new Target { Name = name, Text = text, Tap = Tappable(label, itemTap) ? TapOf(label, itemTap) : null });
+                        return;
+                    case Button button:
+                        Line(d, Btn(button.Text ?? name ?? "button") + (button.IsEnabled ? "" : " (disabled)"));
+                        Add(new Target { Name = name, Text = button.Text, Tap = TapOf(button, itemTap) });
+                        return;
+                    case ImageButton imageButton:
+                        Line(d, Btn(name ?? "image button") + (imageButton.IsEnabled ? "" : " (disabled)"));
+                        Add(new Target { Name = name, Tap = TapOf(imageButton, itemTap) });
+                        return;
+                    case SfButton sfButton:
+                        Line(d, Btn(sfButton.Text ?? name ?? "button") + (sfButton.IsEnabled ? "" : " (disabled)"));
+                        Add(new Target { Name = name, Text = sfButton.Text, Tap = () => UIDispatcher.Invoke(() => { sfButton.SendClicked(); return sfButton.IsEnabled; }) });
+                        return;
+                    case ToggleButton toggle:
+                        Line(d, (toggle.IsChecked == true ? "[x] " : "[ ] ") + (string.IsNullOrEmpty(toggle.Text) ? name : toggle.Text));
+                        Add(new Target { Name = name, Text = toggle.Text, Tap = () => UIDispatcher.Invoke(() => { toggle.IsChecked = toggle.IsChecked != true; return true; }) });
+                        return;
+                    case InputView input:
+                        string fieldLabel = input.Placeholder ?? name ?? input.GetType().Name.ToLowerInvariant();
+                        Line(d, Field(fieldLabel, input.Text, input is Entry entry && entry.IsPassword) + (input.IsEnabled && !input.IsReadOnly ? "" : " (read only)"));
+                        Add(new Target
+                        {
+                            Name = name, Text = input.Placeholder, Tap = () => UIDispatcher.Invoke(() => input.Focus()),
+                            Type = s => UserInput.Type(input, s), Enter = s => UserInput.Complete(input),
+                        });
+                        return;
+                    case SfRichTextEditor rich:
+                        Line(d, Field(string.IsNullOrEmpty(rich.PlaceHolder) ? name ?? "editor" : rich.PlaceHolder, rich.Text, false));
+                        Add(new Target { Name = name, Text = rich.PlaceHolder, Type = s => UIDispatcher.Invoke(() => { rich.Text = s; return rich.IsEnabled; }) });
+                        return;
+                    case Switch toggleSwitch:
+                        Line(d, $"{name ?? "switch"}: <{(toggleSwitch.IsToggled ? "on" : "off")}>");
+                        Add(new Target { Name = name, Text = name, Tap = TapOf(toggleSwitch, null) });
+                        return;
+                    case CheckBox checkBox:
+                        Line(d, (checkBox.IsChecked ? "[x] " : "[ ] ") + name);
+                        Add(new Target { Name = name, Text = name, Tap = TapOf(checkBox, null) });
+                        return;
+                    case ActivityIndicator indicator:
+                        if (indicator.IsRunning)
+                            Line(d, "(working...)");
+                        return;
+                    case SfBusyIndicator busy:
+                        if (busy.IsBusy)
+                            Line(d, "(working...)");
+                        return;
+                    case IItemsHost host:
+                        WalkItems(e, host.ItemElements, d, name, "list", i => UserInput.Pick(host, i), i => host.Items.Count > i ? host.Items[i] : null);
+                        return;
+                    case SfListView listView:
+                        WalkItems(e, listView.ItemViews.Cast<Element>().ToList(), d, name, "list", i =>
+                        {
+                            if (i < 0 || i >= listView.ItemViews.Count)
+                                return false;
+                            UIDispatcher.Invoke(() => listView.TapItemAt(i));
+                            return true;
+                        }, i => listView.ItemViews[i].BindingContext);
+                        return;
+                    case SfComboBox combo:
+                        IReadOnlyList<string> options = combo.ItemTexts;
+                        string choices = options.Count == 0 ? "" : "  (" + string.Join(" | ", options.Take(12).Select((o, i) => $"{i} {o}")) + (options.Count > 12 ? " | ..." : "") + ")";
+                        Line(d, $"{name ?? "choose"}: [{(string.IsNullOrEmpty(combo.Text) ? "          " : combo.Text)} v]{choices}");
+                        Add(new Target
+                        {
+                            Name = name, Text = "combo",
+                            Pick = i => i >= 0 && i < options.Count && UIDispatcher.Invoke(() => { combo.Pick(i); return true; }),
+                            Type = s => UIDispatcher.Invoke(() => { combo.Text = s; return true; }),
+                        });
+                        return;
+                    case SfTabView tabs:
+                        var titles = new List<string>();
+                        for (int i = 0; i < tabs.Items.Count; i++)
+                        {
+                            int index = i;
+                            string title = tabs.Items[i].Title ?? tabs.Items[i].StyleId ?? $"tab {i}";
+                            if (!tabs.Items[i].IsVisible)
+                                continue;
+                            titles.Add(i == tabs.SelectedIndex ? $"<{title}>" : title);
+                            Add(new Target { Name = tabs.Items[i].StyleId, Text = title, Tap = () => UIDispatcher.Invoke(() => { tabs.SelectedIndex = index; return true; }) });
+                        }
+                        Add(new Target { Name = name, Text = "tabs", Pick = i => i >= 0 && i < tabs.Items.Count && UIDispatcher.Invoke(() => { tabs.SelectedIndex = i; return true; }) });
+                        Line(d, "Tabs: " + string.Join(" | ", titles));
+                        if (tabs.SelectedIndex >= 0 && tabs.SelectedIndex < tabs.Items.Count)
+                            Walk(tabs.Items[tabs.SelectedIndex].Content, d + 1, itemTap);
+                        Walk(tabs.CenterButtonView, d, itemTap);
+                        return;
+                    case SfPopupLayout popupLayout:
+                        Walk(popupLayout.Content, d, itemTap);
+                        if (popupLayout.IsOpen && popupLayout.PopupView != null)
+                        {
+                            _popups.Add(popupLayout);
+                            int layer = _layer;
+                            _layer = PopupLayer;
+                            Line(d, "## Popup" + (name != null ? ": " + name : ""));
+                            foreach (Element child in popupLayout.PopupView.LogicalChildren)
+                                Walk(child, d + 1, null);
+                            _layer = layer;
+                        }
+                        return;
+                    case Syncfusion.XForms.PopupLayout.PopupView:
+                        return;
+                    case SfChat chat:
+                        foreach (object message in (chat.Messages as IEnumerable)?.Cast<object>() ?? Enumerable.Empty<object>())
+                        {
+                            if (message is Syncfusion.XForms.Chat.ITextMessage textMessage)
+                                Line(d, $"{textMessage.Author?.Name ?? "?"}: {textMessage.Text}");
+                        }
+                        Line(d, Field(name ?? "message", null, false));
+                        Add(new Target { Name = name, Text = "message", Type = s => UIDispatcher.Invoke(() => { chat.Send(s); return true; }) });
+                        return;
+                    case SfExpander expander:
+                        int before = _targets.Count;
+                        Walk(expander.Header, d, itemTap);
+                        Func<bool> toggleExpander = () => UIDispatcher.Invoke(() => { expander.IsExpanded = !expander.IsExpanded; return true; });
+                        foreach (Target header in _targets.Skip(before).Where(t => t.Tap == null))
+                            header.Tap = toggleExpander;
+                        if (name != null)
+                            Add(new Target { Name = name, Tap = toggleExpander });
+                        if (expander.IsExpanded)
+                            Walk(expander.Content, d + 1, itemTap);
+                        return;
+                }
+                foreach (Element child in e.LogicalChildren)
+                    Walk(child, d, itemTap);
+            }
+
+            // Items as "[i] first line" with the rest of the item indented under it; a tap anywhere in an item taps the item.
+            void WalkItems(Element list, IReadOnlyList<Element> items, int d, string name, string kind, Func<int, bool> pick, Func<int, object> itemAt)
+            {
+                foreach (Element child in list.LogicalChildren.Where(c => !items.Contains(c)))
+                    Walk(child, d, null);
+                Add(new Target { Name = name, Text = kind, Pick = pick });
+                for (int i = 0; i < items.Count; i++)
+                {
+                    int index = i;
+                    Func<bool> tap = () => pick(index);
+                    int first = _lines.Count;
+                    int firstTarget = _targets.Count;
+                    Walk(items[i], d + 1, tap);
+                    string summary = string.Join(" ", _lines.Skip(first).Select(l => l.Text));
+                    if (_lines.Count == first)
+                    {
+                        summary = itemAt(i)?.ToString() ?? "";
+                        _lines.Add((d + 1, summary));
+                    }
+                    _lines[first] = (d, $"[{i}] {_lines[first].Text}");
+                    Add(new Target { Name = items[i].StyleId, Text = summary, Tap = tap });
+                    // The whole item first, so `tap TEXT` with an item's words picks the item rather than one of its labels.
+                    Target whole = _targets[_targets.Count - 1];
+                    _targets.RemoveAt(_targets.Count - 1);
+                    _targets.Insert(firstTarget, whole);
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,100 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Text;
+using System.Threading;
+using Microsoft.AspNetCore.Builder;
+using CaptinServer;
+
+namespace TORRERIO.Tests
+{
+    /// <summary>
+    /// A run of the app as an officer starts it: the Captin server stand-in in this process on a free loopback port,
+    /// and the Android head (MainActivity through the launcher) in its own process, driven through the screen stand-in.
+    /// </summary>
+    public sealed class AppSession : IDisposable
+    {
+        private readonly Process app;
+        private readonly StringBuilder output = new StringBuilder();
+        private readonly string folder = Path.Combine(Path.GetTempPath(), "torrerio-test-" + Guid.NewGuid().ToString("N"));
+
+        public WebApplication Server { get; }
+
+        public Store Store => CaptinServerApp.StoreOf(Server);
+
+        public AppSession()
+        {
+            Server = CaptinServerApp.Start("http://127.0.0.1:0");
+            Directory.CreateDirectory(folder);
+            var start = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "TORRERIO.Android.dll"))
+            {
+                RedirectStandardInput = true,
+                RedirectStandardOutput = true,
+                RedirectStandardError = true,
+                UseShellExecute = false,
+            };
+            start.Environment["TORRERIO_SERVER"] = CaptinServerApp.BaseUrl(Server);
+            start.Environment["TORRERIO_PROPERTIES"] = Path.Combine(folder, "properties.json");
+            start.Environment["TORRERIO_STORAGE"] = Path.Combine(folder, "storage.json");
+            start.Environment["TORRERIO_ANDROID_STORAGE"] = Path.Combine(folder, "android");
+            app = Process.Start(start);
+            app.OutputDataReceived += (s, e) => { lock (output) output.AppendLine(e.Data); };
+            app.ErrorDataReceived += (s, e) => { lock (output) output.AppendLine(e.Data); };
+            app.BeginOutputReadLine();
+            app.BeginErrorReadLine();
+        }
+
+        /// <summary>
+        /// All the app has printed so far.
+        /// </summary>
+        public string Transcript
+        {
+            get { lock (output) return output.ToString(); }
+        }
+
+        /// <summary>
+        /// Gives the screen one command (tap, type, pick, back, answer, file, wait ...).
+        /// </summary>
+        public AppSession Do(string command)
+        {
+            app.StandardInput.WriteLine(command);
+            app.StandardInput.Flush();
+            return this;
+        }
+
+        /// <summary>
+        /// Waits until the app has printed the text after the given position of the transcript, and returns where it stands.
+        /// </summary>
+        public int WaitFor(string text, int from = 0, int seconds = 30)
+        {
+            var until = DateTime.UtcNow.AddSeconds(seconds);
+            while (DateTime.UtcNow < until)
+            {
+                int at = Transcript.IndexOf(text, from, StringComparison.Ordinal);
+                if (at >= 0)
+                {
+                    return at;
+                }
+                Thread.Sleep(100);
+            }
+            throw new TimeoutException($"The app did not show \"{text}\". It printed:\n{Transcript}");
+        }
+
+        public void Dispose()
+        {
+            try
+            {
+                Do("quit");
+                if (!app.WaitForExit(10000))
+                {
+                    app.Kill(true);
+                }
+            }
+            catch (Exception)
+            {
+            }
+            Server.StopAsync().Wait();
+            Directory.Delete(folder, true);
+        }
+    }
+}
