@@ -1,6 +1,8 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Net.Sockets;
+using System.Runtime.CompilerServices;
 using System.Text;
 using System.Threading;
 using Microsoft.AspNetCore.Builder;
@@ -22,8 +24,11 @@ namespace TORRERIO.Tests
 
         public Store Store => CaptinServerApp.StoreOf(Server);
 
+        private static Process azurite;
+
         public AppSession()
         {
+            StartAzurite();
             Server = CaptinServerApp.Start("http://127.0.0.1:0");
             Directory.CreateDirectory(folder);
             var start = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "TORRERIO.Android.dll"))
@@ -78,6 +83,66 @@ namespace TORRERIO.Tests
                 Thread.Sleep(100);
             }
             throw new TimeoutException($"The app did not show \"{text}\". It printed:\n{Transcript}");
+        }
+
+        /// <summary>
+        /// Logs in on the login page and waits for the incident home.
+        /// </summary>
+        public int LogIn(string email, string password)
+        {
+            WaitFor("--- LoginPage ---");
+            int from = Transcript.Length;
+            Do($"type Email {email}").Do($"type Password {password}").Do("tap Login");
+            return WaitFor("--- TORRERIO ---", from);
+        }
+
+        /// <summary>
+        /// Goes on duty with the master menu's switch and waits until the home shows the incident's brief.
+        /// </summary>
+        public int GoOnDuty()
+        {
+            int from = Transcript.Length;
+            Do("tap menu").Do("wait Sign Out").Do("tap switch");
+            return WaitFor("Digital briefing", from);
+        }
+
+        /// <summary>
+        /// Azurite, the blob storage the app uploads media to, on 127.0.0.1:10000 (from the repository's npm install).
+        /// </summary>
+        private static void StartAzurite([CallerFilePath] string thisFile = "")
+        {
+            lock (typeof(AppSession))
+            {
+                try
+                {
+                    using (new TcpClient("127.0.0.1", 10000))
+                    {
+                        return;
+                    }
+                }
+                catch (SocketException)
+                {
+                }
+                string root = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(thisFile), "..", ".."));
+                azurite = Process.Start(new ProcessStartInfo(Path.Combine(root, "node_modules", ".bin", "azurite-blob"),
+                    "--blobHost 127.0.0.1 --blobPort 10000 --silent --location " + Path.Combine(Path.GetTempPath(), "torrerio-azurite"))
+                { UseShellExecute = false, RedirectStandardOutput = true });
+                AppDomain.CurrentDomain.ProcessExit += (s, e) => azurite.Kill(true);
+                for (int i = 0; i < 100; i++)
+                {
+                    try
+                    {
+                        using (new TcpClient("127.0.0.1", 10000))
+                        {
+                            return;
+                        }
+                    }
+                    catch (SocketException)
+                    {
+                        Thread.Sleep(100);
+                    }
+                }
+            }
         }
 
         public void Dispose()

@@ -522,7 +522,7 @@ namespace Android
                         return;
                     case Switch toggleSwitch:
                         Line(d, $"{name ?? "switch"}: <{(toggleSwitch.IsToggled ? "on" : "off")}>");
-                        Add(new Target { Name = name, Text = name, Tap = TapOf(toggleSwitch, null) });
+                        Add(new Target { Name = name, Text = name ?? "switch", Tap = TapOf(toggleSwitch, null) });
                         return;
                     case CheckBox checkBox:
                         Line(d, (checkBox.IsChecked ? "[x] " : "[ ] ") + name);
