@@ -40,6 +40,12 @@ namespace CaptinServer
                 return AddPrivateMessage(c, args.UserId, args.RecipientId, args.MessageContent, args.IncidentId, null);
             });
             CaptinServerApp.Api(app, "POST", "AddCommentIC", AddCommentIC);
+            CaptinServerApp.Api(app, "GET", "GetAllChatConversations", c =>
+                Partners(c, c.Store.ChatMessages, m => m.SenderId, m => m.RecipientId, m => m.TimeStamp)
+                    .Select(p => new PrivateChatConversation { Participants = p.ToList() }).ToList());
+            CaptinServerApp.Api(app, "GET", "GetAllPrivateMessageAgents", c =>
+                Partners(c, c.Store.PrivateMessages, m => m.SenderId, m => m.RecipientId, m => m.TimeStamp)
+                    .Select(p => new PrivateMessageConversation { Participants = new ObservableCollection<Agent>(p) }).ToList());
 
             CaptinServerApp.Api(app, "POST", "CreateChatGroup", CreateChatGroup);
             CaptinServerApp.Api(app, "POST", "AddMembersToGroup", c =>
@@ -130,6 +136,16 @@ namespace CaptinServer
                 Id = message.Id, SenderId = sender.Id, Sender = sender, RecipientId = recipient.Id, Recipient = recipient,
                 Content = message.Content, TimeStamp = message.TimeStamp, CreatedDateTime = message.CreatedDateTime,
             };
+        }
+
+        /// <summary>For each officer agentId has exchanged messages with, the latest first: [agentId, that officer].</summary>
+        private static IEnumerable<Agent[]> Partners<T>(Call c, List<T> all, Func<T, Guid> from, Func<T, Guid> to, Func<T, DateTime> time)
+        {
+            var me = c.G("agentId");
+            return all.Where(m => from(m) == me || to(m) == me).OrderByDescending(time)
+                .Select(m => from(m) == me ? to(m) : from(m)).Distinct()
+                .Where(id => c.Store.FindOfficer(id) != null)
+                .Select(id => new[] { c.Store.Officer(me).Agent, c.Store.Officer(id).Agent });
         }
 
         private static Guid? NullIfEmpty(Guid id) => id == Guid.Empty ? null : id;
@@ -263,7 +279,7 @@ namespace CaptinServer
             return c.Store.GroupView(group, c.Caller, 0, 0);
         }
 
-        /// <summary>Adds the officers who are not yet members; every member hears NewChatGroup once per new member (UserId).</summary>
+        /// <summary>Adds the officers who are not yet members; every member but the one adding (whose app adds them itself) hears NewChatGroup once per new member (UserId).</summary>
         private static void AddMembers(Call c, ChatGroup group, IEnumerable<Guid> ids)
         {
             foreach (var id in ids.Distinct().Where(id => id != Guid.Empty && !group.Members.Any(m => m.Id == id)).ToList())
@@ -272,7 +288,7 @@ namespace CaptinServer
                 var n = c.Store.Notify(id, NotificationType.GroupChatTrigger, "Added to group " + group.GroupName, group.GroupName, null);
                 n.ChatGroupId = group.Id;
                 var agent = c.Store.AgentOf(id);
-                c.Push(group.Members.Select(m => m.Id), "NewChatGroup", new CreateChatGroupArgs
+                c.Push(group.Members.Select(m => m.Id).Where(m => m != c.Caller), "NewChatGroup", new CreateChatGroupArgs
                 {
                     Id = group.Id,
                     UserId = id,

@@ -208,6 +208,10 @@ namespace CaptinServer
             update.Position = brief.BriefUpdates.Count == 0 ? 1 : brief.BriefUpdates.Max(u => u.Position) + 1;
             update.DigitalArtifacts?.ToList().ForEach(Stamp);
             brief.BriefUpdates.Add(update);
+            foreach (var officerId in c.Store.Incident(brief.IncidentId).OfficerIds.Where(id => id != creatorId))
+            {
+                c.Store.Notify(officerId, NotificationType.AddBrief, "Brief updated", update.Title, brief.IncidentId);
+            }
             PushBrief(c, brief, update.Id, false, "AddBrief", "CreateBriefInfo");
             return update;
         }
@@ -253,12 +257,19 @@ namespace CaptinServer
             {
                 throw new ApiError(403, "This lead is not assigned to you.");
             }
-            narrative.Id = narrative.Id == Guid.Empty || AllIds(lead).Contains(narrative.Id) ? Guid.NewGuid() : narrative.Id;
+            // the officer's own narrative sent again (more text or media in the same notes session) is updated in place
+            var existing = NarrativesOf(lead, type).FirstOrDefault(n => n.Id == narrative.Id && n.AgentId == narrative.AgentId);
+            narrative.Id = narrative.Id == Guid.Empty || (existing == null && AllIds(lead).Contains(narrative.Id)) ? Guid.NewGuid() : narrative.Id;
             narrative.TimeStamp = narrative.TimeStamp == default ? DateTime.UtcNow : narrative.TimeStamp;
-            narrative.CreatedDateTime = DateTime.UtcNow;
+            narrative.CreatedDateTime = existing?.CreatedDateTime ?? DateTime.UtcNow;
             narrative.Agent = null;
             narrative.DigitalArtifacts ??= new List<DigitalArtifact>();
             narrative.DigitalArtifacts.ForEach(Stamp);
+            if (existing != null)
+            {
+                narrative.EditedDateTime = DateTime.UtcNow;
+                NarrativesOf(lead, type).Remove(existing);
+            }
             NarrativesOf(lead, type).Add(narrative);
             c.Push(c.Store.LeadAudience(lead).Where(id => id != narrative.AgentId), "UpdateNotes", lead.Id.ToString());
             return c.Store.NarrativeView(narrative);

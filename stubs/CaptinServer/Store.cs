@@ -266,7 +266,8 @@ namespace CaptinServer
                 Description = description,
                 IncidentId = incidentId,
                 CreatedDateTime = DateTime.UtcNow,
-                IsVisible = true,
+                // The notification page shows the welfare answer buttons (Yes / Need medical assistance / No) of a visible one.
+                IsVisible = type == NotificationType.OfficerWelfareCheckTrigger,
             };
             Notifications.Add(n);
             return n;

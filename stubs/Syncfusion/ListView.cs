@@ -147,7 +147,21 @@ namespace Syncfusion.ListView.XForms
         // ---- for the screen stand-in ----
 
         // The item views in display order (sorted/grouped by DataSource); each has its item as BindingContext.
-        public IReadOnlyList<View> ItemViews => _rows.Select(r => r.View).ToList();
+        // The first time the list is drawn it reads a plain (not notifying) source again, as the native list does when it is created.
+        public IReadOnlyList<View> ItemViews
+        {
+            get
+            {
+                if (!_drawn && (_drawn = true) && !(ItemsSource is INotifyCollectionChanged))
+                {
+                    DataSource?.Refresh();
+                    RefreshItems();
+                }
+                return _rows.Select(r => r.View).ToList();
+            }
+        }
+
+        bool _drawn;
 
         // A tap on an item: ItemTapped, TapCommand (with the ItemTappedEventArgs), then the selection as SelectionMode says.
         public void TapItem(object item)

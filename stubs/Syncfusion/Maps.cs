@@ -113,6 +113,40 @@ namespace Syncfusion.SfMaps.XForms
         public string BingMapKey { get => (string)GetValue(BingMapKeyProperty); set => SetValue(BingMapKeyProperty, value); }
         public LayerType LayerType { get => (LayerType)GetValue(LayerTypeProperty); set => SetValue(LayerTypeProperty, value); }
         public bool ResetOnDoubleTap { get => (bool)GetValue(ResetOnDoubleTapProperty); set => SetValue(ResetOnDoubleTapProperty, value); }
+
+        readonly Dictionary<object, View> _markerViews = new Dictionary<object, View>();
+        List<(MapMarker, View)> _drawnMarkers = new List<(MapMarker, View)>();
+
+        // For the screen stand-in: each marker of MarkerItemsSource with the view MarkerTemplate makes for it (kept while the marker stays).
+        public IReadOnlyList<(MapMarker Marker, View View)> MarkerViews
+        {
+            get
+            {
+                List<object> items;
+                try
+                {
+                    items = SfTemplates.List(MarkerItemsSource);
+                }
+                catch (InvalidOperationException)
+                {
+                    return _drawnMarkers; // changed while read: the last drawing stays until the next one
+                }
+                foreach (object gone in _markerViews.Keys.Except(items).ToList())
+                    _markerViews.Remove(gone);
+                var drawn = new List<(MapMarker, View)>();
+                foreach (MapMarker marker in items.OfType<MapMarker>())
+                {
+                    if (!_markerViews.TryGetValue(marker, out View view))
+                    {
+                        view = SfTemplates.Create(MarkerTemplate, marker, this) ?? new Label();
+                        view.BindingContext = marker;
+                        _markerViews[marker] = view;
+                    }
+                    drawn.Add((marker, view));
+                }
+                return _drawnMarkers = drawn;
+            }
+        }
     }
 
     public class SfMaps : View

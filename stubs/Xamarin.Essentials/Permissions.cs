@@ -17,7 +17,15 @@ namespace Xamarin.Essentials
 
         public abstract class BasePermission
         {
+            public virtual Task<PermissionStatus> CheckStatusAsync() => Task.FromResult(PermissionStatus.Granted);
+
             public virtual Task<PermissionStatus> RequestAsync() => Task.FromResult(PermissionStatus.Granted);
+        }
+
+        // A permission the app makes of Android permissions (it names them); granted like every other.
+        public class BasePlatformPermission : BasePermission
+        {
+            public virtual (string androidPermission, bool isRuntime)[] RequiredPermissions => new (string, bool)[0];
         }
 
         public class LocationWhenInUse : BasePermission

@@ -33,6 +33,9 @@ namespace Xamarin.Forms.Internals
     {
         readonly NavigableElement _owner;
 
+        // The NavigationPage the element was last in: as Xamarin.Forms keeps NavigationProxy.Inner, a popped page's Navigation still reaches it.
+        NavigationPage _navigationPage;
+
         public NavigationProxy(NavigableElement owner)
         {
             _owner = owner;
@@ -42,8 +45,8 @@ namespace Xamarin.Forms.Internals
         {
             for (Element e = _owner; e != null; e = e.Parent)
                 if (e is NavigationPage navigationPage)
-                    return navigationPage;
-            return null;
+                    return _navigationPage = navigationPage;
+            return _navigationPage;
         }
 
         static Application App => Application.Current ?? throw new InvalidOperationException("No Application");

@@ -8,6 +8,9 @@ using System.Threading;
 using Microsoft.AspNetCore.Builder;
 using CaptinServer;
 
+// Each session runs the app in a process of its own; run them one at a time so that none waits on a busy machine.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace TORRERIO.Tests
 {
     /// <summary>

@@ -89,11 +89,14 @@ namespace ZaltaTo.TORRERIO.Droid
 
             InitDownloadManager();
             LoadApplication(new App());
+            CameraPageRenderer.Register(Xamarin.Forms.Application.Current);
+            VideoRecorderPageRenderer.Register(Xamarin.Forms.Application.Current);
             MessagingCenter.Subscribe<object, int>(this, "ClearNotification", (sender, args) =>
             {
                 ClearNotification(args);
                 return;
             });
+            WelfareCheckNotification.Subscribe(this);
 
             Xamarin.Forms.Application.Current.On<Xamarin.Forms.PlatformConfiguration.Android>().UseWindowSoftInputModeAdjust(Xamarin.Forms.PlatformConfiguration.AndroidSpecific.WindowSoftInputModeAdjust.Resize);
         }

@@ -1,16 +1,24 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Threading;
 using System.Threading.Tasks;
 using GarviTec;
 using GarviTec.DependencyInjection;
 using GarviTec.Helper;
+using GarviTec.ViewModels;
 using GarviTec.Views;
+using Models.Lead;
 using Plugin.Geolocator.Abstractions;
+using TORRERIO.Core.ViewModels;
 using TORRERIO.Core.Views;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 using Xamarin.Forms.Xaml;
+using ZaltaTo.Captin.Client;
+using ZaltaTo.Captin.Infrastructure.Helper;
+using ZaltaTo.Captin.Models.OfficerWelfareCheck;
 using ZaltaTo.Captin.Models.Resources;
 
 namespace ZaltaTo.TORRERIO
@@ -83,6 +91,18 @@ namespace ZaltaTo.TORRERIO
             MessagingCenter.Subscribe<object, Guid>(this, "AgentId", (sender, agentId) => AgentId = agentId);
             MessagingCenter.Subscribe<object, Guid>(this, "IncidentId", (sender, incidentId) => IncidentId = incidentId);
             MessagingCenter.Subscribe<object>(this, "OpenMainView", sender => MainPage = new NavigationPage(new MainView()) { BarTextColor = Color.White });
+            MessagingCenter.Subscribe<object, Guid>(this, "SendYesOfficerWelfare", async (sender, welfareCheckId) =>
+                await (Bootstrap.container.GetService(typeof(CaptinClientXamarinForms)) as CaptinClientXamarinForms).UpdateOfficerWelfareCheck(
+                    new OfficerWelfareCheck { Id = welfareCheckId, AgentId = AgentId, IncidentId = IncidentId, OfficerWelfareStatus = OfficerWelfareStatus.YES }, AgentId, AuthToken, CancellationToken.None));
+            MessagingCenter.Subscribe<object, InvestigativeLead>(this, "LeadDetailTabbedPage", async (sender, lead) => await MainPage.Navigation.PushAsync(new LeadDetailTabbedPage(lead)));
+            MessagingCenter.Subscribe<NotesViewModel, string>(this, "AddFile", async (notes, path) =>
+            {
+                string[] video = Properties[Path.GetFileName(path)].ToString().Split(',');
+                notes.AddVideo(await BaseViewModel.UploadFileInAzure(new AzureOperationHelper { srcPath = path }), video[3], video[4], path);
+                File.Delete(path);
+            });
+            MessagingCenter.Subscribe<object, bool>(this, "OpenPhotoPickerPage", async (sender, isPrivateChat) => await MainPage.Navigation.PushAsync(new PhotoPickerPage(isPrivateChat)));
+            MessagingCenter.Subscribe<object, object>(this, "OpenCameraPage", async (sender, viewModel) => await MainPage.Navigation.PushAsync(new CameraPage(viewModel)));
             MessagingCenter.Subscribe<object>(this, "Signout", async sender =>
             {
                 Properties.Clear();

@@ -13,7 +13,10 @@ namespace Android.Content
         // Every permission is granted on this device.
         public virtual Permission CheckSelfPermission(string permission) => Permission.Granted;
 
-        public virtual object GetSystemService(string name) => name == NotificationService ? Android.App.NotificationManager.Instance : null;
+        public const string LocationService = "location";
+
+        public virtual object GetSystemService(string name) => name == NotificationService ? Android.App.NotificationManager.Instance
+            : name == LocationService ? Android.Locations.LocationManager.Instance : null;
 
         // The app's own folder on "external storage": a folder under the stand-in's data folder.
         public virtual Java.IO.File GetExternalFilesDir(string type) => Android.OS.Environment.Folder("Android/data/files", type);

@@ -11,6 +11,11 @@ namespace Android
         // and pauses the activity (Application.OnSleep saves Properties) before the process ends.
         static int Main(string[] args)
         {
+            // As Xamarin.Android does, HOME is the app's own files folder on the device, so that Environment.SpecialFolder.MyDocuments
+            // (HOME/Documents on .NET for Linux) is the app's folder, not the user's.
+            string home = System.IO.Path.Combine(Android.OS.Environment.StorageRoot, "data", "files");
+            System.IO.Directory.CreateDirectory(System.IO.Path.Combine(home, "Documents"));
+            Environment.SetEnvironmentVariable("HOME", home);
             Type activityType = ActivityThread.FindActivity(Assembly.GetEntryAssembly());
             ActivityThread.Start(activityType);
             Xamarin.Forms.Internals.UIDispatcher.WaitIdle(TimeSpan.FromSeconds(30));

@@ -423,6 +423,29 @@ namespace Android
 
             static string Btn(string text) => "( " + text + " )";
 
+            // A chat photo by its file name (a blob's name without the access signature).
+            static string PhotoName(ImageSource source) => source is UriImageSource uri ? Path.GetFileName(uri.Uri?.AbsolutePath)
+                : source is FileImageSource file ? Path.GetFileName(file.File) : source?.ToString();
+
+            // An icon-font glyph (private use area) is shown by the name of the app resource that holds it (e.g. "BriefIcon").
+            static string Shown(string text)
+            {
+                if (text == null || !text.Any(c => c >= '\uE000' && c <= '\uF8FF'))
+                    return text;
+                var names = new Dictionary<string, string>();
+                void Collect(ResourceDictionary resources)
+                {
+                    foreach (ResourceDictionary merged in resources.MergedDictionaries)
+                        Collect(merged);
+                    foreach (KeyValuePair<string, object> pair in resources)
+                        if (pair.Value is string glyph && glyph.Length == 1)
+                            names.TryAdd(glyph, pair.Key);
+                }
+                if (Xamarin.Forms.Application.Current?.Resources != null)
+                    Collect(Xamarin.Forms.Application.Current.Resources);
+                return string.Concat(text.Select(c => c >= '\uE000' && c <= '\uF8FF' ? (names.TryGetValue(c.ToString(), out string name) ? name : "icon") : c.ToString()));
+            }
+
             void Line(int depth, string text) => _lines.Add((depth, text));
 
             void Add(Target target)
@@ -454,10 +477,28 @@ namespace Android
                 foreach (Element child in page.LogicalChildren)
                     if (!(child is ToolbarItem))
                         Walk(child, 0, null);
+                // A popup that the hidden menu opened shows over the window all the same.
+                for (Element e = page.Parent; e != null; e = e.Parent)
+                    if (e is FlyoutPage menuHost && !menuHost.IsPresented && menuHost.Flyout is ContentPage { Content: SfPopupLayout menuPopup })
+                        WalkPopup(menuPopup, 0, menuPopup.StyleId);
             }
 
             // A tap on an element: what Xamarin.Forms does with it, else the list item holding it.
             static Func<bool> TapOf(Element element, Func<bool> itemTap) => () => UserInput.Tap(element) || (itemTap?.Invoke() ?? false);
+
+            void WalkPopup(SfPopupLayout popupLayout, int d, string name)
+            {
+                if (popupLayout.IsOpen && popupLayout.PopupView != null)
+                {
+                    _popups.Add(popupLayout);
+                    int layer = _layer;
+                    _layer = PopupLayer;
+                    Line(d, "## Popup" + (name != null ? ": " + name : ""));
+                    foreach (Element child in popupLayout.PopupView.LogicalChildren)
+                        Walk(child, d + 1, null);
+                    _layer = layer;
+                }
+            }
 
             static bool Tappable(Element element, Func<bool> itemTap)
             {
@@ -485,15 +526,15 @@ namespace Android
                 switch (e)
                 {
                     case Label label:
-                        string text = label.FormattedText?.ToString() ?? label.Text;
+                        string text = Shown(label.FormattedText?.ToString() ?? label.Text);
                         if (string.IsNullOrWhiteSpace(text))
                             return;
                         Line(d, text);
                         Add(new Target { Name = name, Text = text, Tap = Tappable(label, itemTap) ? TapOf(label, itemTap) : null });
                         return;
                     case Button button:
-                        Line(d, Btn(button.Text ?? name ?? "button") + (button.IsEnabled ? "" : " (disabled)"));
-                        Add(new Target { Name = name, Text = button.Text, Tap = TapOf(button, itemTap) });
+                        Line(d, Btn(Shown(button.Text) ?? name ?? "button") + (button.IsEnabled ? "" : " (disabled)"));
+                        Add(new Target { Name = name, Text = Shown(button.Text), Tap = TapOf(button, itemTap) });
                         return;
                     case ImageButton imageButton:
                         Line(d, Btn(name ?? "image button") + (imageButton.IsEnabled ? "" : " (disabled)"));
@@ -564,7 +605,7 @@ namespace Android
                         for (int i = 0; i < tabs.Items.Count; i++)
                         {
                             int index = i;
-                            string title = tabs.Items[i].Title ?? tabs.Items[i].StyleId ?? $"tab {i}";
+                            string title = Shown(tabs.Items[i].Title) ?? tabs.Items[i].StyleId ?? $"tab {i}";
                             if (!tabs.Items[i].IsVisible)
                                 continue;
                             titles.Add(i == tabs.SelectedIndex ? $"<{title}>" : title);
@@ -578,27 +619,25 @@ namespace Android
                         return;
                     case SfPopupLayout popupLayout:
                         Walk(popupLayout.Content, d, itemTap);
-                        if (popupLayout.IsOpen && popupLayout.PopupView != null)
-                        {
-                            _popups.Add(popupLayout);
-                            int layer = _layer;
-                            _layer = PopupLayer;
-                            Line(d, "## Popup" + (name != null ? ": " + name : ""));
-                            foreach (Element child in popupLayout.PopupView.LogicalChildren)
-                                Walk(child, d + 1, null);
-                            _layer = layer;
-                        }
+                        WalkPopup(popupLayout, d, name);
                         return;
                     case Syncfusion.XForms.PopupLayout.PopupView:
                         return;
                     case SfChat chat:
                         foreach (object message in (chat.Messages as IEnumerable)?.Cast<object>() ?? Enumerable.Empty<object>())
                         {
-                            if (message is Syncfusion.XForms.Chat.ITextMessage textMessage)
+                            if (message is Syncfusion.XForms.Chat.IImageMessage imageMessage)
+                                Line(d, $"{imageMessage.Author?.Name ?? "?"}: (photo {PhotoName(imageMessage.Source)}) {imageMessage.Text}".TrimEnd());
+                            else if (message is Syncfusion.XForms.Chat.ITextMessage textMessage)
                                 Line(d, $"{textMessage.Author?.Name ?? "?"}: {textMessage.Text}");
                         }
                         Line(d, Field(name ?? "message", null, false));
                         Add(new Target { Name = name, Text = "message", Type = s => UIDispatcher.Invoke(() => { chat.Send(s); return true; }) });
+                        return;
+                    case Syncfusion.XForms.BadgeView.SfBadgeView badge:
+                        Walk(badge.Content, d, itemTap);
+                        if (!string.IsNullOrEmpty(badge.BadgeText))
+                            Line(d, "badge: " + badge.BadgeText);
                         return;
                     case SfExpander expander:
                         int before = _targets.Count;
@@ -611,10 +650,43 @@ namespace Android
                         if (expander.IsExpanded)
                             Walk(expander.Content, d + 1, itemTap);
                         return;
+                    case Syncfusion.SfMaps.XForms.ImageryLayer mapLayer:
+                        // The map as a person reads it: each marker's label (else its icon) where it stands, and the outlined areas.
+                        Line(d, $"Map centred on {mapLayer.GeoCoordinates.X}, {mapLayer.GeoCoordinates.Y}");
+                        foreach ((Syncfusion.SfMaps.XForms.MapMarker marker, View markerView) in mapLayer.MarkerViews)
+                        {
+                            int firstLine = _lines.Count;
+                            Walk(markerView, d + 1, itemTap);
+                            string at = $" @ {marker.Latitude}, {marker.Longitude}";
+                            if (_lines.Count == firstLine)
+                                Line(d + 1, "(" + (ImageOf(markerView) ?? "marker") + ")" + at);
+                            else
+                                _lines[firstLine] = (_lines[firstLine].Depth, _lines[firstLine].Text + at);
+                        }
+                        foreach (Syncfusion.SfMaps.XForms.ShapeFileLayer area in mapLayer.LogicalChildren.OfType<Syncfusion.SfMaps.XForms.ShapeFileLayer>())
+                            Line(d + 1, $"area outline of {area.Points.Count} points");
+                        return;
+                }
+                // An image with a tap gesture (an icon button): shown and tapped as a button named by its image file.
+                if (e is View icon && !e.LogicalChildren.Any() && icon.GestureRecognizers.OfType<TapGestureRecognizer>().Any() && ImageOf(e) is string iconName)
+                {
+                    Line(d, Btn(name ?? iconName));
+                    Add(new Target { Name = name, Text = name ?? iconName, Tap = TapOf(e, itemTap) });
+                    return;
                 }
                 foreach (Element child in e.LogicalChildren)
                     Walk(child, d, itemTap);
             }
+
+            // The file name (without extension) of the image an element or its first imaged child shows.
+            static string ImageOf(Element e) =>
+                e.GetType().GetProperty("Source")?.GetValue(e) is FileImageSource file && !file.IsEmpty
+                    ? Path.GetFileNameWithoutExtension(file.File)
+                    : e.GetType().GetProperty("Source")?.GetValue(e) is ImageSource glyph && glyph.GetType().Name == "IconSource"
+                    ? glyph.ToString().Replace("Icon: ", "")
+                    : e.GetType().GetProperty("Source")?.GetValue(e) is UriImageSource picture && !picture.IsEmpty
+                    ? Path.GetFileNameWithoutExtension(picture.Uri.AbsolutePath)
+                    : e.LogicalChildren.Select(ImageOf).FirstOrDefault(f => f != null);
 
             // Items as "[i] first line" with the rest of the item indented under it; a tap anywhere in an item taps the item.
             void WalkItems(Element list, IReadOnlyList<Element> items, int d, string name, string kind, Func<int, bool> pick, Func<int, object> itemAt)
@@ -625,7 +697,8 @@ namespace Android
                 for (int i = 0; i < items.Count; i++)
                 {
                     int index = i;
-                    Func<bool> tap = () => pick(index);
+                    // an item whose own view takes taps (a tap gesture on the template's root) handles the tap itself
+                    Func<bool> tap = () => (items[index] is View root && root.GestureRecognizers.OfType<TapGestureRecognizer>().Any() && UserInput.Tap(root)) || pick(index);
                     int first = _lines.Count;
                     int firstTarget = _targets.Count;
                     Walk(items[i], d + 1, tap);

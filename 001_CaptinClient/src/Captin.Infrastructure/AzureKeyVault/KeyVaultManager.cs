@@ -26,7 +26,9 @@ namespace ZaltaTo.Captin.Infrastructure.AzureKeyVault
                 if (container == null)
                 {
                     string connectionString = Environment.GetEnvironmentVariable("TORRERIO_BLOB_CONNECTION");
-                    container = new BlobContainerClient(string.IsNullOrEmpty(connectionString) ? "UseDevelopmentStorage=true" : connectionString, ContainerName);
+                    // the newest service version that Azurite (the development storage) serves
+                    container = new BlobContainerClient(string.IsNullOrEmpty(connectionString) ? "UseDevelopmentStorage=true" : connectionString, ContainerName,
+                        new BlobClientOptions(BlobClientOptions.ServiceVersion.V2026_06_06));
                 }
                 return container;
             }

@@ -210,8 +210,10 @@ namespace GarviTec.ViewModels
                         this.IsBusy = false;
                         await ShowPopup("Alert", ErrorMessage, "Ok");
                     }
+                    var serverName = Application.Current.Properties["BaseURL"];
                     Application.Current.Properties.Clear();
                     Application.Current.Properties["AgentEmail"] = agentEmail;
+                    Application.Current.Properties["BaseURL"] = serverName;
                     Application.Current.MainPage = new LoginPage();
                 }
                 catch (Exception ex)

@@ -86,10 +86,10 @@ namespace TORRERIO.Core.ViewModels
                 {
                     if(App.AgentId!=args.AgentId)
                     {
-                        var existingLocation = Locations.FirstOrDefault(s => s.AgentId == args.AgentId);
+                        var existingLocation = FieldOfficers.FirstOrDefault(s => s.Id == args.AgentId);
                         if (existingLocation != null)
                         {
-                            existingLocation.Position = new Position(args.Latitude, args.Longitude);
+                            existingLocation.Location = new ZaltaTo.Captin.Models.Location.GeoPosition { Latitude = args.Latitude, Longitude = args.Longitude };
                         }
                     }
                 }
@@ -132,10 +132,10 @@ namespace TORRERIO.Core.ViewModels
                 if (args!=null)
                 {
                     var agentId = args == null ? default : new Guid(args.ToString());
-                    var location = Locations.FirstOrDefault(s => s.AgentId == agentId);
+                    var location = OnlineActiveOfficers?.FirstOrDefault(s => s.Id == agentId);
                     if (location != null)
                     {
-                        Device.BeginInvokeOnMainThread(()=>Locations.Remove(location));
+                        Device.BeginInvokeOnMainThread(()=>OnlineActiveOfficers.Remove(location));
                     }
                 }
             });

@@ -224,6 +224,8 @@ namespace TORRERIO.Core.ViewModels
                 isRecordingAudio = value;
                 IsDetailGridVisible = !value;
                 OnPropertyChanged(nameof(IsRecordingAudio));
+                (StopCommand as Command)?.ChangeCanExecute();
+                (ResetCommand as Command)?.ChangeCanExecute();
             }
         }
 

@@ -322,7 +322,7 @@ namespace TORRERIO.Core.ViewModels
             this.IsBusy = true;
             CancellationTokenSource cancelTokenSource = new CancellationTokenSource();
 
-            ApiResult<FileData> filepath = await (Bootstrap.container.GetService(typeof(CaptinClientXamarinForms)) as CaptinClientXamarinForms).GetDocxFilePath<FileData>(App.AgentId, App.IncidentId, App.AuthToken, cancelTokenSource.Token);
+            ApiResult<FileData> filepath = await (Bootstrap.container.GetService(typeof(CaptinClientXamarinForms)) as CaptinClientXamarinForms).GetDocxFilePath<FileData>(App.IncidentId, App.AgentId, App.AuthToken, cancelTokenSource.Token);
             if (filepath != null)
             {
                 string pathname = string.Empty;

@@ -6,7 +6,7 @@ using Xamarin.Forms.Internals;
 namespace GarviTec.Converters
 {
     /// <summary>
-    /// String to Bool Converter: true when the string has text
+    /// String to Bool Converter: true when the string has text (or, for another value such as an image source, when there is one)
     /// </summary>
     [Preserve(AllMembers = true)]
     public class StringToBoolConverter : IValueConverter
@@ -16,7 +16,7 @@ namespace GarviTec.Converters
         /// </summary>
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            return !string.IsNullOrWhiteSpace(value as string);
+            return value is string text ? !string.IsNullOrWhiteSpace(text) : value != null;
         }
 
         /// <summary>

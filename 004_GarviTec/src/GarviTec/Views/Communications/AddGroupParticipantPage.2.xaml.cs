@@ -195,6 +195,7 @@ namespace GarviTec.Views.Communications
 
             agencyComboBox = new SfComboBox
             {
+                StyleId = "agencyComboBox",
                 DisplayMemberPath = "Name",
                 ShowClearButton = false,
                 Style = GetResource<Style>("DirectoryComboBoxStyle")
@@ -215,6 +216,7 @@ namespace GarviTec.Views.Communications
 
             var statusComboBox = new SfComboBox
             {
+                StyleId = "agentStatusComboBox",
                 ShowClearButton = false,
                 Style = GetResource<Style>("DirectoryComboBoxStyle")
             };
@@ -240,6 +242,7 @@ namespace GarviTec.Views.Communications
             // Members list
             membersList = new SfListView
             {
+                StyleId = "membersList",
                 Margin = new Thickness(0, 16, 0, 0),
                 AutoFitMode = AutoFitMode.Height,
                 IsVisible = true,
@@ -294,6 +297,7 @@ namespace GarviTec.Views.Communications
             // Confirm button
             var addButton = new Button
             {
+                StyleId = "addButton",
                 Margin = new Thickness(0, 0, 20, 20),
                 BackgroundColor = GetResource<Color>("ButtonBackgroundColor"),
                 CornerRadius = 25,

@@ -183,6 +183,7 @@ namespace GarviTec.Views.Communications
 
             var agencyComboBox = new SfComboBox
             {
+                StyleId = "agencyComboBox",
                 DisplayMemberPath = "Name",
                 ShowClearButton = false,
                 Style = (Style)GetResource("DirectoryComboBoxStyle")
@@ -203,6 +204,7 @@ namespace GarviTec.Views.Communications
 
             var agentStatusComboBox = new SfComboBox
             {
+                StyleId = "agentStatusComboBox",
                 ShowClearButton = false,
                 Style = (Style)GetResource("DirectoryComboBoxStyle")
             };
@@ -274,6 +276,7 @@ namespace GarviTec.Views.Communications
             // Create group button
             var createGroupButton = new Button
             {
+                StyleId = "createGroupButton",
                 Margin = new Thickness(0, 0, 20, 20),
                 BackgroundColor = (Color)GetResource("ButtonBackgroundColor"),
                 CornerRadius = 25,

@@ -469,7 +469,7 @@ namespace TORRERIO.Core.ViewModels
 
                 if (Application.Current.Properties.ContainsKey("IsAgentActive") ? (bool)Application.Current.Properties["IsAgentActive"] : false)
                 {
-                    await SendOfficerWelfareCheck(notification, OfficerWelfareStatus.NeedHelp);
+                    await SendOfficerWelfareCheck(notification, OfficerWelfareStatus.NeedMedical);
                 }
                 else
                 {

@@ -51,7 +51,7 @@ namespace GarviTec.Views.Communications
             rootGrid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
 
             activityIndicator = new ActivityIndicator();
-            profilePictureButton = new ImageButton();
+            profilePictureButton = new ImageButton { StyleId = "profilePictureButton" };
 
             // Back link
             var backLayout = new StackLayout { Orientation = StackOrientation.Horizontal };
@@ -197,6 +197,7 @@ namespace GarviTec.Views.Communications
             // Create button
             var createButton = new Button
             {
+                StyleId = "createButton",
                 Margin = new Thickness(0d, 0d, 20d, 20d),
                 BackgroundColor = FindResource<Color>("ButtonBackgroundColor"),
                 CornerRadius = 25,

@@ -1,0 +1,39 @@
+using System;
+using System.IO;
+using Plugin.Media;
+using Plugin.Media.Abstractions;
+using global::TORRERIO.Core.Views;
+using Xamarin.Forms;
+
+namespace ZaltaTo.TORRERIO.Droid
+{
+    /// <summary>
+    /// The Android video camera screen behind VideoRecorderPage: when the page shows, the camera records a video into the
+    /// app's own folder (where the notes look for it), the page gets its path (FilePath) and closes, and VideoRecorderPage
+    /// asks the notes for the video's caption.
+    /// </summary>
+    internal static class VideoRecorderPageRenderer
+    {
+        internal static void Register(Xamarin.Forms.Application application)
+        {
+            application.PageAppearing += (sender, page) =>
+            {
+                if (page is VideoRecorderPage recorderPage && recorderPage.FilePath == null)
+                {
+                    Device.BeginInvokeOnMainThread(async () =>
+                    {
+                        MediaFile video = await CrossMedia.Current.TakeVideoAsync(new StoreVideoOptions { Name = "VID_" + DateTime.Now.ToString("yyyyMMdd_HHmmss") + ".mp4" });
+                        if (video != null)
+                        {
+                            string path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), Path.GetFileName(video.Path));
+                            File.Move(video.Path, path);
+                            recorderPage.FilePath = path;
+                        }
+
+                        await recorderPage.Navigation.PopAsync();
+                    });
+                }
+            };
+        }
+    }
+}

@@ -1,0 +1,158 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net.Http;
+using System.Text;
+using CaptinServer;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using Xunit;
+using ZaltaTo.Captin.Models.Feedback;
+using ZaltaTo.Captin.Models.OfficerWelfareCheck;
+
+namespace TORRERIO.Tests
+{
+    /// <summary>
+    /// J19 message the incident commander, J20 report a bug, J23 answer an officer welfare check: each from the login page,
+    /// through the screen, against the server stand-in (and Azurite for the photos and the voice note).
+    /// </summary>
+    public class Jobs14WelfareTests
+    {
+        private static readonly Guid Maria = new Guid("0b000000-0000-4000-8000-000000000001");
+        private static readonly Guid James = new Guid("0b000000-0000-4000-8000-000000000002");
+
+        [Fact]
+        public void J19_TheCentreButtonSendsTheIncidentCommanderATextWithAPhotoAndRefusesAnEmptyText()
+        {
+            using var session = new AppSession();
+            session.LogIn("james.carter@metro.police", "FieldOne#1");
+            session.GoOnDuty();
+
+            int from = session.Transcript.Length;
+            session.Do("tap ICCommandIcon").Do("wait Comment IC").Do("tap Submit");
+            session.WaitFor("Message should not be empty.", from);
+            lock (session.Store)
+            {
+                Assert.DoesNotContain(session.Store.PrivateMessages, m => m.SenderId == James);
+            }
+
+            // Submit is enabled again once the refused command has ended.
+            from = session.Transcript.Length;
+            session.Do("answer Ok");
+            session.WaitFor("( Submit )\n", from);
+            session.Do("type Type your comment Suspect vehicle leaving north").Do("file " + Photo())
+                .Do("tap Browse Image").Do("wait [0] ( CloseIcon )").Do("tap Submit");
+            session.WaitFor("Message sent successfully", from);
+
+            lock (session.Store)
+            {
+                var message = session.Store.PrivateMessages.Single(m => m.SenderId == James);
+                Assert.Equal(Maria, message.RecipientId);
+                Assert.Equal("Suspect vehicle leaving north", message.Content);
+                Assert.StartsWith("http://127.0.0.1:10000/", message.DigitalArtifacts.Single().Uri);
+            }
+        }
+
+        [Fact]
+        public void J20_TheBugReportSendsTypeDetailsAndAScreenshot()
+        {
+            using var session = new AppSession();
+            session.LogIn("james.carter@metro.police", "FieldOne#1");
+            session.GoOnDuty();
+
+            int from = session.Transcript.Length;
+            session.Do("pick tabs 3").Do("wait Report a Bug").Do("tap Report a Bug").Do("wait BUG REPORT")
+                .Do("pick typeCombobox 1").Do("type Enter your report The map tab freezes when zooming")
+                .Do("file " + Photo()).Do("tap Browse").Do("wait [0] ( CloseIcon )").Do("tap Send");
+            int page = session.WaitFor("--- BugReportPage ---", from);
+            session.WaitFor("COMMUNICATIONS", page);
+
+            lock (session.Store)
+            {
+                var report = session.Store.BugReports.Single();
+                Assert.Equal(James, report.ReporterId);
+                Assert.Equal(BugTypes.Problem, report.BugType);
+                Assert.Equal("The map tab freezes when zooming", report.BugDetails);
+                Assert.Equal("Android", report.Device);
+                Assert.StartsWith("http://127.0.0.1:10000/", report.DigitalArtifacts.Single().Uri);
+            }
+        }
+
+        [Fact]
+        public void J23_AWelfareCheckArrivesAsANotificationAndIsAnsweredFromItsActionsAndThePage()
+        {
+            using var session = new AppSession();
+            session.LogIn("james.carter@metro.police", "FieldOne#1");
+            session.GoOnDuty();
+
+            // The commander starts a check: the Android notification and the notification list show it; its Yes action answers.
+            int from = session.Transcript.Length;
+            Guid first = StartWelfareCheck(session);
+            int shade = session.WaitFor("## Notification: Officer welfare check", from);
+            session.WaitFor("( Yes ) ( No ) ( Need medical assistance )", shade);
+            session.Do("tap EmptyNotificationIcon");
+            int list = session.WaitFor("OfficerWelfareCheckTrigger", from);
+            session.WaitFor("( Need medical assistance )", list);
+            session.Do("back").Do("wait Digital briefing").Do("tap Yes");
+            WaitForAnswer(session, first, OfficerWelfareStatus.Okay);
+
+            // A second check: its No action opens the page, which sends a comment and a voice note.
+            from = session.Transcript.Length;
+            Guid second = StartWelfareCheck(session);
+            session.WaitFor("## Notification: Officer welfare check", from);
+            session.Do("tap No");
+            int page = session.WaitFor("--- OfficerWelfareCheckMainPage ---", from);
+            session.WaitFor("Comment: [", page);
+            session.Do("type Comment Twisted my ankle at the fence").Do("tap RecordIcon").Do("wait 00:02").Do("tap StopIcon")
+                .Do("tap Send");
+            session.WaitFor("Your welfare check has been sent.", page);
+
+            var check = WaitForAnswer(session, second, OfficerWelfareStatus.NeedHelp);
+            Assert.Equal("Twisted my ankle at the fence", check.Comment);
+            Assert.Equal("Audio", check.DigitalArtifact.FileType);
+            Assert.StartsWith("http://127.0.0.1:10000/", check.DigitalArtifact.Uri);
+        }
+
+        /// <summary>The commander's client starting an immediate welfare check for James; returns the check's id.</summary>
+        private static Guid StartWelfareCheck(AppSession session)
+        {
+            using var http = new HttpClient { BaseAddress = new Uri(CaptinServerApp.BaseUrl(session.Server)) };
+            var login = JObject.Parse(http.GetStringAsync("api/account/login?email=maria.lopez%40metro.police&password=Commander%231").Result);
+            var request = new HttpRequestMessage(HttpMethod.Post, "api/SendWelfareCheckAsImmediate")
+            {
+                Content = new StringContent(JsonConvert.SerializeObject(new { AgentId = James }), Encoding.UTF8, "application/json"),
+            };
+            request.Headers.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Bearer", (string)login["AuthToken"]);
+            var response = http.Send(request);
+            string text = response.Content.ReadAsStringAsync().Result;
+            Assert.True(response.IsSuccessStatusCode, text);
+            return (Guid)JArray.Parse(text).Single()["Id"];
+        }
+
+        private static OfficerWelfareCheck WaitForAnswer(AppSession session, Guid checkId, OfficerWelfareStatus status)
+        {
+            for (int i = 0; i < 150; i++)
+            {
+                lock (session.Store)
+                {
+                    var check = session.Store.WelfareChecks.Single(w => w.Id == checkId);
+                    if (check.EditedAgentId == James)
+                    {
+                        Assert.Equal(status, check.OfficerWelfareStatus);
+                        return check;
+                    }
+                }
+                System.Threading.Thread.Sleep(100);
+            }
+            throw new TimeoutException($"The welfare check was not answered. The app printed:\n{session.Transcript}");
+        }
+
+        private static string Photo()
+        {
+            string path = Path.Combine(Path.GetTempPath(), "torrerio-j14-photo.png");
+            File.WriteAllBytes(path, Convert.FromBase64String(
+                "iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mP8z8BQDwAEhQGAhKmMIQAAAABJRU5ErkJggg=="));
+            return path;
+        }
+    }
+}
