@@ -1,6 +1,4 @@
-using System;
 using System.Collections.Generic;
-using System.Threading;
 using Xunit;
 
 namespace TORRERIO.Tests
@@ -12,24 +10,6 @@ namespace TORRERIO.Tests
     {
         private const string NoEmail = "Email: [          ]";
 
-        /// <summary>Waits until the server holds what the app sent (some calls are not awaited by the app).</summary>
-        private static void Eventually(AppSession session, Func<bool> condition, string what)
-        {
-            var until = DateTime.UtcNow.AddSeconds(15);
-            while (DateTime.UtcNow < until)
-            {
-                lock (session.Store)
-                {
-                    if (condition())
-                    {
-                        return;
-                    }
-                }
-                Thread.Sleep(100);
-            }
-            Assert.Fail($"The server never held: {what}. The app printed:\n{session.Transcript}");
-        }
-
         [Fact]
         public void J1_LoggingInOpensTheHomeJoinsTheHubAndTheScreensReadTheSession()
         {
@@ -37,12 +17,12 @@ namespace TORRERIO.Tests
             int home = session.LogIn("james.carter@metro.police", "FieldOne#1");
             session.WaitFor("Activate to view briefs", home);
             var james = session.Store.OfficerByEmail("james.carter@metro.police").Agent;
-            Eventually(session, () => session.Store.Connections.GetValueOrDefault(james.Id) > 0 && james.IsOnline, "the hub joined and the officer online");
+            session.Until(s => s.Connections.GetValueOrDefault(james.Id) > 0 && james.IsOnline, "the hub joined and the officer online", 15);
 
             // Going on duty reaches the server with App.AgentId, and the brief needs App.IncidentId and App.AuthToken.
             int brief = session.GoOnDuty();
             session.WaitFor("Fire department confirms an accelerant", brief);
-            Eventually(session, () => session.Store.OfficerByEmail("james.carter@metro.police").OnDuty, "the officer on duty");
+            session.Until(s => s.OfficerByEmail("james.carter@metro.police").OnDuty, "the officer on duty", 15);
         }
 
         [Fact]
@@ -120,7 +100,7 @@ namespace TORRERIO.Tests
             session.LogIn("james.carter@metro.police", "FieldOne#1");
             session.GoOnDuty();
             var james = session.Store.OfficerByEmail("james.carter@metro.police");
-            Eventually(session, () => james.OnDuty && james.Agent.IsOnline, "the officer on duty and online");
+            session.Until(_ => james.OnDuty && james.Agent.IsOnline, "the officer on duty and online", 15);
 
             int from = session.Transcript.Length;
             session.Do("tap menu").Do("wait Sign Out").Do("tap switch");
@@ -129,8 +109,8 @@ namespace TORRERIO.Tests
             int login = session.WaitFor("--- LoginPage ---", popup);
             session.WaitFor(NoEmail, login);
 
-            Eventually(session, () => !james.OnDuty && james.OffDutyReason == "Called back to the station" && !james.Agent.IsOnline,
-                "off duty with the reason and offline");
+            session.Until(_ => !james.OnDuty && james.OffDutyReason == "Called back to the station" && !james.Agent.IsOnline,
+                "off duty with the reason and offline", 15);
         }
 
         [Fact]
@@ -140,7 +120,7 @@ namespace TORRERIO.Tests
             session.LogIn("james.carter@metro.police", "FieldOne#1");
             session.GoOnDuty();
             var james = session.Store.OfficerByEmail("james.carter@metro.police");
-            Eventually(session, () => james.OnDuty, "the officer on duty");
+            session.Until(_ => james.OnDuty, "the officer on duty", 15);
 
             int from = session.Transcript.Length;
             session.Do("tap menu").Do("wait Sign Out").Do("tap switch");
@@ -154,7 +134,7 @@ namespace TORRERIO.Tests
             from = session.Transcript.Length;
             session.Do("tap Sign Out");
             session.WaitFor("--- LoginPage ---", from);
-            Eventually(session, () => !james.OnDuty && !james.Agent.IsOnline, "off duty and offline");
+            session.Until(_ => !james.OnDuty && !james.Agent.IsOnline, "off duty and offline", 15);
         }
 
         [Fact]

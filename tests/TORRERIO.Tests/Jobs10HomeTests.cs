@@ -1,10 +1,6 @@
 using System;
 using System.Linq;
 using System.Net.Http;
-using System.Text;
-using System.Threading;
-using System.Threading.Tasks;
-using Newtonsoft.Json;
 using Xunit;
 using CaptinServer;
 using ZaltaTo.Captin.Models.Brief;
@@ -16,52 +12,29 @@ namespace TORRERIO.Tests
     /// </summary>
     public class Jobs10HomeTests
     {
-        private static readonly Guid James = new Guid("0b000000-0000-4000-8000-000000000002");
-        private static readonly Guid Maria = new Guid("0b000000-0000-4000-8000-000000000001");
         private static readonly Guid Brief = new Guid("0f000000-0000-4000-8000-000000000001");
-        private const string Incident = "0c000000-0000-4000-8000-000000000001";
-
-        private static T Read<T>(AppSession session, Func<Store, T> read)
-        {
-            lock (session.Store)
-            {
-                return read(session.Store);
-            }
-        }
-
-        private static void Until(Func<bool> condition, string what)
-        {
-            for (int i = 0; i < 100 && !condition(); i++)
-            {
-                Thread.Sleep(100);
-            }
-            Assert.True(condition(), what);
-        }
 
         [Fact]
-        public async Task HomeShowsPermittedTabsCountsNotificationsSharesLocationAndRefreshesOnABriefAddedOnTheServer()
+        public void HomeShowsPermittedTabsCountsNotificationsSharesLocationAndRefreshesOnABriefAddedOnTheServer()
         {
             using var session = new AppSession();
             session.LogIn("james.carter@metro.police", "FieldOne#1");
             int home = session.GoOnDuty();
             session.WaitFor("Tabs: <BriefIcon> | TeamIcon | MapIcon | CommunicationIcon", home);
             session.WaitFor("badge: 1", home);
-            Until(() => Read(session, s => s.Officer(James).Agent.Location.Latitude == 38.8977), "the officer's position reached the server");
+            session.Until(s => s.Officer(Seed.James).Agent.Location.Latitude == 38.8977, "the officer's position reached the server", 10);
 
             // The commander adds an update to the brief through the server; the hub tells the officer's home.
-            using var http = new HttpClient { BaseAddress = new Uri(CaptinServerApp.BaseUrl(session.Server)) };
-            var token = JsonConvert.DeserializeObject<UserInfo>(await http.GetStringAsync("api/account/login?email=maria.lopez@metro.police&password=Commander%231")).AuthToken;
-            http.DefaultRequestHeaders.Add("Authorization", "Bearer " + token);
+            string token = session.Token("maria.lopez@metro.police", "Commander#1");
             int from = session.Transcript.Length;
-            var body = JsonConvert.SerializeObject(new BriefUpdate { BriefId = Brief, Title = "Suspect van found", Text = "The grey van was found burnt out on NW Yeon Ave." });
-            var put = await http.PutAsync(CaptinServerApp.Route("CreateBriefUpdate").TrimStart('/') + "?creatorId=" + Maria, new StringContent(body, Encoding.UTF8, "application/json"));
-            Assert.True(put.IsSuccessStatusCode);
+            session.Call(token, HttpMethod.Put, CaptinServerApp.Route("CreateBriefUpdate").TrimStart('/') + "?creatorId=" + Seed.Maria,
+                new BriefUpdate { BriefId = Brief, Title = "Suspect van found", Text = "The grey van was found burnt out on NW Yeon Ave." });
 
             session.WaitFor("The brief has been updated.", from);
             session.Do("answer Ok");
             session.WaitFor("The grey van was found burnt out on NW Yeon Ave.", from);
             session.WaitFor("badge: 2", from);
-            Assert.Equal(2, Read(session, s => s.Notifications.Count(n => n.AgentId == James && !n.IsSeen && !n.IsCleared)));
+            Assert.Equal(2, session.Read(s => s.Notifications.Count(n => n.AgentId == Seed.James && !n.IsSeen && !n.IsCleared)));
         }
 
         [Fact]
@@ -81,10 +54,10 @@ namespace TORRERIO.Tests
 
             int report = session.Transcript.Length;
             session.Do("tap Incident report");
-            session.WaitFor("[open] " + CaptinServerApp.BaseUrl(session.Server) + "reports/incident/" + Incident + ".txt", report);
+            session.WaitFor("[open] " + CaptinServerApp.BaseUrl(session.Server) + "reports/incident/" + Seed.Incident + ".txt", report);
 
             // An update the server holds and the page has not shown yet comes with "Load More Briefs".
-            Read(session, s =>
+            session.Read(s =>
             {
                 s.Briefs.Single(b => b.Id == Brief).BriefUpdates.Add(new BriefUpdate
                 {
@@ -108,7 +81,7 @@ namespace TORRERIO.Tests
             session.Do("tap EmptyNotificationIcon");
             session.WaitFor("--- NotificationPage ---", page);
             int item = session.WaitFor("Assigned to Team Alpha", page);
-            Until(() => Read(session, s => s.Notifications.Where(n => n.AgentId == James).All(n => n.IsSeen)), "the notifications are marked seen");
+            session.Until(s => s.Notifications.Where(n => n.AgentId == Seed.James).All(n => n.IsSeen), "the notifications are marked seen", 10);
             Assert.DoesNotContain("( Yes )", session.Transcript.Substring(item));
 
             session.Do("tap Assigned to Team Alpha");
@@ -119,7 +92,7 @@ namespace TORRERIO.Tests
 
             session.Do("tap Clear All Messages");
             session.WaitFor("No notifications found", list);
-            Until(() => Read(session, s => s.Notifications.Where(n => n.AgentId == James).All(n => n.IsCleared)), "the notifications are cleared on the server");
+            session.Until(s => s.Notifications.Where(n => n.AgentId == Seed.James).All(n => n.IsCleared), "the notifications are cleared on the server", 10);
         }
     }
 }

@@ -3,13 +3,9 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
-using System.Text;
 using Azure.Storage.Blobs;
-using CaptinServer;
 using Models.Brief;
 using Models.Lead;
-using Newtonsoft.Json;
-using Newtonsoft.Json.Linq;
 using Xunit;
 using ZaltaTo.Captin.Infrastructure.AzureKeyVault;
 using ZaltaTo.Captin.Infrastructure.Helper;
@@ -22,8 +18,6 @@ namespace TORRERIO.Tests
     /// </summary>
     public class Jobs11LeadTests
     {
-        private static readonly Guid James = new Guid("0b000000-0000-4000-8000-000000000002");
-        private static readonly Guid Incident = new Guid("0c000000-0000-4000-8000-000000000001");
         private static readonly Guid GreyVan = new Guid("0e000000-0000-4000-8000-000000000001");
 
         [Fact]
@@ -55,17 +49,17 @@ namespace TORRERIO.Tests
             session.Do("back").Do("wait LEAD DETAILS").Do("tap FileEarmarkWord");
             int open = session.WaitFor("[open] file://", from);
             string path = new Uri(session.Transcript.Substring(open + 7).Split('\n')[0].Trim()).LocalPath;
-            Assert.EndsWith(Incident + ".txt", path);
+            Assert.EndsWith(Seed.Incident + ".txt", path);
             string report = File.ReadAllText(path);
-            Assert.Contains(session.Store.Incidents.Single(i => i.Id == Incident).Name, report);
+            Assert.Contains(session.Store.Incidents.Single(i => i.Id == Seed.Incident).Name, report);
             Assert.Contains(session.Store.Leads.Single(l => l.Id == GreyVan).Title, report);
         }
 
         [Fact]
         public void J9_TextAudioVideoAndPhotoAreUploadedIntoTheEventNarrativeAndShowWhenItOpensAgain()
         {
-            string photo = DeviceFile("tyres.jpg", 2048);
-            string video = DeviceFile("gate.mp4", 4096);
+            string photo = AppSession.DeviceFile("tyres.jpg", 2048);
+            string video = AppSession.DeviceFile("gate.mp4", 4096);
             using var session = new AppSession();
             session.LogIn("james.carter@metro.police", "FieldOne#1");
             session.GoOnDuty();
@@ -91,7 +85,7 @@ namespace TORRERIO.Tests
 
             // the server holds one event narrative of James with the text and the three uploaded files
             var lead = session.Store.Leads.Single(l => l.Id == GreyVan);
-            var narrative = lead.EventNarratives.Single(n => n.AgentId == James);
+            var narrative = lead.EventNarratives.Single(n => n.AgentId == Seed.James);
             Assert.Equal("Van seen again on Front Ave at 02:10.", narrative.Text);
             Assert.Equal(new[] { "Audio", "Photo", "Video" }, narrative.DigitalArtifacts.Select(a => a.FileType).OrderBy(t => t));
             Assert.Equal(new[] { "Tyre marks", "Witness call", "Yard gate" }, narrative.DigitalArtifacts.Select(a => a.Caption).OrderBy(c => c));
@@ -101,7 +95,7 @@ namespace TORRERIO.Tests
                 Assert.StartsWith(container.Uri.ToString(), artifact.Uri);
                 Assert.True(container.GetBlobClient(artifact.Name).Exists().Value, artifact.Name);
             }
-            Assert.Equal(new[] { "Tyre marks", "Witness call" }, session.Store.Evidence.Where(e => e.CollectingAgentId == James).Select(e => e.Description).OrderBy(d => d));
+            Assert.Equal(new[] { "Tyre marks", "Witness call" }, session.Store.Evidence.Where(e => e.CollectingAgentId == Seed.James).Select(e => e.Description).OrderBy(d => d));
 
             // opened again, the narrative's media show
             from = session.Transcript.Length;
@@ -130,7 +124,7 @@ namespace TORRERIO.Tests
             var review = session.Store.LeadReviews.Single();
             Assert.Equal(ZaltaTo.Captin.Models.Lead.LeadReviewType.ApproveWithCorrections, review.LeadReviewType);
             Assert.Equal("Plate 7KX traced; please review.", review.Comment);
-            Assert.Equal(James, review.ReviewSenderId);
+            Assert.Equal(Seed.James, review.ReviewSenderId);
             Assert.Equal(GreyVan, review.InvestigativeLeadId);
             Assert.True(session.Store.Leads.Single(l => l.Id == GreyVan).IsLeadReview);
         }
@@ -142,12 +136,12 @@ namespace TORRERIO.Tests
             var photo = Upload("tyres.jpg");
             var video = Upload("gate.mp4");
             var audio = Upload("call.wav");
-            string token = (string)JObject.Parse(Call(session, null, HttpMethod.Get, "api/account/login?email=james.carter%40metro.police&password=FieldOne%231"))["AuthToken"];
-            Call(session, token, HttpMethod.Post, "api/CreateEventNarrative", new LeadNarrative
+            string token = session.Token("james.carter@metro.police", "FieldOne#1");
+            session.Call(token, HttpMethod.Post, "api/CreateEventNarrative", new LeadNarrative
             {
                 Id = Guid.NewGuid(),
                 InvestigativeLeadId = GreyVan,
-                AgentId = James,
+                AgentId = Seed.James,
                 Text = "Checked the yard at night.",
                 TimeStamp = DateTime.UtcNow,
                 DigitalArtifacts = new List<DigitalArtifact>
@@ -185,35 +179,8 @@ namespace TORRERIO.Tests
             return page;
         }
 
-        // A file on the device for the camera to return (`file PATH`).
-        private static string DeviceFile(string name, int size)
-        {
-            string path = Path.Combine(Path.GetTempPath(), "torrerio-j11-" + Guid.NewGuid().ToString("N") + "-" + name);
-            var bytes = new byte[size];
-            new Random(size).NextBytes(bytes);
-            File.WriteAllBytes(path, bytes);
-            return path;
-        }
-
+        /// <summary>Uploads a device file of 1 KB to the blob storage, as the app does, and returns its address.</summary>
         private static string Upload(string name) =>
-            KeyVaultManager.UploadFile(new AzureOperationHelper { srcPath = DeviceFile(name, 1024) }, false).GetAwaiter().GetResult();
-
-        private static string Call(AppSession session, string token, HttpMethod method, string route, object body = null)
-        {
-            using var http = new HttpClient { BaseAddress = new Uri(CaptinServerApp.BaseUrl(session.Server)) };
-            var request = new HttpRequestMessage(method, route);
-            if (token != null)
-            {
-                request.Headers.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Bearer", token);
-            }
-            if (body != null)
-            {
-                request.Content = new StringContent(JsonConvert.SerializeObject(body), Encoding.UTF8, "application/json");
-            }
-            var response = http.Send(request);
-            string text = response.Content.ReadAsStringAsync().GetAwaiter().GetResult();
-            Assert.True(response.IsSuccessStatusCode, text);
-            return text;
-        }
+            KeyVaultManager.UploadFile(new AzureOperationHelper { srcPath = AppSession.DeviceFile(name, 1024) }, false).GetAwaiter().GetResult();
     }
 }

@@ -1,10 +1,6 @@
 using System;
 using System.Linq;
 using System.Net.Http;
-using System.Text;
-using CaptinServer;
-using Newtonsoft.Json;
-using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace TORRERIO.Tests
@@ -14,10 +10,6 @@ namespace TORRERIO.Tests
     /// </summary>
     public class Jobs12TeamTests
     {
-        private static readonly Guid James = new Guid("0b000000-0000-4000-8000-000000000002");
-        private static readonly Guid Aisha = new Guid("0b000000-0000-4000-8000-000000000003");
-        private static readonly Guid Incident = new Guid("0c000000-0000-4000-8000-000000000001");
-
         [Fact]
         public void J11_TheTeamTabListsTheTeamAndTheLeadsTeamIconOpensItsGroupChat()
         {
@@ -40,7 +32,7 @@ namespace TORRERIO.Tests
             var alpha = session.Store.Teams.Single(t => t.Descriptor == "Team Alpha");
             var group = session.Store.ChatGroups.Single(g => g.GroupName == "Team Alpha");
             Assert.Equal(alpha.Id, group.InvestigativeTeamId);
-            Assert.Equal(James, group.OwnerId);
+            Assert.Equal(Seed.James, group.OwnerId);
             Assert.Subset(group.Members.Select(m => m.Id).ToHashSet(), alpha.AgentIds.ToHashSet());
         }
 
@@ -48,8 +40,8 @@ namespace TORRERIO.Tests
         public void J12_TheMapShowsOfficersLeadsAreasAndSelfAndFollowsTheHub()
         {
             using var session = new AppSession();
-            string aisha = Token(session, "aisha.khan@metro.police", "FieldTwo#2");
-            Call(session, aisha, HttpMethod.Get, $"api/UpdateAgentOnlineStatus?agentId={Aisha}&isOnline=true");
+            string aisha = session.Token("aisha.khan@metro.police", "FieldTwo#2");
+            session.Call(aisha, HttpMethod.Get, $"api/UpdateAgentOnlineStatus?agentId={Seed.Aisha}&isOnline=true");
             session.LogIn("james.carter@metro.police", "FieldOne#1");
             session.GoOnDuty();
 
@@ -64,18 +56,18 @@ namespace TORRERIO.Tests
 
             // Aisha's phone reports a new position; the hub moves her marker.
             from = session.Transcript.Length;
-            Call(session, aisha, HttpMethod.Put, "api/UpdateAgentLocation",
-                new { Latitude = 45.5262, Longitude = -122.6711, AgentId = Aisha, TimestampUTC = DateTime.UtcNow });
+            session.Call(aisha, HttpMethod.Put, "api/UpdateAgentLocation",
+                new { Latitude = 45.5262, Longitude = -122.6711, AgentId = Seed.Aisha, TimestampUTC = DateTime.UtcNow });
             session.WaitFor("Aisha Khan @ 45.5262, -122.6711", from);
-            Assert.Equal(45.5262, session.Store.Officers[Aisha].Agent.Location.Latitude);
+            Assert.Equal(45.5262, session.Store.Officers[Seed.Aisha].Agent.Location.Latitude);
 
             // The commander draws a new area; the hub redraws the map with it.
             from = session.Transcript.Length;
-            string maria = Token(session, "maria.lopez@metro.police", "Commander#1");
-            Call(session, maria, HttpMethod.Post, "api/CreateMapArea", new
+            string maria = session.Token("maria.lopez@metro.police", "Commander#1");
+            session.Call(maria, HttpMethod.Post, "api/CreateMapArea", new
             {
                 Name = "Search area South",
-                IncidentId = Incident,
+                IncidentId = Seed.Incident,
                 CenterPoint = new { Latitude = 45.52, Longitude = -122.68 },
                 Points = new[]
                 {
@@ -85,14 +77,14 @@ namespace TORRERIO.Tests
             });
             session.WaitFor("Search area South @ 45.52, -122.68", from);
             session.WaitFor("area outline of 3 points", from);
-            Assert.Equal(2, session.Store.MapAreas.Count(a => a.IncidentId == Incident));
+            Assert.Equal(2, session.Store.MapAreas.Count(a => a.IncidentId == Seed.Incident));
 
             // Aisha goes off duty; the hub takes her marker off the map.
             from = session.Transcript.Length;
-            Call(session, aisha, HttpMethod.Put, $"api/DeactivateAgent?agentId={Aisha}&otherReason=Shift%20ended", DateTime.UtcNow);
+            session.Call(aisha, HttpMethod.Put, $"api/DeactivateAgent?agentId={Seed.Aisha}&otherReason=Shift%20ended", DateTime.UtcNow);
             int redrawn = session.WaitFor("Map centred on", from);
             Assert.DoesNotContain("Aisha Khan", Screen(session, redrawn));
-            Assert.False(session.Store.Officers[Aisha].OnDuty);
+            Assert.False(session.Store.Officers[Seed.Aisha].OnDuty);
         }
 
         [Fact]
@@ -139,32 +131,6 @@ namespace TORRERIO.Tests
             string text = session.Transcript;
             int end = text.IndexOf("\n> ", at, StringComparison.Ordinal);
             return end < 0 ? text.Substring(at) : text.Substring(at, end - at);
-        }
-
-        // Another officer's phone: logs in over REST and returns the token.
-        private static string Token(AppSession session, string email, string password)
-        {
-            var info = JObject.Parse(Call(session, null, HttpMethod.Get,
-                $"api/account/login?email={Uri.EscapeDataString(email)}&password={Uri.EscapeDataString(password)}"));
-            return (string)info["AuthToken"];
-        }
-
-        private static string Call(AppSession session, string token, HttpMethod method, string route, object body = null)
-        {
-            using var http = new HttpClient { BaseAddress = new Uri(CaptinServerApp.BaseUrl(session.Server)) };
-            var request = new HttpRequestMessage(method, route);
-            if (token != null)
-            {
-                request.Headers.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Bearer", token);
-            }
-            if (body != null)
-            {
-                request.Content = new StringContent(JsonConvert.SerializeObject(body), Encoding.UTF8, "application/json");
-            }
-            var response = http.Send(request);
-            string text = response.Content.ReadAsStringAsync().Result;
-            Assert.True(response.IsSuccessStatusCode, route + ": " + text);
-            return text;
         }
     }
 }

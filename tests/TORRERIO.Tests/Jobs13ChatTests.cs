@@ -1,13 +1,10 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Net.Http;
-using System.Text;
 using System.Threading;
 using CaptinServer;
 using Microsoft.AspNetCore.SignalR.Client;
-using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -20,34 +17,30 @@ namespace TORRERIO.Tests
     /// </summary>
     public class Jobs13ChatTests
     {
-        private static readonly Guid James = new Guid("0b000000-0000-4000-8000-000000000002");
-        private static readonly Guid Aisha = new Guid("0b000000-0000-4000-8000-000000000003");
-        private static readonly Guid Maria = new Guid("0b000000-0000-4000-8000-000000000001");
-        private static readonly Guid Tom = new Guid("0b000000-0000-4000-8000-000000000004");
-
         [Fact]
         public void J14_AProfileChatSendsATextAndAPhotoShowsTheReplyFromTheHubAndClearsTheUnreadCount()
         {
             using var session = new AppSession();
-            using var aisha = new Officer(session, "aisha.khan@metro.police", "FieldTwo#2", Aisha);
+            using var aisha = new Officer(session, "aisha.khan@metro.police", "FieldTwo#2", Seed.Aisha);
             OpenChat(session);
             session.Do("tap Directory").Do("wait Maria Lopez").Do("pick agentStatusComboBox 2").Do("wait Aisha Khan")
                 .Do("tap Aisha Khan").Do("wait OFFICER PROFILE").Do("tap Chat").Do("wait Type a message")
                 .Do("type Type a message Meet at the north gate").Do("tap Send");
-            Until(session, s => s.ChatMessages.Any(m => m.SenderId == James && m.Content == "Meet at the north gate"));
+            session.Until(s => s.ChatMessages.Any(m => m.SenderId == Seed.James && m.Content == "Meet at the north gate"), "James's text in the chat");
             session.Do("sleep 1000"); // the chat takes a photo only once the text's send has ended
 
             int from = session.Transcript.Length;
-            session.Do("file " + Photo()).Do("tap Camera");
+            session.Do("file " + AppSession.Photo()).Do("tap Camera");
             session.WaitFor("?: (photo ", from);
-            Until(session, s => s.ChatMessages.Any(m => m.SenderId == James && m.RecipientId == Aisha && m.Content.StartsWith("http://127.0.0.1:10000/")));
+            session.Until(s => s.ChatMessages.Any(m => m.SenderId == Seed.James && m.RecipientId == Seed.Aisha && m.Content.StartsWith("http://127.0.0.1:10000/")),
+                "James's photo to Aisha, uploaded to the blob storage");
 
             from = session.Transcript.Length;
-            aisha.Post("SendChatMessage", new { UserId = Aisha, RecipientId = James, MessageContent = "Copy that, James" });
+            aisha.Post("SendChatMessage", new { UserId = Seed.Aisha, RecipientId = Seed.James, MessageContent = "Copy that, James" });
             session.WaitFor("?: Copy that, James", from);
             // The open chat reads the reply: unread and notified no more.
-            Until(session, s => s.ChatMessages.Where(m => m.SenderId == Aisha).All(m => !s.UnreadChatMessages.Contains(m.Id))
-                && s.Notifications.Where(n => n.AgentId == James && n.RecipientId == Aisha).All(n => n.IsSeen));
+            session.Until(s => s.ChatMessages.Where(m => m.SenderId == Seed.Aisha).All(m => !s.UnreadChatMessages.Contains(m.Id))
+                && s.Notifications.Where(n => n.AgentId == Seed.James && n.RecipientId == Seed.Aisha).All(n => n.IsSeen), "Aisha's reply read and its notification seen");
 
             // The recent chats list now holds the conversation, with its last message.
             from = session.Transcript.Length;
@@ -59,8 +52,8 @@ namespace TORRERIO.Tests
         public void J16_TheGroupsAddButtonRefusesATakenNameThenCreatesTheGroupWithAPictureAndOpensIt()
         {
             using var session = new AppSession();
-            using var aisha = new Officer(session, "aisha.khan@metro.police", "FieldTwo#2", Aisha);
-            aisha.Post("CreateChatGroup", new { UserId = Aisha, GroupName = "Night Shift" });
+            using var aisha = new Officer(session, "aisha.khan@metro.police", "FieldTwo#2", Seed.Aisha);
+            aisha.Post("CreateChatGroup", new { UserId = Seed.Aisha, GroupName = "Night Shift" });
             OpenChat(session);
             session.Do("tap Groups").Do("wait You have no groups").Do("tap addGroupButton").Do("wait Maria Lopez")
                 .Do("pick agentStatusComboBox 2").Do("wait Aisha Khan").Do("pick membersList 0").Do("pick membersList 1")
@@ -69,7 +62,7 @@ namespace TORRERIO.Tests
             int from = session.Transcript.Length;
             session.Do("tap createButton");
             session.WaitFor("Group name already exists.", from);
-            session.Do("answer OK").Do("file " + Photo()).Do("tap CameraIcon").Do("wait profilePictureButton")
+            session.Do("answer OK").Do("file " + AppSession.Photo()).Do("tap CameraIcon").Do("wait profilePictureButton")
                 .Do("type Type Group Name Night Watch");
             session.WaitFor("( BackArrowIcon )\n", session.WaitFor("Type Group Name: [Night Watch]", from)); // enabled again once the refusal has ended
             session.Do("tap createButton");
@@ -79,8 +72,8 @@ namespace TORRERIO.Tests
             {
                 Assert.Single(session.Store.ChatGroups, g => g.GroupName == "Night Shift");
                 var group = session.Store.ChatGroups.Single(g => g.GroupName == "Night Watch");
-                Assert.Equal(James, group.OwnerId);
-                Assert.Equal(new[] { Aisha, James, Maria }.OrderBy(id => id), group.Members.Select(m => m.Id).OrderBy(id => id));
+                Assert.Equal(Seed.James, group.OwnerId);
+                Assert.Equal(new[] { Seed.Aisha, Seed.James, Seed.Maria }.OrderBy(id => id), group.Members.Select(m => m.Id).OrderBy(id => id));
                 Assert.StartsWith("http://127.0.0.1:10000/", group.GroupImage);
             }
             aisha.WaitHeard("NewChatGroup", "Night Watch");
@@ -90,20 +83,20 @@ namespace TORRERIO.Tests
         public void J17_AGroupFromTheListTakesATextAPhotoAndANewMemberAndShowsWhatArrives()
         {
             using var session = new AppSession();
-            using var aisha = new Officer(session, "aisha.khan@metro.police", "FieldTwo#2", Aisha);
+            using var aisha = new Officer(session, "aisha.khan@metro.police", "FieldTwo#2", Seed.Aisha);
             using var james = new Officer(session, "james.carter@metro.police", "FieldOne#1", null);
-            james.Post("CreateChatGroup", new { UserId = James, GroupName = "Night Shift" });
-            james.Post("AddMembersToGroup", new { UserId = James, GroupName = "Night Shift", Members = new[] { Aisha, Maria } });
+            james.Post("CreateChatGroup", new { UserId = Seed.James, GroupName = "Night Shift" });
+            james.Post("AddMembersToGroup", new { UserId = Seed.James, GroupName = "Night Shift", Members = new[] { Seed.Aisha, Seed.Maria } });
             OpenChat(session);
             session.Do("tap Groups").Do("wait Night Shift").Do("tap Night Shift").Do("wait Add Member")
                 .Do("type Type a message Briefing at 0600").Do("tap Send");
-            Until(session, s => s.GroupMessages.Any(m => m.SenderId == James && m.Content == "Briefing at 0600"));
+            session.Until(s => s.GroupMessages.Any(m => m.SenderId == Seed.James && m.Content == "Briefing at 0600"), "James's text in the group");
             session.Do("sleep 1000");
 
             int from = session.Transcript.Length;
-            session.Do("file " + Photo()).Do("tap Camera");
+            session.Do("file " + AppSession.Photo()).Do("tap Camera");
             session.WaitFor("?: (photo ", from);
-            aisha.Post("SendGroupMessage", new { UserId = Aisha, GroupName = "Night Shift", MessageContent = "On my way" });
+            aisha.Post("SendGroupMessage", new { UserId = Seed.Aisha, GroupName = "Night Shift", MessageContent = "On my way" });
             session.WaitFor("Aisha Khan: On my way", from);
 
             from = session.Transcript.Length;
@@ -114,8 +107,8 @@ namespace TORRERIO.Tests
             lock (session.Store)
             {
                 var group = session.Store.ChatGroups.Single(g => g.GroupName == "Night Shift");
-                Assert.Contains(group.Members, m => m.Id == Tom);
-                var mine = session.Store.GroupMessages.Where(m => m.ChatGroupId == group.Id && m.SenderId == James).Select(m => m.Content).ToList();
+                Assert.Contains(group.Members, m => m.Id == Seed.Tom);
+                var mine = session.Store.GroupMessages.Where(m => m.ChatGroupId == group.Id && m.SenderId == Seed.James).Select(m => m.Content).ToList();
                 Assert.Equal("Briefing at 0600", mine[0]);
                 Assert.StartsWith("http://127.0.0.1:10000/", mine[1]);
             }
@@ -127,16 +120,16 @@ namespace TORRERIO.Tests
         public void J18_GroupInfoRenamesAddsAndRemovesMembersHandsOverAdminOnLeavingAndDeletes()
         {
             using var session = new AppSession();
-            using var aisha = new Officer(session, "aisha.khan@metro.police", "FieldTwo#2", Aisha);
+            using var aisha = new Officer(session, "aisha.khan@metro.police", "FieldTwo#2", Seed.Aisha);
             using var james = new Officer(session, "james.carter@metro.police", "FieldOne#1", null);
             foreach (var name in new[] { "Night Shift", "Evidence Team" })
             {
-                james.Post("CreateChatGroup", new { UserId = James, GroupName = name });
-                james.Post("AddMembersToGroup", new { UserId = James, GroupName = name, Members = new[] { Aisha, Maria } });
+                james.Post("CreateChatGroup", new { UserId = Seed.James, GroupName = name });
+                james.Post("AddMembersToGroup", new { UserId = Seed.James, GroupName = name, Members = new[] { Seed.Aisha, Seed.Maria } });
             }
             OpenChat(session);
             session.Do("tap Groups").Do("wait Night Shift").Do("tap Night Shift").Do("wait Add Member").Do("tap Members")
-                .Do("wait Exit Group").Do("tap Edit").Do("wait Save").Do("file " + Photo()).Do("tap CameraIcon")
+                .Do("wait Exit Group").Do("tap Edit").Do("wait Save").Do("file " + AppSession.Photo()).Do("tap CameraIcon")
                 .Do("wait profilePictureButton").Do("type Type Group Name Night Watch");
             int from = session.Transcript.Length;
             session.Do("tap Save");
@@ -161,15 +154,15 @@ namespace TORRERIO.Tests
             {
                 var group = session.Store.ChatGroups.Single(g => g.GroupName == "Night Watch");
                 Assert.StartsWith("http://127.0.0.1:10000/", group.GroupImage);
-                Assert.Equal(Aisha, group.OwnerId);
-                Assert.Equal(new[] { Aisha, Tom }.OrderBy(id => id), group.Members.Select(m => m.Id).OrderBy(id => id));
+                Assert.Equal(Seed.Aisha, group.OwnerId);
+                Assert.Equal(new[] { Seed.Aisha, Seed.Tom }.OrderBy(id => id), group.Members.Select(m => m.Id).OrderBy(id => id));
             }
 
             from = session.Transcript.Length;
             session.Do("tap Evidence Team").Do("wait Add Member").Do("tap Members").Do("wait Delete Group")
                 .Do("tap Delete Group").Do("answer OK");
             session.WaitFor("--- CHAT ---", from);
-            Until(session, s => !s.ChatGroups.Any(g => g.GroupName == "Evidence Team"));
+            session.Until(s => !s.ChatGroups.Any(g => g.GroupName == "Evidence Team"), "the group Evidence Team deleted");
             aisha.WaitHeard("DeleteGroup", "");
         }
 
@@ -181,52 +174,23 @@ namespace TORRERIO.Tests
             session.Do("pick tabs 3").Do("wait Report a Bug").Do("tap Chat").Do("wait You have no conversations");
         }
 
-        private static void Until(AppSession session, Func<Store, bool> holds, int seconds = 20)
-        {
-            var until = DateTime.UtcNow.AddSeconds(seconds);
-            while (true)
-            {
-                lock (session.Store)
-                {
-                    if (holds(session.Store))
-                    {
-                        return;
-                    }
-                }
-                if (DateTime.UtcNow > until)
-                {
-                    throw new TimeoutException("The server did not come to hold what the job should leave. The app printed:\n" + session.Transcript);
-                }
-                Thread.Sleep(100);
-            }
-        }
-
-        private static string Photo()
-        {
-            var path = Path.Combine(Path.GetTempPath(), "torrerio-j13-photo.jpg");
-            File.WriteAllBytes(path, Convert.FromBase64String(
-                "/9j/4AAQSkZJRgABAQEASABIAAD/2wBDAP//////////////////////////////////////////////////////////////////////////////////////wgALCAABAAEBAREA/8QAFBABAAAAAAAAAAAAAAAAAAAAAP/aAAgBAQABPxA="));
-            return path;
-        }
-
         /// <summary>An officer logged in to the same server over REST and, when listening, on the hub as the app joins it.</summary>
         private sealed class Officer : IDisposable
         {
-            private readonly HttpClient http = new HttpClient();
+            private readonly AppSession session;
+            private readonly string token;
             private readonly HubConnection hub;
             private readonly List<string> heard = new List<string>();
 
             public Officer(AppSession session, string email, string password, Guid? listenAs)
             {
-                string baseUrl = CaptinServerApp.BaseUrl(session.Server);
-                http.BaseAddress = new Uri(baseUrl);
-                var login = JObject.Parse(http.GetStringAsync($"api/account/login?email={Uri.EscapeDataString(email)}&password={Uri.EscapeDataString(password)}").Result);
-                http.DefaultRequestHeaders.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Bearer", (string)login["AuthToken"]);
+                this.session = session;
+                token = session.Token(email, password);
                 if (listenAs == null)
                 {
                     return;
                 }
-                hub = new HubConnectionBuilder().WithUrl(baseUrl + "Hubs/captinHub").Build();
+                hub = new HubConnectionBuilder().WithUrl(CaptinServerApp.BaseUrl(session.Server) + "Hubs/captinHub").Build();
                 foreach (var method in new[] { "NewChatGroup", "RecieveGroupChatMessage", "UpdateChatGroup", "RemoveMemberFromGroup", "LeftFromChatGroup", "ChangeAdmin", "DeleteGroup" })
                 {
                     hub.On<System.Text.Json.JsonElement>(method, e => { lock (heard) heard.Add(method + " " + e.GetRawText()); });
@@ -235,13 +199,7 @@ namespace TORRERIO.Tests
                 hub.InvokeAsync("JoinHub", listenAs.ToString()).Wait();
             }
 
-            public JToken Post(string route, object body)
-            {
-                var response = http.PostAsync("api/" + route, new StringContent(JsonConvert.SerializeObject(body), Encoding.UTF8, "application/json")).Result;
-                string text = response.Content.ReadAsStringAsync().Result;
-                Assert.True(response.IsSuccessStatusCode, route + ": " + text);
-                return JToken.Parse(text);
-            }
+            public JToken Post(string route, object body) => JToken.Parse(session.Call(token, HttpMethod.Post, "api/" + route, body));
 
             public void WaitHeard(string method, string text)
             {
@@ -266,7 +224,6 @@ namespace TORRERIO.Tests
             public void Dispose()
             {
                 hub?.DisposeAsync().AsTask().Wait();
-                http.Dispose();
             }
         }
     }

@@ -1,10 +1,6 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Net.Http;
-using System.Text;
-using CaptinServer;
-using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Xunit;
 using ZaltaTo.Captin.Models.Feedback;
@@ -18,9 +14,6 @@ namespace TORRERIO.Tests
     /// </summary>
     public class Jobs14WelfareTests
     {
-        private static readonly Guid Maria = new Guid("0b000000-0000-4000-8000-000000000001");
-        private static readonly Guid James = new Guid("0b000000-0000-4000-8000-000000000002");
-
         [Fact]
         public void J19_TheCentreButtonSendsTheIncidentCommanderATextWithAPhotoAndRefusesAnEmptyText()
         {
@@ -33,21 +26,21 @@ namespace TORRERIO.Tests
             session.WaitFor("Message should not be empty.", from);
             lock (session.Store)
             {
-                Assert.DoesNotContain(session.Store.PrivateMessages, m => m.SenderId == James);
+                Assert.DoesNotContain(session.Store.PrivateMessages, m => m.SenderId == Seed.James);
             }
 
             // Submit is enabled again once the refused command has ended.
             from = session.Transcript.Length;
             session.Do("answer Ok");
             session.WaitFor("( Submit )\n", from);
-            session.Do("type Type your comment Suspect vehicle leaving north").Do("file " + Photo())
+            session.Do("type Type your comment Suspect vehicle leaving north").Do("file " + AppSession.PngPhoto())
                 .Do("tap Browse Image").Do("wait [0] ( CloseIcon )").Do("tap Submit");
             session.WaitFor("Message sent successfully", from);
 
             lock (session.Store)
             {
-                var message = session.Store.PrivateMessages.Single(m => m.SenderId == James);
-                Assert.Equal(Maria, message.RecipientId);
+                var message = session.Store.PrivateMessages.Single(m => m.SenderId == Seed.James);
+                Assert.Equal(Seed.Maria, message.RecipientId);
                 Assert.Equal("Suspect vehicle leaving north", message.Content);
                 Assert.StartsWith("http://127.0.0.1:10000/", message.DigitalArtifacts.Single().Uri);
             }
@@ -63,14 +56,14 @@ namespace TORRERIO.Tests
             int from = session.Transcript.Length;
             session.Do("pick tabs 3").Do("wait Report a Bug").Do("tap Report a Bug").Do("wait BUG REPORT")
                 .Do("pick typeCombobox 1").Do("type Enter your report The map tab freezes when zooming")
-                .Do("file " + Photo()).Do("tap Browse").Do("wait [0] ( CloseIcon )").Do("tap Send");
+                .Do("file " + AppSession.PngPhoto()).Do("tap Browse").Do("wait [0] ( CloseIcon )").Do("tap Send");
             int page = session.WaitFor("--- BugReportPage ---", from);
             session.WaitFor("COMMUNICATIONS", page);
 
             lock (session.Store)
             {
                 var report = session.Store.BugReports.Single();
-                Assert.Equal(James, report.ReporterId);
+                Assert.Equal(Seed.James, report.ReporterId);
                 Assert.Equal(BugTypes.Problem, report.BugType);
                 Assert.Equal("The map tab freezes when zooming", report.BugDetails);
                 Assert.Equal("Android", report.Device);
@@ -116,43 +109,18 @@ namespace TORRERIO.Tests
         /// <summary>The commander's client starting an immediate welfare check for James; returns the check's id.</summary>
         private static Guid StartWelfareCheck(AppSession session)
         {
-            using var http = new HttpClient { BaseAddress = new Uri(CaptinServerApp.BaseUrl(session.Server)) };
-            var login = JObject.Parse(http.GetStringAsync("api/account/login?email=maria.lopez%40metro.police&password=Commander%231").Result);
-            var request = new HttpRequestMessage(HttpMethod.Post, "api/SendWelfareCheckAsImmediate")
-            {
-                Content = new StringContent(JsonConvert.SerializeObject(new { AgentId = James }), Encoding.UTF8, "application/json"),
-            };
-            request.Headers.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Bearer", (string)login["AuthToken"]);
-            var response = http.Send(request);
-            string text = response.Content.ReadAsStringAsync().Result;
-            Assert.True(response.IsSuccessStatusCode, text);
-            return (Guid)JArray.Parse(text).Single()["Id"];
+            string maria = session.Token("maria.lopez@metro.police", "Commander#1");
+            string checks = session.Call(maria, HttpMethod.Post, "api/SendWelfareCheckAsImmediate", new { AgentId = Seed.James });
+            return (Guid)JArray.Parse(checks).Single()["Id"];
         }
 
+        /// <summary>Waits until James has answered the welfare check, asserts the answer's status and returns the check.</summary>
         private static OfficerWelfareCheck WaitForAnswer(AppSession session, Guid checkId, OfficerWelfareStatus status)
         {
-            for (int i = 0; i < 150; i++)
-            {
-                lock (session.Store)
-                {
-                    var check = session.Store.WelfareChecks.Single(w => w.Id == checkId);
-                    if (check.EditedAgentId == James)
-                    {
-                        Assert.Equal(status, check.OfficerWelfareStatus);
-                        return check;
-                    }
-                }
-                System.Threading.Thread.Sleep(100);
-            }
-            throw new TimeoutException($"The welfare check was not answered. The app printed:\n{session.Transcript}");
-        }
-
-        private static string Photo()
-        {
-            string path = Path.Combine(Path.GetTempPath(), "torrerio-j14-photo.png");
-            File.WriteAllBytes(path, Convert.FromBase64String(
-                "iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mP8z8BQDwAEhQGAhKmMIQAAAABJRU5ErkJggg=="));
-            return path;
+            session.Until(s => s.WelfareChecks.Single(w => w.Id == checkId).EditedAgentId == Seed.James, "the welfare check answered by James", 15);
+            var check = session.Read(s => s.WelfareChecks.Single(w => w.Id == checkId));
+            Assert.Equal(status, check.OfficerWelfareStatus);
+            return check;
         }
     }
 }
