@@ -100,7 +100,7 @@ namespace TORRERIO.Tests
             session.WaitFor("Aisha Khan: On my way", from);
 
             from = session.Transcript.Length;
-            session.Do("tap Add Member").Do("wait addButton").Do("pick agentStatusComboBox 2").Do("wait Tom Becker")
+            session.Do("tap Add Member").Do("wait TickIcon").Do("pick agentStatusComboBox 2").Do("wait Tom Becker")
                 .Do("pick membersList 2").Do("tap addButton");
             session.WaitFor("James Carter, Aisha Khan, Maria Lopez, Tom Becker\n", from);
 
@@ -137,7 +137,7 @@ namespace TORRERIO.Tests
             aisha.WaitHeard("UpdateChatGroup", "Night Watch");
 
             from = session.Transcript.Length;
-            session.Do("tap Add Participants").Do("wait addButton").Do("pick agentStatusComboBox 2").Do("wait Tom Becker")
+            session.Do("tap Add Participants").Do("wait TickIcon").Do("pick agentStatusComboBox 2").Do("wait Tom Becker")
                 .Do("pick membersList 2").Do("tap addButton");
             session.WaitFor("4 Participants", from);
             from = session.Transcript.Length;
