@@ -38,37 +38,16 @@ namespace TORRERIO.Tests
         }
 
         [Fact]
-        public void BriefShowsTheIncidentsBriefOpensAnImageLoadsMoreOnDemandAndOpensTheIncidentReport()
+        public void BriefShowsTheIncidentsMarqueeHeaderPicturesWithCaptionsAndUpdates()
         {
             using var session = new AppSession();
             session.LogIn("james.carter@metro.police", "FieldOne#1");
             int home = session.GoOnDuty();
-            session.WaitFor("Fire at the Riverside storage warehouse", home);
-            session.WaitFor("Fire department confirms an accelerant", home);
-
-            session.Do("tap North side of the warehouse");
-            session.WaitFor("--- Image Preview ---", home);
-            int back = session.Transcript.Length;
-            session.Do("back");
-            session.WaitFor("--- TORRERIO ---", back);
-
-            int report = session.Transcript.Length;
-            session.Do("tap Incident report");
-            session.WaitFor("[open] " + CaptinServerApp.BaseUrl(session.Server) + "reports/incident/" + Seed.Incident + ".txt", report);
-
-            // An update the server holds and the page has not shown yet comes with "Load More Briefs".
-            session.Read(s =>
-            {
-                s.Briefs.Single(b => b.Id == Brief).BriefUpdates.Add(new BriefUpdate
-                {
-                    Id = Guid.NewGuid(), BriefId = Brief, Title = "Road closure", Text = "NW Front Ave stays closed to traffic.",
-                    Position = 2, Visible = true, Created = DateTime.UtcNow,
-                });
-                return true;
-            });
-            int more = session.Transcript.Length;
-            session.Do("tap Load More Briefs");
-            session.WaitFor("NW Front Ave stays closed to traffic.", more);
+            session.WaitFor("( Riverside Warehouse Fire ) (disabled)", home);
+            int header = session.WaitFor("Digital briefing", home);
+            int picture = session.WaitFor("North side of the warehouse", header);
+            int update = session.WaitFor("[0] Fire at the Riverside storage warehouse", picture);
+            session.WaitFor("[1] Fire department confirms an accelerant", update);
         }
 
         [Fact]

@@ -722,11 +722,11 @@ namespace GarviTec.ViewModels
 
         private async void Report(object obj)
         {
-            if (Device.RuntimePlatform == "UWP" || Device.RuntimePlatform == "Android")
+            if (Device.RuntimePlatform == "UWP")
             {
                 if (Bootstrap.container.GetService(typeof(CaptinClientXamarinForms)) is CaptinClientXamarinForms captinClientXamarinForms)
                 {
-                    ApiResult<ZaltaTo.Captin.Models.Lead.FileData> apiRes = await captinClientXamarinForms.GetIncidentReport(Incident?.Id ?? TorrerioData.IncidentId, TorrerioData.AgentId, TorrerioData.AuthToken, cancelToken.Token);
+                    ApiResult<ZaltaTo.Captin.Models.Lead.FileData> apiRes = await captinClientXamarinForms.GetIncidentReport(Incident.Id, TorrerioData.AgentId, TorrerioData.AuthToken, cancelToken.Token);
                     if (apiRes.Data is object && Uri.TryCreate(apiRes.Data.Path, UriKind.Absolute, out Uri result))
                     {
                         await Launcher.OpenAsync(result);
