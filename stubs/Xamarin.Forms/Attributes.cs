@@ -1,4 +1,4 @@
-// Stand-in for Xamarin.Forms (not served here): attributes XAML tooling reads (ContentProperty, Parameter, XmlnsDefinition).
+// Stand-in for Xamarin.Forms (not served here): attributes XAML tooling reads (ContentProperty, Parameter, XmlnsDefinition) and the platform's ExportRenderer.
 using System;
 
 [assembly: Xamarin.Forms.XmlnsDefinition("http://xamarin.com/schemas/2014/forms", "Xamarin.Forms")]
@@ -42,5 +42,20 @@ namespace Xamarin.Forms
         public string XmlNamespace { get; }
         public string ClrNamespace { get; }
         public string AssemblyName { get; set; }
+    }
+
+    // A platform's renderer for an element type (as in Xamarin.Forms, the first type is the element's, the second the
+    // renderer's); the Android platform stand-in creates it when a page of that type is shown.
+    [AttributeUsage(AttributeTargets.Assembly, AllowMultiple = true)]
+    public sealed class ExportRendererAttribute : Attribute
+    {
+        public ExportRendererAttribute(Type handler, Type target)
+        {
+            ElementType = handler;
+            RendererType = target;
+        }
+
+        public Type ElementType { get; }
+        public Type RendererType { get; }
     }
 }

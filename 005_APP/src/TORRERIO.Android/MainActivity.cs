@@ -89,8 +89,6 @@ namespace ZaltaTo.TORRERIO.Droid
 
             InitDownloadManager();
             LoadApplication(new App());
-            CameraPageRenderer.Register(Xamarin.Forms.Application.Current);
-            VideoRecorderPageRenderer.Register(Xamarin.Forms.Application.Current);
             MessagingCenter.Subscribe<object, int>(this, "ClearNotification", (sender, args) =>
             {
                 ClearNotification(args);

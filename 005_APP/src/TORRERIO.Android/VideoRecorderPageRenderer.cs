@@ -1,10 +1,14 @@
 using System;
 using System.IO;
+using Android.Content;
 using Plugin.Media;
 using Plugin.Media.Abstractions;
 using global::TORRERIO.Core.Views;
 using Xamarin.Forms;
+using Xamarin.Forms.Platform.Android;
+using ZaltaTo.TORRERIO.Droid;
 
+[assembly: ExportRenderer(typeof(VideoRecorderPage), typeof(VideoRecorderPageRenderer))]
 namespace ZaltaTo.TORRERIO.Droid
 {
     /// <summary>
@@ -12,28 +16,32 @@ namespace ZaltaTo.TORRERIO.Droid
     /// app's own folder (where the notes look for it), the page gets its path (FilePath) and closes, and VideoRecorderPage
     /// asks the notes for the video's caption.
     /// </summary>
-    internal static class VideoRecorderPageRenderer
+    public class VideoRecorderPageRenderer : PageRenderer
     {
-        internal static void Register(Xamarin.Forms.Application application)
+        public VideoRecorderPageRenderer(Context context) : base(context)
         {
-            application.PageAppearing += (sender, page) =>
-            {
-                if (page is VideoRecorderPage recorderPage && recorderPage.FilePath == null)
-                {
-                    Device.BeginInvokeOnMainThread(async () =>
-                    {
-                        MediaFile video = await CrossMedia.Current.TakeVideoAsync(new StoreVideoOptions { Name = "VID_" + DateTime.Now.ToString("yyyyMMdd_HHmmss") + ".mp4" });
-                        if (video != null)
-                        {
-                            string path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), Path.GetFileName(video.Path));
-                            File.Move(video.Path, path);
-                            recorderPage.FilePath = path;
-                        }
+        }
 
-                        await recorderPage.Navigation.PopAsync();
-                    });
+        protected override void OnElementChanged(ElementChangedEventArgs<Page> e)
+        {
+            base.OnElementChanged(e);
+            if (e.OldElement != null || !(Element is VideoRecorderPage recorderPage))
+            {
+                return;
+            }
+
+            Device.BeginInvokeOnMainThread(async () =>
+            {
+                MediaFile video = await CrossMedia.Current.TakeVideoAsync(new StoreVideoOptions { Name = "VID_" + DateTime.Now.ToString("yyyyMMdd_HHmmss") + ".mp4" });
+                if (video != null)
+                {
+                    string path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), Path.GetFileName(video.Path));
+                    File.Move(video.Path, path);
+                    recorderPage.FilePath = path;
                 }
-            };
+
+                await recorderPage.Navigation.PopAsync();
+            });
         }
     }
 }

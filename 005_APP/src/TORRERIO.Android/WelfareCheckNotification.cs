@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using Android.App;
 using Android.Content;
+using AndroidX.Core.App;
 using ZaltaTo.Captin.Client;
 using ZaltaTo.Captin.Messages.CaptinMessageArgs;
 using Xamarin.Forms;
@@ -30,19 +31,25 @@ namespace ZaltaTo.TORRERIO.Droid
             var notificationId = Array.FindIndex(App.notificationItems.Keys.ToArray(), x => x == welfareCheckId);
             var values = new string[] { welfareCheckId, notificationId.ToString() };
 
-            var notification = new Notification
-            {
-                ChannelId = MainActivity.CHANNEL_ID,
-                ContentTitle = args.Title,
-                ContentText = args.Content
-            };
-            notification.Actions.Add(new Notification.Action(0, "Yes", new Intent(MainActivity.YES).PutExtra("YES_Intent", values)));
-            notification.Actions.Add(new Notification.Action(0, "No", new Intent(MainActivity.NO).PutExtra("NO_Intent", values)));
-            notification.Actions.Add(new Notification.Action(0, "Need medical assistance",
-                new Intent(MainActivity.NEED_MEDICAL_ASSISTANCE).PutExtra("NEED_MEDICAL_ASSISTANCE_Intent", values)));
+            var notification = new NotificationCompat.Builder(Android.App.Application.Context, MainActivity.CHANNEL_ID)
+                .SetSmallIcon(Resource.Mipmap.icon)
+                .SetContentTitle(args.Title)
+                .SetContentText(args.Content)
+                .AddAction(0, "Yes", ActionIntent(MainActivity.YES, "YES_Intent", values, notificationId))
+                .AddAction(0, "No", ActionIntent(MainActivity.NO, "NO_Intent", values, notificationId))
+                .AddAction(0, "Need medical assistance", ActionIntent(MainActivity.NEED_MEDICAL_ASSISTANCE, "NEED_MEDICAL_ASSISTANCE_Intent", values, notificationId))
+                .Build();
 
             var notificationManager = (NotificationManager)Android.App.Application.Context.GetSystemService(Android.App.Application.NotificationService);
             notificationManager?.Notify(notificationId, notification);
+        }
+
+        // The action's intent for MainActivity (single instance: it arrives through OnNewIntent); the request code is the
+        // notification's id, so that each check's actions keep their own extras.
+        private static PendingIntent ActionIntent(string action, string key, string[] values, int notificationId)
+        {
+            var intent = new Intent(Android.App.Application.Context, typeof(MainActivity)).SetAction(action).PutExtra(key, values);
+            return PendingIntent.GetActivity(Android.App.Application.Context, notificationId, intent, PendingIntentFlags.UpdateCurrent | PendingIntentFlags.Immutable);
         }
     }
 }

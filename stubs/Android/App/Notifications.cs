@@ -1,4 +1,4 @@
-// Stand-in for Xamarin.Android (not served here): notification channels and the NotificationManager; a posted notification is printed by the screen stand-in and kept with its actions until cancelled.
+// Stand-in for Xamarin.Android (not served here): notification channels, notifications, pending intents and the NotificationManager; a posted notification is printed by the screen stand-in and kept with its actions until cancelled.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -16,35 +16,54 @@ namespace Android.App
         public NotificationChannel(string id, string name, NotificationImportance importance)
         {
             Id = id;
-            Name = name;
-            Importance = importance;
         }
 
-        public string Id { get; }
-        public string Name { get; }
-        public NotificationImportance Importance { get; }
+        internal string Id { get; }
         public string Description { get; set; }
     }
 
-    // A notification as the shade shows it: a tap on it delivers ContentIntent, a tap on an action delivers the action's intent (through OnNewIntent).
+    [Flags]
+    public enum PendingIntentFlags
+    {
+        Immutable = 0x04000000,
+        UpdateCurrent = 0x08000000,
+    }
+
+    // An intent handed to the system to be started later for the app (a notification's action): GetActivity's intent reaches the activity.
+    public sealed class PendingIntent
+    {
+        PendingIntent(Intent intent)
+        {
+            Intent = intent;
+        }
+
+        internal Intent Intent { get; }
+
+        public static PendingIntent GetActivity(Context context, int requestCode, Intent intent, PendingIntentFlags flags) => new PendingIntent(intent);
+
+        // What the system does when the notification's action is tapped: the running single-instance activity gets the intent (OnNewIntent).
+        internal void Send() => ActivityThread.NewIntent(Intent);
+    }
+
+    // A notification as the shade shows it (built by NotificationCompat.Builder): a tap on an action sends the action's pending intent.
     public class Notification
     {
-        public string ChannelId { get; set; }
-        public string ContentTitle { get; set; }
-        public string ContentText { get; set; }
-        public Intent ContentIntent { get; set; }
-        public IList<Action> Actions { get; } = new List<Action>();
+        internal string ChannelId;
+        internal int SmallIcon;
+        internal string ContentTitle;
+        internal string ContentText;
+        internal readonly List<Action> Actions = new List<Action>();
 
-        public class Action
+        internal sealed class Action
         {
-            public Action(int icon, string title, Intent intent)
+            internal Action(int icon, string title, PendingIntent intent)
             {
                 Title = title;
                 Intent = intent;
             }
 
-            public string Title { get; }
-            public Intent Intent { get; }
+            internal string Title { get; }
+            internal PendingIntent Intent { get; }
         }
     }
 
@@ -60,10 +79,10 @@ namespace Android.App
         }
 
         // Raised when a notification is posted or cancelled (the screen stand-in reprints).
-        public static event EventHandler Changed;
+        internal static event EventHandler Changed;
 
         // The notifications in the shade, oldest first.
-        public static IReadOnlyList<(int Id, Notification Notification)> Posted
+        internal static IReadOnlyList<(int Id, Notification Notification)> Posted
         {
             get
             {
@@ -78,8 +97,12 @@ namespace Android.App
                 _channels[channel.Id] = channel;
         }
 
+        // As on Android 8 and later, a notification of a channel that was never created is not shown.
         public void Notify(int id, Notification notification)
         {
+            lock (_channels)
+                if (!_channels.ContainsKey(notification.ChannelId))
+                    return;
             lock (_posted)
             {
                 _posted.RemoveAll(p => p.Id == id);

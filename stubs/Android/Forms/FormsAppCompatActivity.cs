@@ -1,4 +1,4 @@
-// Stand-in for Xamarin.Android (not served here): Xamarin.Forms.Platform.Android.FormsAppCompatActivity (LoadApplication starts the screen stand-in; the lifecycle reaches the Application) and Xamarin.Forms.Forms.Init.
+// Stand-in for Xamarin.Android (not served here): Xamarin.Forms.Platform.Android.FormsAppCompatActivity (LoadApplication starts the screen stand-in and the pages' renderers; the lifecycle reaches the Application) and Xamarin.Forms.Forms.Init.
 using System;
 using Android.App;
 using Android.OS;
@@ -19,6 +19,7 @@ namespace Xamarin.Forms.Platform.Android
         {
             _application = application ?? throw new ArgumentNullException(nameof(application));
             global::Xamarin.Forms.Application.Current = application;
+            application.PageAppearing += (s, page) => Platform.CreateRenderer(page, this);
             global::Android.Screen.Show(application);
         }
 
@@ -49,8 +50,8 @@ namespace Xamarin.Forms.Platform.Android
         }
     }
 
-    // Named by an alias in MainActivity (never used).
-    public class Platform
+    // Named by an alias in MainActivity; makes the pages' renderers (PageRenderer.cs).
+    public partial class Platform
     {
     }
 }

@@ -401,8 +401,6 @@ namespace Android
                 foreach ((int id, Android.App.Notification n) in NotificationManager.Posted)
                 {
                     Line(0, "## Notification: " + string.Join(" - ", new[] { n.ContentTitle, n.ContentText }.Where(s => !string.IsNullOrEmpty(s))));
-                    if (n.ContentIntent != null)
-                        Add(new Target { Text = n.ContentTitle ?? n.ContentText, Tap = () => Deliver(n.ContentIntent) });
                     foreach (Android.App.Notification.Action action in n.Actions)
                         Add(new Target { Text = action.Title, Tap = () => Deliver(action.Intent) });
                     if (n.Actions.Count > 0)
@@ -415,9 +413,9 @@ namespace Android
                 return (text.ToString(), _targets, _popups);
             }
 
-            static bool Deliver(Android.Content.Intent intent)
+            static bool Deliver(Android.App.PendingIntent intent)
             {
-                ActivityThread.NewIntent(intent);
+                intent.Send();
                 return true;
             }
 

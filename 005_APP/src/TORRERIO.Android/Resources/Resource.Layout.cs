@@ -1,4 +1,4 @@
-// Resource.Layout: the layout ids MainActivity names (Tabbar, Toolbar), as the Android build generates them from Resources/layout (aapt ids, type 0x0b).
+// Resource.Layout and Resource.Mipmap: the layout ids MainActivity names (Tabbar, Toolbar) and the app icon the welfare-check notification shows, as the Android build generates them from Resources/layout and Resources/mipmap (aapt ids, types 0x0b and 0x0c).
 namespace ZaltaTo.TORRERIO.Droid
 {
     public partial class Resource
@@ -17,6 +17,21 @@ namespace ZaltaTo.TORRERIO.Droid
             }
 
             private Layout()
+            {
+            }
+        }
+
+        public partial class Mipmap
+        {
+            // aapt:resource mipmap/icon
+            public const int icon = 0x7f0c0000;
+
+            static Mipmap()
+            {
+                global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+            }
+
+            private Mipmap()
             {
             }
         }

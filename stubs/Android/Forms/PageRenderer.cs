@@ -1,0 +1,60 @@
+// Stand-in for Xamarin.Android (not served here): Xamarin.Forms.Platform.Android's PageRenderer and ElementChangedEventArgs, the platform screen of a page; Platform creates the exported renderer of a page when the page is shown, as Xamarin.Forms.Platform.Android does.
+using System;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using Android.Content;
+
+namespace Xamarin.Forms.Platform.Android
+{
+    public class ElementChangedEventArgs<TElement> : EventArgs where TElement : Element
+    {
+        public ElementChangedEventArgs(TElement oldElement, TElement newElement)
+        {
+            OldElement = oldElement;
+            NewElement = newElement;
+        }
+
+        public TElement OldElement { get; }
+        public TElement NewElement { get; }
+    }
+
+    public class PageRenderer
+    {
+        public PageRenderer(Context context)
+        {
+        }
+
+        public Page Element { get; private set; }
+
+        protected virtual void OnElementChanged(ElementChangedEventArgs<Page> e)
+        {
+        }
+
+        internal void SetElement(Page page)
+        {
+            Page old = Element;
+            Element = page;
+            OnElementChanged(new ElementChangedEventArgs<Page>(old, page));
+        }
+    }
+
+    public partial class Platform
+    {
+        static readonly ConditionalWeakTable<Page, PageRenderer> s_renderers = new ConditionalWeakTable<Page, PageRenderer>();
+
+        // A page's renderer, made once when the page is first shown: the [assembly: ExportRenderer] of its type in the app's assemblies.
+        internal static void CreateRenderer(Page page, Context context)
+        {
+            if (s_renderers.TryGetValue(page, out _))
+                return;
+            ExportRendererAttribute export = AppDomain.CurrentDomain.GetAssemblies()
+                .SelectMany(a => a.GetCustomAttributes(typeof(ExportRendererAttribute), false).Cast<ExportRendererAttribute>())
+                .FirstOrDefault(r => r.ElementType == page.GetType());
+            if (export == null)
+                return;
+            var renderer = (PageRenderer)Activator.CreateInstance(export.RendererType, context);
+            s_renderers.Add(page, renderer);
+            renderer.SetElement(page);
+        }
+    }
+}
