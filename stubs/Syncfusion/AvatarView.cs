@@ -4,8 +4,8 @@ using Xamarin.Forms;
 namespace Syncfusion.XForms.AvatarView
 {
     public enum ContentType { Default, Initials, Image, Custom }
-    public enum AvatarShape { Circle, Square }
-    public enum AvatarSize { ExtraLarge, Large, Medium, Small, ExtraSmall }
+    public enum AvatarShape { Circle }
+    public enum AvatarSize { Large, Medium, Small }
 
     public class SfAvatarView : View
     {

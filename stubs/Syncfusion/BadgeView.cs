@@ -4,7 +4,7 @@ using Xamarin.Forms;
 namespace Syncfusion.XForms.BadgeView
 {
     public enum BadgeAlignment { Start, Center, End }
-    public enum BadgeType { Dark, Error, Info, Light, None, Primary, Secondary, Success, Warning }
+    public enum BadgeType { Error, Info, None, Primary, Secondary, Success, Warning }
 
     public class BadgeSetting
     {

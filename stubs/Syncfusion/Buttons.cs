@@ -21,8 +21,8 @@ namespace Syncfusion.XForms.Buttons
         public static readonly BindableProperty HasShadowProperty = Bp.Of<SfButton>(nameof(HasShadow), typeof(bool), false);
         public static readonly BindableProperty HorizontalTextAlignmentProperty = Bp.Of<SfButton>(nameof(HorizontalTextAlignment), typeof(TextAlignment), TextAlignment.Center);
         public static readonly BindableProperty VerticalTextAlignmentProperty = Bp.Of<SfButton>(nameof(VerticalTextAlignment), typeof(TextAlignment), TextAlignment.Center);
-        public static readonly BindableProperty ImageAlignmentProperty = Bp.Of<SfButton>(nameof(ImageAlignment), typeof(Alignment), Alignment.Start);
-        public static readonly BindableProperty ShowIconProperty = Bp.Of<SfButton>(nameof(ShowIcon), typeof(bool), false);
+        public static readonly BindableProperty ImageAlignmentProperty = Bp.Of<SfButton>("ImageAlignment", typeof(Alignment), Alignment.Start);
+        public static readonly BindableProperty ShowIconProperty = Bp.Of<SfButton>("ShowIcon", typeof(bool), false);
 
         public event EventHandler Clicked;
 
@@ -38,8 +38,6 @@ namespace Syncfusion.XForms.Buttons
         public bool HasShadow { get => (bool)GetValue(HasShadowProperty); set => SetValue(HasShadowProperty, value); }
         public TextAlignment HorizontalTextAlignment { get => (TextAlignment)GetValue(HorizontalTextAlignmentProperty); set => SetValue(HorizontalTextAlignmentProperty, value); }
         public TextAlignment VerticalTextAlignment { get => (TextAlignment)GetValue(VerticalTextAlignmentProperty); set => SetValue(VerticalTextAlignmentProperty, value); }
-        public Alignment ImageAlignment { get => (Alignment)GetValue(ImageAlignmentProperty); set => SetValue(ImageAlignmentProperty, value); }
-        public bool ShowIcon { get => (bool)GetValue(ShowIconProperty); set => SetValue(ShowIconProperty, value); }
 
         // A tap (for the screen stand-in): Clicked, then Command if it can execute.
         public void SendClicked()

@@ -13,7 +13,6 @@ namespace Syncfusion.DataSource
     public enum ListSortDirection
     {
         Ascending,
-        Descending,
     }
 
     public class SortDescriptor

@@ -5,7 +5,7 @@ using Xamarin.Forms;
 namespace Syncfusion.XForms.EffectsView
 {
     [Flags]
-    public enum SfEffects { None = 0, Highlight = 1, Ripple = 2, Scale = 4, Selection = 8, Rotation = 16 }
+    public enum SfEffects { None = 0, Ripple = 2, Scale = 4, Selection = 8, Rotation = 16 }
 
     public class SfEffectsView : ContentView
     {

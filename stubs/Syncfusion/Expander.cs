@@ -3,7 +3,7 @@ using Xamarin.Forms;
 
 namespace Syncfusion.XForms.Expander
 {
-    public enum AnimationEasing { Linear, SinIn, SinOut, SinInOut }
+    public enum AnimationEasing { Linear }
 
     // Header and Content are always logical children (BindingContext reaches both); the screen shows Content only while IsExpanded (a header tap toggles it).
     [ContentProperty("Content")]

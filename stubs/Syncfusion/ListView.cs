@@ -12,10 +12,10 @@ using Xamarin.Forms;
 namespace Syncfusion.ListView.XForms
 {
     public enum SelectionMode { None, Single, SingleDeselect, Multiple }
-    public enum TouchGesture { Tap, DoubleTap, Hold }
+    public enum TouchGesture { Tap }
     public enum AutoFitMode { None, Height, DynamicHeight }
     public enum Orientation { Vertical, Horizontal }
-    public enum LoadMoreOption { None, Manual, Auto, AutoOnScroll }
+    public enum LoadMoreOption { None, Auto, AutoOnScroll }
     public enum LoadMorePosition { Top, Bottom }
     public enum ScrollToPosition { MakeVisible, Start, Center, End }
 
@@ -179,13 +179,6 @@ namespace Syncfusion.ListView.XForms
             IReadOnlyList<object> items = DisplayList;
             if (index >= 0 && index < items.Count)
                 TapItem(items[index]);
-        }
-
-        // Scrolled to the end: runs LoadMoreCommand (with the list as parameter) unless busy or LoadMoreOption is None.
-        public void LoadMore()
-        {
-            if (LoadMoreOption != LoadMoreOption.None && !IsBusy && LoadMoreCommand?.CanExecute(this) == true)
-                LoadMoreCommand.Execute(this);
         }
 
         // ---- items ----

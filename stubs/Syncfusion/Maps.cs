@@ -10,8 +10,8 @@ using Xamarin.Forms;
 
 namespace Syncfusion.SfMaps.XForms
 {
-    public enum ShapeType { Point, Polyline, Polygon }
-    public enum LayerType { OSM, Bing }
+    public enum ShapeType { Point, Polygon }
+    public enum LayerType { OSM }
 
     public class MapMarker : INotifyPropertyChanged
     {

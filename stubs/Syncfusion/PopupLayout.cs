@@ -24,8 +24,8 @@ namespace Syncfusion.XForms.PopupLayout
 {
     using CancelEventArgs = Syncfusion.XForms.Core.CancelEventArgs;
 
-    public enum AnimationMode { Zoom, Fade, SlideOnLeft, SlideOnRight, SlideOnTop, SlideOnBottom, None }
-    public enum AutoSizeMode { Height, Width, Both, None }
+    public enum AnimationMode { Zoom, SlideOnBottom, None }
+    public enum AutoSizeMode { Height, Width, None }
 
     public class PopupStyle
     {

@@ -8,9 +8,9 @@ using Xamarin.Forms;
 
 namespace Syncfusion.XForms.TabView
 {
-    public enum TabDisplayMode { Text, Image, ImageWithText, NoHeader }
+    public enum TabDisplayMode { Text, Image }
     public enum TabHeaderPosition { Top, Bottom }
-    public enum OverflowMode { Scroll, DropDown, CenterButton }
+    public enum OverflowMode { Scroll, CenterButton }
     public enum SelectionIndicatorPosition { Top, Bottom, Fill }
 
     public class SelectionChangedEventArgs : EventArgs

@@ -6,16 +6,13 @@ namespace Xamarin.Forms
 {
     public class Easing
     {
-        readonly Func<double, double> _easingFunc;
-
         public Easing(Func<double, double> easingFunc)
         {
-            _easingFunc = easingFunc ?? throw new ArgumentNullException(nameof(easingFunc));
+            if (easingFunc == null)
+                throw new ArgumentNullException(nameof(easingFunc));
         }
 
         public static readonly Easing Linear = new Easing(x => x);
-
-        public double Ease(double v) => _easingFunc(v);
 
         public static implicit operator Easing(Func<double, double> func) => func != null ? new Easing(func) : null;
     }

@@ -25,8 +25,6 @@ namespace Xamarin.Forms
         public delegate object CreateDefaultValueDelegate(BindableObject bindable);
         public delegate bool ValidateValueDelegate(BindableObject bindable, object value);
 
-        public static readonly object UnsetValue = new object();
-
         BindableProperty(string propertyName, Type returnType, Type declaringType, object defaultValue, BindingMode defaultBindingMode,
             ValidateValueDelegate validateValue, BindingPropertyChangedDelegate propertyChanged, BindingPropertyChangingDelegate propertyChanging,
             CoerceValueDelegate coerceValue, CreateDefaultValueDelegate defaultValueCreator, bool isAttached, bool isReadOnly)
@@ -210,12 +208,6 @@ namespace Xamarin.Forms
 
         public void ClearValue(BindablePropertyKey propertyKey) => ClearValue(propertyKey.BindableProperty);
 
-        public bool IsSet(BindableProperty property)
-        {
-            Slot slot = GetSlot(property, false);
-            return slot != null && slot.Layers.Any(l => l.Priority > ValueLayer.Inherited);
-        }
-
         public void SetBinding(BindableProperty targetProperty, BindingBase binding)
         {
             if (targetProperty == null)
@@ -246,8 +238,6 @@ namespace Xamarin.Forms
             bindable.GetSlot(BindingContextProperty, false)?.LocalBinding?.Apply();
         }
 
-        protected void ApplyBindings() => ApplyAllBindings();
-
         protected virtual void OnBindingContextChanged()
         {
             BindingContextChanged?.Invoke(this, EventArgs.Empty);
@@ -261,12 +251,6 @@ namespace Xamarin.Forms
         protected virtual void OnPropertyChanging([CallerMemberName] string propertyName = null)
         {
             PropertyChanging?.Invoke(this, new PropertyChangingEventArgs(propertyName));
-        }
-
-        protected void UnapplyBindings()
-        {
-            foreach (BindingExpression expression in _expressions.ToArray())
-                expression.Unapply();
         }
 
         void OnBindingContextPropertyChanged()

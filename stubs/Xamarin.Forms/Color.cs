@@ -18,14 +18,6 @@ namespace Xamarin.Forms
             _isDefault = false;
         }
 
-        public Color(double r, double g, double b) : this(r, g, b, 1)
-        {
-        }
-
-        public Color(double value) : this(value, value, value, 1)
-        {
-        }
-
         Color(bool isDefault)
         {
             R = G = B = A = -1;
@@ -38,7 +30,6 @@ namespace Xamarin.Forms
         public double G { get; }
         public double B { get; }
         public double A { get; }
-        public bool IsDefault => _isDefault;
 
         public static Color Default => new Color(true);
 
@@ -46,7 +37,6 @@ namespace Xamarin.Forms
         public static Color FromRgb(int r, int g, int b) => FromRgba(r, g, b, 255);
         public static Color FromRgba(double r, double g, double b, double a) => new Color(r, g, b, a);
         public static Color FromRgba(int r, int g, int b, int a) => new Color(r / 255.0, g / 255.0, b / 255.0, a / 255.0);
-        public static Color FromUint(uint argb) => FromRgba((int)((argb >> 16) & 0xff), (int)((argb >> 8) & 0xff), (int)(argb & 0xff), (int)(argb >> 24));
 
         public static Color FromHex(string hex)
         {
@@ -89,30 +79,9 @@ namespace Xamarin.Forms
         public static readonly Color Black = FromRgb(0, 0, 0);
         public static readonly Color White = FromRgb(255, 255, 255);
         public static readonly Color Red = FromRgb(255, 0, 0);
-        public static readonly Color Green = FromRgb(0, 128, 0);
-        public static readonly Color Lime = FromRgb(0, 255, 0);
         public static readonly Color Blue = FromRgb(0, 0, 255);
         public static readonly Color Gray = FromRgb(128, 128, 128);
         public static readonly Color LightGray = FromRgb(211, 211, 211);
-        public static readonly Color DarkGray = FromRgb(169, 169, 169);
-        public static readonly Color Silver = FromRgb(192, 192, 192);
         public static readonly Color Pink = FromRgb(255, 192, 203);
-        public static readonly Color Orange = FromRgb(255, 165, 0);
-        public static readonly Color Yellow = FromRgb(255, 255, 0);
-        public static readonly Color Purple = FromRgb(128, 0, 128);
-        public static readonly Color Navy = FromRgb(0, 0, 128);
-        public static readonly Color Teal = FromRgb(0, 128, 128);
-        public static readonly Color Maroon = FromRgb(128, 0, 0);
-        public static readonly Color Aqua = FromRgb(0, 255, 255);
-        public static readonly Color Fuchsia = FromRgb(255, 0, 255);
-        public static readonly Color Olive = FromRgb(128, 128, 0);
-        public static readonly Color WhiteSmoke = FromRgb(245, 245, 245);
-        public static readonly Color Gainsboro = FromRgb(220, 220, 220);
-        public static readonly Color DimGray = FromRgb(105, 105, 105);
-        public static readonly Color LightBlue = FromRgb(173, 216, 230);
-        public static readonly Color DarkBlue = FromRgb(0, 0, 139);
-        public static readonly Color DarkGreen = FromRgb(0, 100, 0);
-        public static readonly Color LightGreen = FromRgb(144, 238, 144);
-        public static readonly Color DarkRed = FromRgb(139, 0, 0);
     }
 }

@@ -9,7 +9,6 @@ namespace Xamarin.Forms
     public abstract class TypeConverter
     {
         public virtual object ConvertFromInvariantString(string value) => throw new NotSupportedException();
-        public virtual string ConvertToInvariantString(object value) => value?.ToString();
 
         protected static string[] SplitList(string value) =>
             value.Split(new[] { ',', ' ' }, StringSplitOptions.RemoveEmptyEntries).Select(s => s.Trim()).ToArray();
@@ -65,8 +64,6 @@ namespace Xamarin.Forms
                 return (Color)field.GetValue(null);
             throw new InvalidOperationException($"Cannot convert \"{value}\" into Color");
         }
-
-        public override string ConvertToInvariantString(object value) => value is Color c ? c.ToHex() : base.ConvertToInvariantString(value);
     }
 
     public sealed class ThicknessTypeConverter : TypeConverter

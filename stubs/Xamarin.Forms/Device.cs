@@ -17,8 +17,6 @@ namespace Xamarin.Forms
         public static string RuntimePlatform { get; set; } = Android;
         public static TargetIdiom Idiom { get; set; } = TargetIdiom.Phone;
 
-        public static bool IsInvokeRequired => !UIDispatcher.IsMainThread;
-
         public static void BeginInvokeOnMainThread(Action action) => UIDispatcher.Post(action);
 
         public static Task InvokeOnMainThreadAsync(Action action) => UIDispatcher.InvokeAsync<object>(() =>

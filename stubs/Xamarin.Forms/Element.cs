@@ -157,8 +157,6 @@ namespace Xamarin.Forms
                 SetValueFromDynamicResource(property, value);
         }
 
-        public void RemoveDynamicResource(BindableProperty property) => SetDynamicResourceKey(property, null);
-
         internal void OnResourcesChangedInternal()
         {
             OnResourcesChanged();

@@ -1,7 +1,6 @@
 // Stand-in for Xamarin.Forms (not served here): ImageSource and its file, uri and stream kinds (kept as data, nothing is decoded).
 using System;
 using System.IO;
-using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
 
@@ -28,12 +27,6 @@ namespace Xamarin.Forms
         public static ImageSource FromStream(Func<Stream> stream) => new StreamImageSource { Stream = token => Task.Run(stream, token) };
 
         public static ImageSource FromStream(Func<CancellationToken, Task<Stream>> stream) => new StreamImageSource { Stream = stream };
-
-        public static ImageSource FromResource(string resource, Assembly sourceAssembly = null)
-        {
-            sourceAssembly = sourceAssembly ?? Assembly.GetCallingAssembly();
-            return new StreamImageSource { Stream = token => Task.FromResult(sourceAssembly.GetManifestResourceStream(resource)), ResourceName = resource };
-        }
 
         public static implicit operator ImageSource(string source)
         {
@@ -71,7 +64,6 @@ namespace Xamarin.Forms
 
         public Uri Uri { get => (Uri)GetValue(UriProperty); set => SetValue(UriProperty, value); }
         public bool CachingEnabled { get; set; } = true;
-        public TimeSpan CacheValidity { get; set; } = TimeSpan.FromDays(1);
         public override bool IsEmpty => Uri == null;
         public override string ToString() => "Uri: " + Uri;
     }
@@ -86,8 +78,7 @@ namespace Xamarin.Forms
             set => SetValue(StreamProperty, value);
         }
 
-        internal string ResourceName { get; set; }
         public override bool IsEmpty => Stream == null;
-        public override string ToString() => ResourceName != null ? "Resource: " + ResourceName : "Stream";
+        public override string ToString() => "Stream";
     }
 }

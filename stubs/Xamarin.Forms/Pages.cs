@@ -101,9 +101,6 @@ namespace Xamarin.Forms
             string answer = await AlertHub.Open(new AlertRequest(AlertKind.Alert, this, title, message, accept, cancel, null, null));
             return accept != null && answer == accept;
         }
-
-        public Task<string> DisplayActionSheet(string title, string cancel, string destruction, params string[] buttons)
-            => AlertHub.Open(new AlertRequest(AlertKind.ActionSheet, this, title, null, null, cancel, destruction, buttons));
     }
 
     [ContentProperty("Content")]
@@ -205,7 +202,6 @@ namespace Xamarin.Forms
         public Page CurrentPage => (Page)GetValue(CurrentPageProperty);
         public Page RootPage => _stack.FirstOrDefault();
         internal IReadOnlyList<Page> Stack => _stack.ToList();
-        public int StackDepth => _stack.Count;
 
         internal override IEnumerable<Page> VisibleChildPages => CurrentPage != null ? new[] { CurrentPage } : Enumerable.Empty<Page>();
 

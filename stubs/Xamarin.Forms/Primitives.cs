@@ -31,9 +31,6 @@ namespace Xamarin.Forms
 
         public double Value { get; }
         public GridUnitType GridUnitType { get; }
-        public bool IsAbsolute => GridUnitType == GridUnitType.Absolute;
-        public bool IsAuto => GridUnitType == GridUnitType.Auto;
-        public bool IsStar => GridUnitType == GridUnitType.Star;
 
         public static implicit operator GridLength(double absoluteValue) => new GridLength(absoluteValue);
         public bool Equals(GridLength other) => Value == other.Value && GridUnitType == other.GridUnitType;
@@ -161,8 +158,6 @@ namespace Xamarin.Forms
     {
         NoWrap,
         WordWrap,
-        CharacterWrap,
-        HeadTruncation,
         TailTruncation,
         MiddleTruncation,
     }
@@ -173,7 +168,6 @@ namespace Xamarin.Forms
     {
         None = 0,
         Bold = 1,
-        Italic = 2,
     }
 
     [Flags]
@@ -209,8 +203,6 @@ namespace Xamarin.Forms
     {
         Vertical,
         Horizontal,
-        Both,
-        Neither,
     }
 
     public enum ScrollBarVisibility
@@ -231,7 +223,6 @@ namespace Xamarin.Forms
     {
         Default,
         Done,
-        Go,
         Next,
         Search,
         Send,
@@ -245,7 +236,6 @@ namespace Xamarin.Forms
 
     public enum TargetIdiom
     {
-        Unsupported,
         Phone,
         Tablet,
         Desktop,
@@ -257,7 +247,6 @@ namespace Xamarin.Forms
     {
         KeepItemsInView,
         KeepScrollOffset,
-        KeepLastItemInView,
     }
 
     public enum SelectionMode
@@ -284,10 +273,6 @@ namespace Xamarin.Forms
     public enum AbsoluteLayoutFlags
     {
         None = 0,
-        XProportional = 1,
-        YProportional = 2,
-        WidthProportional = 4,
-        HeightProportional = 8,
         PositionProportional = 3,
         SizeProportional = 12,
         All = ~0,
@@ -296,20 +281,14 @@ namespace Xamarin.Forms
     public enum MasterBehavior
     {
         Default,
-        Toggle,
         Split,
-        SplitOnLandscape,
-        SplitOnPortrait,
         Popover,
     }
 
     public enum FlyoutLayoutBehavior
     {
         Default,
-        Toggle,
         Split,
-        SplitOnLandscape,
-        SplitOnPortrait,
         Popover,
     }
 

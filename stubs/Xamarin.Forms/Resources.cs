@@ -40,9 +40,6 @@ namespace Xamarin.Forms
 
         public ICollection<ResourceDictionary> MergedDictionaries => _merged;
 
-        [Obsolete("Use Source")]
-        public Type MergedWith { get; set; }
-
         [TypeConverter(typeof(UriTypeConverter))]
         public Uri Source
         {
@@ -169,7 +166,6 @@ namespace Xamarin.Forms
         public Style BasedOn { get; set; }
         public string BasedOnResourceKey { get; set; }
         public bool ApplyToDerivedTypes { get; set; }
-        public bool CanCascade { get; set; }
         public string Class { get; set; }
 
         // Applies the setters (base style first) on a layer of the target's values.
@@ -206,7 +202,6 @@ namespace Xamarin.Forms
 
         public BindableProperty Property { get; set; }
         public object Value { get; set; }
-        public string TargetName { get; set; }
 
         internal void Apply(BindableObject target, int priority)
         {

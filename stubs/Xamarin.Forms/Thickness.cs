@@ -27,9 +27,6 @@ namespace Xamarin.Forms
             Bottom = bottom;
         }
 
-        public double HorizontalThickness => Left + Right;
-        public double VerticalThickness => Top + Bottom;
-
         public static implicit operator Thickness(double uniformSize) => new Thickness(uniformSize);
 
         public bool IsEmpty => Left == 0 && Top == 0 && Right == 0 && Bottom == 0;

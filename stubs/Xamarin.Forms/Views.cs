@@ -431,12 +431,6 @@ namespace Xamarin.Forms
     public enum KeyboardFlags
     {
         None = 0,
-        CapitalizeSentence = 1,
-        Spellcheck = 2,
-        Suggestions = 4,
-        CapitalizeWord = 8,
-        CapitalizeCharacter = 16,
-        CapitalizeNone = 32,
         All = -1,
     }
 
@@ -453,7 +447,6 @@ namespace Xamarin.Forms
         public static Keyboard Default { get; } = new Keyboard("Default");
         public static Keyboard Chat { get; } = new Keyboard("Chat");
         public static Keyboard Email { get; } = new Keyboard("Email");
-        public static Keyboard Numeric { get; } = new Keyboard("Numeric");
         public static Keyboard Telephone { get; } = new Keyboard("Telephone");
         public static Keyboard Text { get; } = new Keyboard("Text");
 

@@ -18,13 +18,6 @@ namespace Xamarin.Forms
         public bool IsFocused { get; }
     }
 
-    [Flags]
-    public enum MeasureFlags
-    {
-        None = 0,
-        IncludeMargins = 1,
-    }
-
     public class VisualElement : NavigableElement, IResourcesProvider
     {
         public static readonly BindableProperty IsVisibleProperty = BindableProperty.Create(nameof(IsVisible), typeof(bool), typeof(VisualElement), true);
@@ -173,14 +166,6 @@ namespace Xamarin.Forms
                 s_focused = null;
             SetValue(IsFocusedPropertyKey, false);
             Unfocused?.Invoke(this, new FocusEventArgs(this, false));
-        }
-
-        public SizeRequest Measure(double widthConstraint, double heightConstraint, MeasureFlags flags = MeasureFlags.None)
-        {
-            SizeRequest result = OnMeasure(widthConstraint, heightConstraint);
-            double w = WidthRequest >= 0 ? WidthRequest : result.Request.Width;
-            double h = HeightRequest >= 0 ? HeightRequest : result.Request.Height;
-            return new SizeRequest(new Size(w, h), result.Minimum);
         }
 
         // Nothing is drawn: the natural size is what was requested (or nothing).

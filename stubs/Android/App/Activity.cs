@@ -30,10 +30,6 @@ namespace Android.App
         {
         }
 
-        protected virtual void OnStop()
-        {
-        }
-
         protected virtual void OnNewIntent(Intent intent)
         {
         }
@@ -46,7 +42,6 @@ namespace Android.App
         internal void PerformStart() => OnStart();
         internal void PerformResume() => OnResume();
         internal void PerformPause() => OnPause();
-        internal void PerformStop() => OnStop();
         internal void PerformNewIntent(Intent intent) => OnNewIntent(intent);
     }
 

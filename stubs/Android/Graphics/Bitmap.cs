@@ -22,17 +22,12 @@ namespace Android.Graphics
         {
             Jpeg,
             Png,
-            Webp,
         }
 
         public bool Compress(CompressFormat format, int quality, Stream stream)
         {
             stream.Write(BlankPng, 0, BlankPng.Length);
             return true;
-        }
-
-        public void Recycle()
-        {
         }
 
         public void Dispose()

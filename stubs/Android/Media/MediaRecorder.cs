@@ -13,15 +13,11 @@ namespace Android.Media
     public enum OutputFormat
     {
         Default = 0,
-        ThreeGpp = 1,
-        Mpeg4 = 2,
     }
 
     public enum AudioEncoder
     {
         Default = 0,
-        AmrNb = 1,
-        Aac = 3,
     }
 
     public class MediaRecorder

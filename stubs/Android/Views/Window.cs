@@ -4,7 +4,6 @@ namespace Android.Views
     public enum LayoutInDisplayCutoutMode
     {
         Default = 0,
-        ShortEdges = 1,
         Never = 2,
     }
 

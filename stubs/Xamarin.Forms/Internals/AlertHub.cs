@@ -9,7 +9,6 @@ namespace Xamarin.Forms.Internals
     public enum AlertKind
     {
         Alert,
-        ActionSheet,
     }
 
     public sealed class AlertRequest

@@ -8,7 +8,6 @@ namespace Xamarin.Forms.Internals
     {
         object FindByName(string name);
         void RegisterName(string name, object scopedElement);
-        void UnregisterName(string name);
     }
 
     public class NameScope : INameScope
@@ -33,8 +32,6 @@ namespace Xamarin.Forms.Internals
                 throw new ArgumentException($"An element with the key '{name}' already exists in NameScope", nameof(name));
             _names[name] = scopedElement;
         }
-
-        public void UnregisterName(string name) => _names.Remove(name);
 
         // The nearest scope: this element's own, else its parents'.
         public static INameScope FindNameScope(Element element)

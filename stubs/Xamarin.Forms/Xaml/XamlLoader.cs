@@ -234,8 +234,6 @@ namespace Xamarin.Forms.Xaml
             }
         }
 
-        internal object Root => _root;
-
         object Instantiate(XElement element)
         {
             var type = ResolveType(element.Name, element);

@@ -71,15 +71,9 @@ namespace Xamarin.Forms.Xaml
         object TargetProperty { get; }
     }
 
-    public interface IRootObjectProvider
-    {
-        object RootObject { get; }
-    }
-
     public interface IXamlTypeResolver
     {
         Type Resolve(string qualifiedTypeName, IServiceProvider serviceProvider = null);
-        bool TryResolve(string qualifiedTypeName, out Type type);
     }
 
     public interface IReferenceProvider

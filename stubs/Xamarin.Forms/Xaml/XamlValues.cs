@@ -329,7 +329,7 @@ namespace Xamarin.Forms.Xaml
         }
     }
 
-    internal sealed class XamlServiceProvider : IServiceProvider, IProvideValueTarget, IRootObjectProvider, IXamlTypeResolver,
+    internal sealed class XamlServiceProvider : IServiceProvider, IProvideValueTarget, IXamlTypeResolver,
         IReferenceProvider, IProvideParentValues, IXmlLineInfoProvider
     {
         readonly XamlContext _context;
@@ -346,7 +346,6 @@ namespace Xamarin.Forms.Xaml
 
         public object TargetObject { get; }
         public object TargetProperty { get; }
-        public object RootObject => _context.Root;
         public IXmlLineInfo XmlLineInfo { get; }
         public IEnumerable<object> ParentObjects => _context.ParentObjects;
 
@@ -357,20 +356,6 @@ namespace Xamarin.Forms.Xaml
         public Type Resolve(string qualifiedTypeName, IServiceProvider serviceProvider = null)
         {
             return _context.ResolveQualified(qualifiedTypeName, (IXmlLineInfo)_scope ?? XmlLineInfo);
-        }
-
-        public bool TryResolve(string qualifiedTypeName, out Type type)
-        {
-            try
-            {
-                type = Resolve(qualifiedTypeName);
-                return true;
-            }
-            catch (XamlParseException)
-            {
-                type = null;
-                return false;
-            }
         }
     }
 
