@@ -49,7 +49,6 @@ namespace Xamarin.Forms.Build
             public string Path;
             public string ClassName;
             public string Error;
-            public int ErrorLine;
             public List<NamedElement> Names = new List<NamedElement>();
         }
 

@@ -300,12 +300,6 @@ namespace Xamarin.Forms
             SetLayerValue(property, value, ValueLayer.Local, ValueLayer.LocalOwner);
         }
 
-        internal bool HasLayer(BindableProperty property, int priority, object owner)
-        {
-            Slot slot = GetSlot(property, false);
-            return slot != null && slot.Layers.Any(l => l.Priority == priority && ReferenceEquals(l.Owner, owner));
-        }
-
         internal object GetLayerValue(BindableProperty property, int priority, object owner)
         {
             Slot slot = GetSlot(property, false);

@@ -94,11 +94,11 @@ namespace Xamarin.Forms
         public bool SendBackButtonPressed() => OnBackButtonPressed();
 
         public Task DisplayAlert(string title, string message, string cancel)
-            => AlertHub.Open(new AlertRequest(AlertKind.Alert, this, title, message, null, cancel, null, null));
+            => AlertHub.Open(new AlertRequest(this, title, message, null, cancel));
 
         public async Task<bool> DisplayAlert(string title, string message, string accept, string cancel)
         {
-            string answer = await AlertHub.Open(new AlertRequest(AlertKind.Alert, this, title, message, accept, cancel, null, null));
+            string answer = await AlertHub.Open(new AlertRequest(this, title, message, accept, cancel));
             return accept != null && answer == accept;
         }
     }

@@ -390,7 +390,7 @@ namespace Android
                 {
                     _targets.RemoveAll(t => t.Layer <= PageLayer);
                     _layer = AlertLayer;
-                    Line(0, (alert.Kind == AlertKind.Alert ? "## Alert: " : "## Choose: ") + (alert.Title ?? ""));
+                    Line(0, "## Alert: " + (alert.Title ?? ""));
                     if (!string.IsNullOrWhiteSpace(alert.Message))
                         Line(1, alert.Message);
                     foreach (string button in alert.Buttons)

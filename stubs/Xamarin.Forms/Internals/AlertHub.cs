@@ -1,4 +1,4 @@
-// Stand-in for Xamarin.Forms (not served here): where DisplayAlert and DisplayActionSheet wait for an answer from the screen stand-in.
+// Stand-in for Xamarin.Forms (not served here): where DisplayAlert waits for an answer from the screen stand-in.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -6,48 +6,30 @@ using System.Threading.Tasks;
 
 namespace Xamarin.Forms.Internals
 {
-    public enum AlertKind
-    {
-        Alert,
-    }
-
     public sealed class AlertRequest
     {
         readonly TaskCompletionSource<string> _completion = new TaskCompletionSource<string>(TaskCreationOptions.RunContinuationsAsynchronously);
 
-        internal AlertRequest(AlertKind kind, Page page, string title, string message, string accept, string cancel, string destruction, IEnumerable<string> buttons)
+        internal AlertRequest(Page page, string title, string message, string accept, string cancel)
         {
-            Kind = kind;
             Page = page;
             Title = title;
             Message = message;
             Accept = accept;
             Cancel = cancel;
-            Destruction = destruction;
             var all = new List<string>();
-            if (kind == AlertKind.Alert)
-            {
-                if (accept != null)
-                    all.Add(accept);
-            }
-            else
-            {
-                if (destruction != null)
-                    all.Add(destruction);
-                all.AddRange((buttons ?? Enumerable.Empty<string>()).Where(b => b != null));
-            }
+            if (accept != null)
+                all.Add(accept);
             if (cancel != null)
                 all.Add(cancel);
             Buttons = all;
         }
 
-        public AlertKind Kind { get; }
         public Page Page { get; }
         public string Title { get; }
         public string Message { get; }
         public string Accept { get; }
         public string Cancel { get; }
-        public string Destruction { get; }
 
         // Every button in the order shown.
         public IReadOnlyList<string> Buttons { get; }
@@ -74,7 +56,7 @@ namespace Xamarin.Forms.Internals
     {
         static readonly List<AlertRequest> s_pending = new List<AlertRequest>();
 
-        // Raised when an alert or action sheet opens; without a listener it is answered at once with its cancel (else first) button.
+        // Raised when an alert opens; without a listener it is answered at once with its cancel (else first) button.
         public static event EventHandler<AlertRequest> Opened;
         public static event EventHandler<AlertRequest> Closed;
 
