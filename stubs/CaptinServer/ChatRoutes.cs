@@ -19,7 +19,8 @@ namespace CaptinServer
         public static void Map(WebApplication app)
         {
             CaptinServerApp.Api(app, "GET", "GetPrivateChatMessages", c =>
-                Conversation(c.Store.ChatMessages, m => m.SenderId, m => m.RecipientId, m => m.TimeStamp, c.G("senderId"), c.G("recipientId"), c.I("skip"), c.I("take")));
+                Conversation(c.Store.ChatMessages, m => m.SenderId, m => m.RecipientId, m => m.TimeStamp, c.G("senderId"), c.G("recipientId"), c.I("skip"), c.I("take"))
+                    .Select(m => { var view = Json.Clone<PrivateChatMessage>(m); view.Sender = c.Store.AgentOf(m.SenderId); view.Recipient = c.Store.AgentOf(m.RecipientId); return view; }).ToList());
             CaptinServerApp.Api(app, "POST", "SendChatMessage", SendChatMessage);
             CaptinServerApp.Api(app, "POST", "UpdateUnreadChatCount", c =>
             {
