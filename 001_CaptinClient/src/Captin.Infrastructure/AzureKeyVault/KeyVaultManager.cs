@@ -35,10 +35,16 @@ namespace ZaltaTo.Captin.Infrastructure.AzureKeyVault
         }
 
         /// <summary>
-        /// Uploads the file at srcPath, or the bytes in data under the name srcPath, and returns the blob's URL
+        /// Uploads the file at srcPath, or the bytes in data under the name srcPath, and returns the blob's URL;
+        /// a srcPath that is already the URL of a blob of the container (signed or not) stays that blob: its URL without the query
         /// </summary>
         public static async Task<string> UploadFile(AzureOperationHelper azureOperationHelper, bool isDataArray)
         {
+            string blobUrl = azureOperationHelper.srcPath?.Split('?')[0];
+            if (blobUrl?.StartsWith(Container.Uri.AbsoluteUri + "/") == true)
+            {
+                return blobUrl;
+            }
             await Container.CreateIfNotExistsAsync();
             var blob = Container.GetBlobClient(Guid.NewGuid() + Path.GetExtension(azureOperationHelper.srcPath));
             if (isDataArray)
