@@ -26,7 +26,7 @@ namespace GarviTec.Views.Communications
             InitializeComponent();
             this.BindingContext = new NewGroupDirectoryViewModel(Navigation);
 
-            MessagingCenter.Subscribe<AddNewGroupViewModel, bool>(this, "AddNewGroupInitialized", (sender, args) =>
+            MessagingCenter.Subscribe<AddNewGroupViewModel, bool>(this, "GroupInitialized", (sender, args) =>
             {
                 Navigation.RemovePage(this);
             });
