@@ -22,6 +22,9 @@ namespace CaptinServer
                 Conversation(c.Store.ChatMessages, m => m.SenderId, m => m.RecipientId, m => m.TimeStamp, c.G("senderId"), c.G("recipientId"), c.I("skip"), c.I("take"))
                     .Select(m => { var view = Json.Clone<PrivateChatMessage>(m); view.Sender = c.Store.AgentOf(m.SenderId); view.Recipient = c.Store.AgentOf(m.RecipientId); return view; }).ToList());
             CaptinServerApp.Api(app, "POST", "SendChatMessage", SendChatMessage);
+            CaptinServerApp.Api(app, "GET", "GetUnreadChatCount", c =>
+                // the messages recipientId sent senderId that senderId has not read
+                c.Store.ChatMessages.Count(m => m.SenderId == c.G("recipientId") && m.RecipientId == c.G("senderId") && c.Store.UnreadChatMessages.Contains(m.Id)));
             CaptinServerApp.Api(app, "POST", "UpdateUnreadChatCount", c =>
             {
                 // senderId has read the conversation with recipientId

@@ -162,7 +162,7 @@ namespace GarviTec.ViewModels.Communications
                             Name = agent.Name,
                             ProfileImage = agent.ProfileImageUri,
                             IsOnline = agent.IsOnline,
-                            UnReadMessageCount = "0",
+                            UnReadMessageCount = (await client.GetUnreadChatMessageAsync(TorrerioData.AgentId, agent.Id, TorrerioData.AuthToken, this.cancelToken.Token))?.Data.ToString() ?? "0",
                             PrivateChatMessages = new ObservableCollection<PrivateChatMessage>(messages?.Data ?? new System.Collections.Generic.List<PrivateChatMessage>()),
                         };
                         this.SetLastMessage(recentChat);
