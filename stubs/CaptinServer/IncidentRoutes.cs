@@ -128,6 +128,9 @@ namespace CaptinServer
         {
             a.Id = a.Id == Guid.Empty ? Guid.NewGuid() : a.Id;
             a.CreatedUTC = a.CreatedUTC == default ? DateTime.UtcNow : a.CreatedUTC;
+            // the addresses are kept unsigned: the app signs them as it reads them
+            a.Uri = a.Uri?.Split('?')[0];
+            a.ThumnailUri = a.ThumnailUri?.Split('?')[0];
         }
 
         private static IncidentBrief FindBrief(Store store, Guid id) =>
