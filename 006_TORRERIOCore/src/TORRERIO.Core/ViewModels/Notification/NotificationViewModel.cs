@@ -203,6 +203,7 @@ namespace TORRERIO.Core.ViewModels
                     {
                         result.Data.Remove(ownerRecord);
                     }
+                    NotificationList.Clear();
                     foreach (var notification in result.Data.Where(x => x.NotificationType != NotificationType.NewMessegeTrigger).OrderByDescending(x => x.CreatedDateTime))
                     {
                         var isAbsoluteUrl = Uri.TryCreate(notification.Description, UriKind.Absolute, out var uriResult)
