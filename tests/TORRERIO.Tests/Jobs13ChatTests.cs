@@ -23,6 +23,12 @@ namespace TORRERIO.Tests
             using var session = new AppSession();
             using var aisha = new Officer(session, "aisha.khan@metro.police", "FieldTwo#2", Seed.Aisha);
             OpenChat(session);
+            // A message from Aisha lists her chat with the server's unread count (it colours her name).
+            int listed = session.Transcript.Length;
+            aisha.Post("SendChatMessage", new { UserId = Seed.Aisha, RecipientId = Seed.James, MessageContent = "Are you on duty?" });
+            session.WaitFor("Are you on duty?", session.WaitFor("[0] Aisha Khan", listed));
+            Assert.Equal("1", session.Call(session.Token("james.carter@metro.police", "FieldOne#1"), HttpMethod.Get,
+                $"api/GetUnreadChatCount?senderId={Seed.James}&recipientId={Seed.Aisha}"));
             session.Do("tap Directory").Do("wait Maria Lopez").Do("pick agentStatusComboBox 2").Do("wait Aisha Khan")
                 .Do("tap Aisha Khan").Do("wait OFFICER PROFILE").Do("tap Chat").Do("wait Type a message")
                 .Do("type Type a message Meet at the north gate").Do("tap Send");
@@ -46,6 +52,11 @@ namespace TORRERIO.Tests
             from = session.Transcript.Length;
             session.Do("back").Do("back").Do("tap Chats");
             session.WaitFor("Copy that, James", session.WaitFor("[0] Aisha Khan", from));
+
+            // Opened again from the list, the chat shows the earlier messages.
+            from = session.Transcript.Length;
+            session.Do("tap Aisha Khan");
+            session.WaitFor("Aisha Khan: Copy that, James", session.WaitFor("?: Meet at the north gate", session.WaitFor("Aisha Khan: Are you on duty?", from)));
         }
 
         [Fact]
@@ -57,16 +68,19 @@ namespace TORRERIO.Tests
             OpenChat(session);
             session.Do("tap Groups").Do("wait You have no groups").Do("tap addGroupButton").Do("wait Maria Lopez")
                 .Do("pick agentStatusComboBox 2").Do("wait Aisha Khan").Do("pick membersList 0").Do("pick membersList 1")
-                .Do("tap createGroupButton").Do("wait Group Participants").Do("type Type Group Name night shift");
+                .Do("tap createGroupButton").Do("wait Group Participants").Do("file " + AppSession.Photo()).Do("tap CameraIcon")
+                .Do("wait profilePictureButton").Do("type Type Group Name night shift");
 
             int from = session.Transcript.Length;
             session.Do("tap createButton");
             session.WaitFor("Group name already exists.", from);
-            session.Do("answer OK").Do("file " + AppSession.Photo()).Do("tap CameraIcon").Do("wait profilePictureButton")
-                .Do("type Type Group Name Night Watch");
+            session.Do("answer OK").Do("type Type Group Name Night Watch"); // the picture, uploaded by the refused try, is kept
             session.WaitFor("( BackArrowIcon )\n", session.WaitFor("Type Group Name: [Night Watch]", from)); // enabled again once the refusal has ended
             session.Do("tap createButton");
             session.WaitFor("James Carter, Aisha Khan, Maria Lopez", session.WaitFor("--- Night Watch ---", from));
+            from = session.Transcript.Length;
+            session.Do("back");
+            session.WaitFor("[0] Night Watch", session.WaitFor("--- CHAT ---", from));
 
             lock (session.Store)
             {
@@ -75,6 +89,7 @@ namespace TORRERIO.Tests
                 Assert.Equal(Seed.James, group.OwnerId);
                 Assert.Equal(new[] { Seed.Aisha, Seed.James, Seed.Maria }.OrderBy(id => id), group.Members.Select(m => m.Id).OrderBy(id => id));
                 Assert.StartsWith("http://127.0.0.1:10000/", group.GroupImage);
+                Assert.DoesNotContain("?", group.GroupImage);
             }
             aisha.WaitHeard("NewChatGroup", "Night Watch");
         }
@@ -135,6 +150,14 @@ namespace TORRERIO.Tests
             session.Do("tap Save");
             session.WaitFor("Night Watch", session.WaitFor("--- Group Info ---", from));
             aisha.WaitHeard("UpdateChatGroup", "Night Watch");
+            string picture = session.Read(s => s.ChatGroups.Single(g => g.GroupName == "Night Watch").GroupImage);
+
+            // renamed again without picking a picture, the group keeps the one it has
+            session.WaitFor("( Edit )\n", from);
+            from = session.Transcript.Length;
+            session.Do("tap Edit").Do("wait Save").Do("type Type Group Name Night Owls").Do("tap Save");
+            session.WaitFor("Night Owls", session.WaitFor("--- Group Info ---", from));
+            aisha.WaitHeard("UpdateChatGroup", "Night Owls");
 
             from = session.Transcript.Length;
             session.Do("tap Add Participants").Do("wait TickIcon").Do("pick agentStatusComboBox 2").Do("wait Tom Becker")
@@ -152,8 +175,9 @@ namespace TORRERIO.Tests
             aisha.WaitHeard("LeftFromChatGroup", "James Carter");
             lock (session.Store)
             {
-                var group = session.Store.ChatGroups.Single(g => g.GroupName == "Night Watch");
+                var group = session.Store.ChatGroups.Single(g => g.GroupName == "Night Owls");
                 Assert.StartsWith("http://127.0.0.1:10000/", group.GroupImage);
+                Assert.Equal(picture, group.GroupImage);
                 Assert.Equal(Seed.Aisha, group.OwnerId);
                 Assert.Equal(new[] { Seed.Aisha, Seed.Tom }.OrderBy(id => id), group.Members.Select(m => m.Id).OrderBy(id => id));
             }
