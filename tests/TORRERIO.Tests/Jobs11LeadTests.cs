@@ -137,7 +137,7 @@ namespace TORRERIO.Tests
             var video = Upload("gate.mp4");
             var audio = Upload("call.wav");
             string token = session.Token("james.carter@metro.police", "FieldOne#1");
-            session.Call(token, HttpMethod.Post, "api/CreateEventNarrative", new LeadNarrative
+            var narrative = new LeadNarrative
             {
                 Id = Guid.NewGuid(),
                 InvestigativeLeadId = GreyVan,
@@ -150,7 +150,13 @@ namespace TORRERIO.Tests
                     new DigitalArtifact { Name = Path.GetFileName(video), Caption = "Yard gate", Uri = video, FileType = "Video" },
                     new DigitalArtifact { Name = Path.GetFileName(audio), Caption = "Night call", Uri = audio, FileType = "Audio" },
                 },
-            });
+            };
+            // saved three times as the app saves it: after each save it signs the addresses in place (NotesViewModel)
+            for (int save = 0; save < 3; save++)
+            {
+                session.Call(token, HttpMethod.Post, "api/CreateEventNarrative", narrative);
+                narrative.DigitalArtifacts.ForEach(a => a.Uri += KeyVaultManager.GetFileAccessSignature(a.Uri));
+            }
 
             session.LogIn("james.carter@metro.police", "FieldOne#1");
             session.GoOnDuty();
@@ -167,7 +173,10 @@ namespace TORRERIO.Tests
             session.Do("back").Do("wait Tyre marks").Do("tap Tyre marks");
             session.WaitFor("--- Image Preview ---", from);
             session.Do("back").Do("wait PlayIcon").Do("tap PlayIcon");
-            session.WaitFor("(the speaker plays " + audio, from);
+            int played = session.WaitFor("(the speaker plays " + audio, from);
+            string address = session.Transcript.Substring(played).Split('\n')[0].Substring("(the speaker plays ".Length).TrimEnd(')');
+            using var http = new HttpClient();
+            Assert.Equal(System.Net.HttpStatusCode.OK, http.Send(new HttpRequestMessage(HttpMethod.Get, address)).StatusCode); // signed once, the blob storage serves it
         }
 
         private static int OpenGreyVan(AppSession session)
