@@ -84,6 +84,17 @@ namespace TORRERIO.Tests
             session.Until(s => s.Notifications.Where(n => n.AgentId == Seed.James).All(n => n.IsSeen), "the notifications are marked seen", 10);
             Assert.DoesNotContain("( Yes )", session.Transcript.Substring(item));
 
+            // A chat notification that arrives with the list open reloads it: the server's two notifications, once each.
+            int arrived = session.Transcript.Length;
+            session.Call(session.Token("aisha.khan@metro.police", "FieldTwo#2"), HttpMethod.Post, "api/SendChatMessage",
+                new { UserId = Seed.Aisha, RecipientId = Seed.James, MessageContent = "Gate is locked" });
+            session.WaitFor("Notification Arrived", arrived);
+            session.Do("answer Ok");
+            item = session.WaitFor("[1] Assigned to Team Alpha", session.WaitFor("[0] Chat message from Aisha Khan", arrived));
+            session.Do("sleep 1000").Do("wait NOTIFICATION");
+            session.WaitFor("> wait NOTIFICATION", item);
+            Assert.DoesNotContain("[2]", session.Transcript.Substring(arrived));
+
             session.Do("tap Assigned to Team Alpha");
             int team = session.WaitFor("--- Teams ---", item);
             session.WaitFor("Aisha Khan", team);
