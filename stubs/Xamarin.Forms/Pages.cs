@@ -240,13 +240,13 @@ namespace Xamarin.Forms
             if (_stack.Count <= 1)
                 return Task.FromResult<Page>(null);
             Page page = _stack[_stack.Count - 1];
+            // As on the platforms, the page leaving disappears while it is still on top of the stack.
+            if (HasAppeared)
+                page.SendDisappearing();
             _stack.RemoveAt(_stack.Count - 1);
             SetValue(CurrentPagePropertyKey, _stack[_stack.Count - 1]);
             if (HasAppeared)
-            {
-                page.SendDisappearing();
                 CurrentPage.SendAppearing();
-            }
             RemoveLogicalChild(page);
             Popped?.Invoke(this, new NavigationEventArgs(page));
             return Task.FromResult(page);
