@@ -1,4 +1,6 @@
 using System;
+using System.IO;
+using System.Threading.Tasks;
 using Android.Content;
 using Plugin.Media;
 using Plugin.Media.Abstractions;
@@ -28,17 +30,26 @@ namespace ZaltaTo.TORRERIO.Droid
                 return;
             }
 
+            Capture(cameraPage, () => CrossMedia.Current.TakePhotoAsync(new StoreCameraMediaOptions { Name = "IMG_" + DateTime.Now.ToString("yyyyMMdd_HHmmss") + ".jpg" }),
+                path => cameraPage.FilePath = path);
+        }
+
+        /// <summary>
+        /// What the camera screens do (this one and VideoRecorderPageRenderer): the camera's file is kept in the app's own
+        /// folder, where the notes look for it, the page gets its path and closes.
+        /// </summary>
+        internal static void Capture(Page page, Func<Task<MediaFile>> camera, Action<string> setFilePath)
+        {
             Device.BeginInvokeOnMainThread(async () =>
             {
-                MediaFile picture = await CrossMedia.Current.TakePhotoAsync(new StoreCameraMediaOptions { Name = "IMG_" + DateTime.Now.ToString("yyyyMMdd_HHmmss") + ".jpg" });
-                if (picture != null)
+                MediaFile file = await camera();
+                if (file != null)
                 {
-                    // the camera screen keeps the picture in the app's own folder, where the notes look for it
-                    string path = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), System.IO.Path.GetFileName(picture.Path));
-                    System.IO.File.Move(picture.Path, path);
-                    cameraPage.FilePath = path;
+                    string path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), Path.GetFileName(file.Path));
+                    File.Move(file.Path, path);
+                    setFilePath(path);
                 }
-                await cameraPage.Navigation.PopAsync();
+                await page.Navigation.PopAsync();
             });
         }
     }

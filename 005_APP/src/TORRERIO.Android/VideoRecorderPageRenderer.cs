@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using Android.Content;
 using Plugin.Media;
 using Plugin.Media.Abstractions;
@@ -30,18 +29,8 @@ namespace ZaltaTo.TORRERIO.Droid
                 return;
             }
 
-            Device.BeginInvokeOnMainThread(async () =>
-            {
-                MediaFile video = await CrossMedia.Current.TakeVideoAsync(new StoreVideoOptions { Name = "VID_" + DateTime.Now.ToString("yyyyMMdd_HHmmss") + ".mp4" });
-                if (video != null)
-                {
-                    string path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), Path.GetFileName(video.Path));
-                    File.Move(video.Path, path);
-                    recorderPage.FilePath = path;
-                }
-
-                await recorderPage.Navigation.PopAsync();
-            });
+            CameraPageRenderer.Capture(recorderPage, () => CrossMedia.Current.TakeVideoAsync(new StoreVideoOptions { Name = "VID_" + DateTime.Now.ToString("yyyyMMdd_HHmmss") + ".mp4" }),
+                path => recorderPage.FilePath = path);
         }
     }
 }
