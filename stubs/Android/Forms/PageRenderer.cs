@@ -40,14 +40,16 @@ namespace Xamarin.Forms.Platform.Android
     {
         static readonly ConditionalWeakTable<Page, PageRenderer> s_renderers = new ConditionalWeakTable<Page, PageRenderer>();
 
-        // A page's renderer, made once when the page is first shown: the [assembly: ExportRenderer] of its type in the app's assemblies.
+        // The [assembly: ExportRenderer]s of the app's assemblies, read once when the first page is shown (as Xamarin.Forms registers them at start).
+        static readonly Lazy<ExportRendererAttribute[]> s_exports = new Lazy<ExportRendererAttribute[]>(() => AppDomain.CurrentDomain.GetAssemblies()
+            .SelectMany(a => a.GetCustomAttributes(typeof(ExportRendererAttribute), false).Cast<ExportRendererAttribute>()).ToArray());
+
+        // A page's renderer, made once when the page is first shown: the exported renderer of its type.
         internal static void CreateRenderer(Page page, Context context)
         {
             if (s_renderers.TryGetValue(page, out _))
                 return;
-            ExportRendererAttribute export = AppDomain.CurrentDomain.GetAssemblies()
-                .SelectMany(a => a.GetCustomAttributes(typeof(ExportRendererAttribute), false).Cast<ExportRendererAttribute>())
-                .FirstOrDefault(r => r.ElementType == page.GetType());
+            ExportRendererAttribute export = s_exports.Value.FirstOrDefault(r => r.ElementType == page.GetType());
             if (export == null)
                 return;
             var renderer = (PageRenderer)Activator.CreateInstance(export.RendererType, context);
