@@ -15,7 +15,6 @@ namespace Xamarin.Forms
 
         readonly PlatformConfigurationRegistry<Application> _platformConfiguration;
         readonly List<Page> _modalPages = new List<Page>();
-        ResourceDictionary _resources;
         Dictionary<string, object> _properties;
         Page _mainPage;
 
@@ -67,32 +66,9 @@ namespace Xamarin.Forms
             }
         }
 
-        public bool IsResourcesCreated => _resources != null;
+        public bool IsResourcesCreated => HasOwnResources;
 
-        public ResourceDictionary Resources
-        {
-            get
-            {
-                if (_resources == null)
-                    Resources = new ResourceDictionary();
-                return _resources;
-            }
-            set
-            {
-                if (ReferenceEquals(_resources, value))
-                    return;
-                OnPropertyChanging();
-                if (_resources != null)
-                    _resources.ValuesChanged -= OnOwnResourcesChanged;
-                _resources = value;
-                if (_resources != null)
-                    _resources.ValuesChanged += OnOwnResourcesChanged;
-                OnResourcesChangedInternal();
-                OnPropertyChanged();
-            }
-        }
-
-        void OnOwnResourcesChanged(object sender, EventArgs e) => OnResourcesChangedInternal();
+        public ResourceDictionary Resources { get => OwnResources; set => OwnResources = value; }
 
         internal override IEnumerable<Element> ContextChildren => base.ContextChildren.Concat(_modalPages);
 

@@ -20,6 +20,7 @@ namespace Xamarin.Forms
         Element _parent;
         string _styleId;
         ObservableCollection<Effect> _effects;
+        ResourceDictionary _ownResources;
 
         public string StyleId
         {
@@ -156,6 +157,34 @@ namespace Xamarin.Forms
             if (TryGetResource(key, out object value))
                 SetValueFromDynamicResource(property, value);
         }
+
+        // The Resources of an IResourcesProvider (Application, VisualElement): made on first read; a change reaches the children.
+        internal bool HasOwnResources => _ownResources != null;
+
+        internal ResourceDictionary OwnResources
+        {
+            get
+            {
+                if (_ownResources == null)
+                    OwnResources = new ResourceDictionary();
+                return _ownResources;
+            }
+            set
+            {
+                if (ReferenceEquals(_ownResources, value))
+                    return;
+                OnPropertyChanging(nameof(IResourcesProvider.Resources));
+                if (_ownResources != null)
+                    _ownResources.ValuesChanged -= OnOwnResourcesChanged;
+                _ownResources = value;
+                if (_ownResources != null)
+                    _ownResources.ValuesChanged += OnOwnResourcesChanged;
+                OnResourcesChangedInternal();
+                OnPropertyChanged(nameof(IResourcesProvider.Resources));
+            }
+        }
+
+        void OnOwnResourcesChanged(object sender, EventArgs e) => OnResourcesChangedInternal();
 
         internal void OnResourcesChangedInternal()
         {

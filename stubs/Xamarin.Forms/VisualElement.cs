@@ -40,7 +40,6 @@ namespace Xamarin.Forms
         public static readonly BindableProperty HeightProperty = HeightPropertyKey.BindableProperty;
 
         static VisualElement s_focused;
-        ResourceDictionary _resources;
         ObservableCollection<TriggerBase> _triggers;
         ObservableCollection<Behavior> _behaviors;
 
@@ -61,32 +60,9 @@ namespace Xamarin.Forms
         public double Width => (double)GetValue(WidthProperty);
         public double Height => (double)GetValue(HeightProperty);
 
-        public bool IsResourcesCreated => _resources != null;
+        public bool IsResourcesCreated => HasOwnResources;
 
-        public ResourceDictionary Resources
-        {
-            get
-            {
-                if (_resources == null)
-                    Resources = new ResourceDictionary();
-                return _resources;
-            }
-            set
-            {
-                if (ReferenceEquals(_resources, value))
-                    return;
-                OnPropertyChanging();
-                if (_resources != null)
-                    _resources.ValuesChanged -= OnOwnResourcesChanged;
-                _resources = value;
-                if (_resources != null)
-                    _resources.ValuesChanged += OnOwnResourcesChanged;
-                OnResourcesChangedInternal();
-                OnPropertyChanged();
-            }
-        }
-
-        void OnOwnResourcesChanged(object sender, EventArgs e) => OnResourcesChangedInternal();
+        public ResourceDictionary Resources { get => OwnResources; set => OwnResources = value; }
 
         public IList<TriggerBase> Triggers
         {
