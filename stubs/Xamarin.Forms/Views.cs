@@ -56,6 +56,16 @@ namespace Xamarin.Forms
         }
 
         public bool CanExecute(object parameter) => _command == null || _command.CanExecute(parameter);
+
+        // A tap on the owner (Button, ImageButton): the command runs, then Clicked is raised (only while enabled).
+        public void Click(object parameter, EventHandler clicked)
+        {
+            if (!_owner.IsEnabled)
+                return;
+            if (_command != null && _command.CanExecute(parameter))
+                _command.Execute(parameter);
+            clicked?.Invoke(_owner, EventArgs.Empty);
+        }
     }
 
     public class TextChangedEventArgs : EventArgs
@@ -223,15 +233,7 @@ namespace Xamarin.Forms
         protected override bool IsEnabledCore => base.IsEnabledCore && (_command == null || _command.CanExecute(CommandParameter));
 
         // A tap: the command runs, then Clicked is raised (only while enabled).
-        public void SendClicked()
-        {
-            if (!IsEnabled)
-                return;
-            ICommand command = Command;
-            if (command != null && command.CanExecute(CommandParameter))
-                command.Execute(CommandParameter);
-            Clicked?.Invoke(this, EventArgs.Empty);
-        }
+        public void SendClicked() => _command.Click(CommandParameter, Clicked);
     }
 
     public class ImageButton : View
@@ -267,15 +269,7 @@ namespace Xamarin.Forms
 
         protected override bool IsEnabledCore => base.IsEnabledCore && (_command == null || _command.CanExecute(CommandParameter));
 
-        public void SendClicked()
-        {
-            if (!IsEnabled)
-                return;
-            ICommand command = Command;
-            if (command != null && command.CanExecute(CommandParameter))
-                command.Execute(CommandParameter);
-            Clicked?.Invoke(this, EventArgs.Empty);
-        }
+        public void SendClicked() => _command.Click(CommandParameter, Clicked);
     }
 
     public abstract class InputView : View
