@@ -49,11 +49,6 @@ namespace Xamarin.Forms.Platform.Android
             _paused = false;
         }
     }
-
-    // Named by an alias in MainActivity; makes the pages' renderers (PageRenderer.cs).
-    public partial class Platform
-    {
-    }
 }
 
 namespace Xamarin.Forms

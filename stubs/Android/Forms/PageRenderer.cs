@@ -28,15 +28,16 @@ namespace Xamarin.Forms.Platform.Android
         {
         }
 
+        // A renderer is made for one page, so the element changes once, from none.
         internal void SetElement(Page page)
         {
-            Page old = Element;
             Element = page;
-            OnElementChanged(new ElementChangedEventArgs<Page>(old, page));
+            OnElementChanged(new ElementChangedEventArgs<Page>(null, page));
         }
     }
 
-    public partial class Platform
+    // Named by an alias in MainActivity; makes the pages' renderers.
+    public class Platform
     {
         static readonly ConditionalWeakTable<Page, PageRenderer> s_renderers = new ConditionalWeakTable<Page, PageRenderer>();
 
