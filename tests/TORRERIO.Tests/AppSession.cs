@@ -31,6 +31,9 @@ namespace TORRERIO.Tests
 
         public Store Store => CaptinServerApp.StoreOf(Server);
 
+        /// <summary>The app's own files folder on the device (HOME; its Documents hold the recordings).</summary>
+        public string AppFiles => Path.Combine(folder, "android", "data", "files");
+
         private static Process azurite;
 
         public AppSession()

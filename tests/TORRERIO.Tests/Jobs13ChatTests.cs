@@ -169,7 +169,9 @@ namespace TORRERIO.Tests
             aisha.WaitHeard("RemoveMemberFromGroup", "Maria Lopez");
 
             from = session.Transcript.Length;
-            session.Do("tap Exit Group").Do("answer OK");
+            session.Do("tap Exit Group");
+            session.WaitFor("Are you sure you want to exit from group Night Owls?", from);
+            session.Do("answer OK");
             session.WaitFor("[0] Evidence Team", session.WaitFor("--- CHAT ---", from));
             aisha.WaitHeard("ChangeAdmin", "Aisha Khan");
             aisha.WaitHeard("LeftFromChatGroup", "James Carter");

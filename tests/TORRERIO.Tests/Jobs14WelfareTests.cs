@@ -1,6 +1,8 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Net.Http;
+using Azure.Storage.Blobs;
 using Newtonsoft.Json.Linq;
 using Xunit;
 using ZaltaTo.Captin.Models.Feedback;
@@ -104,6 +106,23 @@ namespace TORRERIO.Tests
             Assert.Equal("Twisted my ankle at the fence", check.Comment);
             Assert.Equal("Audio", check.DigitalArtifact.FileType);
             Assert.StartsWith("http://127.0.0.1:10000/", check.DigitalArtifact.Uri);
+
+            // A third check: a voice note deleted before Send is neither uploaded nor sent.
+            session.Do("tap OK");
+            from = session.Transcript.Length;
+            var since = DateTimeOffset.UtcNow;
+            Guid third = StartWelfareCheck(session);
+            session.WaitFor("## Notification: Officer welfare check", from);
+            session.Do("tap No");
+            session.WaitFor("Comment: [", session.WaitFor("--- OfficerWelfareCheckMainPage ---", from));
+            session.Do("tap RecordIcon").Do("wait 00:03").Do("tap StopIcon").Do("tap DeleteIcon").Do("wait Delete the voice note?")
+                .Do("tap OK").Do("wait RecordIcon").Do("tap Send");
+            session.WaitFor("Your welfare check has been sent.", from);
+
+            Assert.Null(WaitForAnswer(session, third, OfficerWelfareStatus.NeedHelp).DigitalArtifact);
+            long deleted = new FileInfo(Directory.GetFiles(Path.Combine(session.AppFiles, "Documents"), "Record_*.wav").Max()).Length;
+            var container = new BlobContainerClient("UseDevelopmentStorage=true", "torrerio", new BlobClientOptions(BlobClientOptions.ServiceVersion.V2026_06_06));
+            Assert.DoesNotContain(container.GetBlobs(), b => b.Properties.CreatedOn >= since && b.Properties.ContentLength == deleted);
         }
 
         /// <summary>The commander's client starting an immediate welfare check for James; returns the check's id.</summary>

@@ -301,7 +301,7 @@ namespace GarviTec.ViewModels.Communications
                 {
                     if (IsGroupAdmin == false || GroupMembers.Count == 1)
                     {
-                        var result = await Xamarin.Forms.Application.Current.MainPage.DisplayAlert(AppResource.AlertText, AppResource.ConfirmationForExitFromChatGroupMessage, AppResource.AcceptButtonText, AppResource.CancelButtonText);
+                        var result = await Xamarin.Forms.Application.Current.MainPage.DisplayAlert(AppResource.AlertText, string.Format(AppResource.ConfirmationForExitFromChatGroupMessage, Chat.Name), AppResource.AcceptButtonText, AppResource.CancelButtonText);
 
                         if (result)
                         {
@@ -334,7 +334,7 @@ namespace GarviTec.ViewModels.Communications
                     }
                     else
                     {
-                        var result = await Xamarin.Forms.Application.Current.MainPage.DisplayAlert(AppResource.AlertText, AppResource.ConfirmationForExitFromChatGroupMessage, AppResource.AcceptButtonText, AppResource.CancelButtonText);
+                        var result = await Xamarin.Forms.Application.Current.MainPage.DisplayAlert(AppResource.AlertText, string.Format(AppResource.ConfirmationForExitFromChatGroupMessage, Chat.Name), AppResource.AcceptButtonText, AppResource.CancelButtonText);
 
                         if (result)
                         {

@@ -797,6 +797,7 @@ namespace TORRERIO.Core.ViewModels
             PopupHeight = defaultPopupHeight;
             IsWelfareGridVisible = true;
             IsPreRecordingStackVisible = true;
+            AudioFilePath = null;
         }
 
         /// <summary>
