@@ -81,11 +81,11 @@ namespace ZaltaTo.Captin.Client.Services
 
             if (!string.IsNullOrWhiteSpace(responseResult.Content))
             {
-                 var result = JsonConvert.DeserializeObject(responseResult.Content)  as string;
+                 var result = ValidateJSON(responseResult.Content) ? JsonConvert.DeserializeObject(responseResult.Content)  as string : null;
                 ret.Success = false;
                 ret.Cancelled = responseResult.Cancelled;
 
-                ret.Message =  responseResult.Cancelled ? string.Empty : result;
+                ret.Message =  responseResult.Cancelled ? string.Empty : result ?? responseResult.Message;
                 
                 return ret;
             }
