@@ -367,13 +367,22 @@ namespace ZaltaTo.Captin.Client
                     });
                     connectionManager.Connection.Closed += async (error) =>
                     {
-                        await connectionManager.Connection.StartAsync().ConfigureAwait(true);
+                        try
+                        {
+                            await connectionManager.Connection.StartAsync().ConfigureAwait(true);
+                        }
+                        catch (Exception)
+                        {
+                        }
                         if (connectionManager.Connection.State == HubConnectionState.Disconnected)
                         {
                             await connectionManager.Connection.StartAsync().ConfigureAwait(true);
                         }
                     };
 
+                }
+                if (connectionManager.Connection.State == HubConnectionState.Disconnected)
+                {
                     await connectionManager.Connection.StartAsync().ConfigureAwait(true);
                 }
             }
