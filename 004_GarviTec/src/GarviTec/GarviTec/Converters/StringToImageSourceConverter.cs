@@ -21,7 +21,11 @@ namespace GarviTec.Converters
         /// <param name="culture">Culture.</param>
         public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
-            return ImageSource.FromUri(new Uri(value.ToString()));
+            if (value == null)
+                return null;
+            return Uri.TryCreate(value.ToString(), UriKind.Absolute, out Uri uri) && uri.Scheme != "file"
+                ? ImageSource.FromUri(uri)
+                : ImageSource.FromFile(uri != null && uri.IsFile ? uri.LocalPath : value.ToString());
         }
 
         /// <summary>
