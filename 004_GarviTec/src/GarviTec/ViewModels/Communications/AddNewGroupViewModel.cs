@@ -148,6 +148,8 @@ namespace GarviTec.ViewModels.Communications
             if (canCreateGroup)
             {
                 canCreateGroup = false;
+                try
+                {
                 // UWP platform
                 if (Device.RuntimePlatform == "UWP")
                 {
@@ -173,7 +175,15 @@ namespace GarviTec.ViewModels.Communications
                         GroupImage = image.Path;
                     }
                 }
-                canCreateGroup = true;
+                }
+                catch (Exception ex)
+                {
+                    await ShowPopup("Alert", ex.Message, "Ok");
+                }
+                finally
+                {
+                    canCreateGroup = true;
+                }
             }
             
         }
@@ -312,7 +322,7 @@ namespace GarviTec.ViewModels.Communications
                         else
                         {
                             // Add new Group is not succeeded
-                            if (!createGroupResult.Success)
+                            if (createGroupResult == null || !createGroupResult.Success || createGroupResult.Data == null)
                             {
                                 IsBusy = false;
                                 if (!cancelToken.IsCancellationRequested)
