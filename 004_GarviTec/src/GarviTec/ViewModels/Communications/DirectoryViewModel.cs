@@ -98,6 +98,7 @@ namespace GarviTec.ViewModels.Communications
                     if (!Permissions.CanPlacePhoneCallViaDirectory)
                     {
                         await ShowPopup("Alert", AppResource.CallNoAccessMessage, "Ok");
+                        return;
                     }
                     if (obj != null)
                     {
