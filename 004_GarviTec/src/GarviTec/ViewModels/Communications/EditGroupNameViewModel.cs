@@ -206,6 +206,8 @@ namespace GarviTec.ViewModels.Communications
             if (canPickImage)
             {
                 canPickImage = false;
+                try
+                {
                 if (Device.RuntimePlatform != "UWP")
                 {
                     var selectedImage = await CrossMedia.Current.PickPhotoAsync();
@@ -230,7 +232,15 @@ namespace GarviTec.ViewModels.Communications
                         DataArray = image.DataArray;
                     }
                 }
-                canPickImage = true;
+                }
+                catch (Exception)
+                {
+                    await ShowPopup("Alert", BaseViewModel.ErrorMessage, "Ok");
+                }
+                finally
+                {
+                    canPickImage = true;
+                }
             }
         }
         #endregion
