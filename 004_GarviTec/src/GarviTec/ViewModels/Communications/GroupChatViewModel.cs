@@ -178,14 +178,22 @@ namespace GarviTec.ViewModels.Communications
             this.CameraCommand = new DelegateCommand(this.OpenCamera);
             this.SendCommand = new Command(this.SendButtonClicked, this.CanExecuteSendButton());
             this.AddMemberCommand = new DelegateCommand(this.AddMember);
-            MessagingCenter.Subscribe<object, ObservableCollection<object>>(this, "GroupChatSelectedPhotos", (sender, selectedPhotos) =>
+            MessagingCenter.Subscribe<object, ObservableCollection<object>>(this, "GroupChatSelectedPhotos", async (sender, selectedPhotos) =>
             {
                 foreach (var item in selectedPhotos)
                 {
                     var image = item as Photo;
                     if (image != null)
                     {
-                        this.SendButtonClicked(image.Path);
+                        try
+                        {
+                            await this.SendMessage(image.Path);
+                        }
+                        catch (Exception ex)
+                        {
+                            this.IsBusy = false;
+                            await ShowPopup("Alert", ex.Message, "Ok");
+                        }
                     }
                 }
             });
@@ -1326,11 +1334,16 @@ namespace GarviTec.ViewModels.Communications
                 if (uploadResponse == null)
                 {
                     this.IsBusy = false;
+                    this.canAddAttachments = true;
                     await ShowPopup("Alert", AppResource.AzureImageUploadErrorMessage, "Ok");
                     return;
                 }
                 this.SendButtonClicked(uploadResponse);
                 this.IsBusy = false;
+            }
+            else
+            {
+                this.canAddAttachments = true;
             }
         }
 
