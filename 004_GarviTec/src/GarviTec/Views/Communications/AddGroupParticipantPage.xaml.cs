@@ -89,7 +89,9 @@ namespace GarviTec.Views.Communications
                     else
                     {
                         emptyMessageLabel.IsVisible = false;
-                        viewModel.SelectedIncidentAgents = new ObservableCollection<Agent>(viewModel.Members);
+                        viewModel.SelectedIncidentAgents = viewModel.Members == null
+                            ? new ObservableCollection<Agent>()
+                            : new ObservableCollection<Agent>(viewModel.Members);
                     }
                 }
             }
