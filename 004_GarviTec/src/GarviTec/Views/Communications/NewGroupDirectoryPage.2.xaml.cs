@@ -136,7 +136,7 @@ namespace GarviTec.Views.Communications
         private void SelectionChanged(object sender, Syncfusion.XForms.ComboBox.SelectionChangedEventArgs e)
         {
             viewModel.Selectedmembers.Clear();
-            viewModel.Selectedmembers = comboBox.SelectedItems as List<object>;
+            viewModel.Selectedmembers = (comboBox.SelectedItems as IEnumerable<object>)?.ToList() ?? new List<object>();
         }
 
         /// <summary>
@@ -153,7 +153,7 @@ namespace GarviTec.Views.Communications
                 viewModel.SearchUser();
             }
 
-            await Task.Delay(1000).ContinueWith(t =>
+            await Task.Delay(1000);
             {
                 if (e.Text.Length > 2)
                 {
@@ -161,7 +161,7 @@ namespace GarviTec.Views.Communications
                     triggerCount = 0;
                     viewModel.SearchUser();
                 }
-            });
+            }
 
             comboBox.ItemsSource = viewModel.UserMailIds;
         }
