@@ -74,7 +74,7 @@ namespace GarviTec.Views.Communications
                     else
                     {
                         emptyMessageLabel.IsVisible = false;
-                        newGroupDirectoryViewModel.SelectedIncidentAgents = new System.Collections.ObjectModel.ObservableCollection<Agent>(newGroupDirectoryViewModel.Members);
+                        newGroupDirectoryViewModel.SelectedIncidentAgents = new System.Collections.ObjectModel.ObservableCollection<Agent>((IEnumerable<Agent>)newGroupDirectoryViewModel.Members ?? new List<Agent>());
                     }
                 }
             }
