@@ -119,7 +119,8 @@ namespace GarviTec.Helper
                             }
                             else
                             {
-                                await Device.InvokeOnMainThreadAsync(() => UpdateAgentLocation());
+                                if (!IsOpenLocationSettingPage)
+                                    await Device.InvokeOnMainThreadAsync(() => UpdateAgentLocation());
                             }
                         }
                         else

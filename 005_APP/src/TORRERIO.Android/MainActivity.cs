@@ -303,6 +303,8 @@ namespace ZaltaTo.TORRERIO.Droid
         {
             App.IsAppAwake = true;
             base.OnResume();
+            if (GarviTec.Helper.AgentLocation.IsOpenLocationSettingPage)
+                App.UpdateAgentLocation(null);
         }
 
         static void TaskSchedulerOnUnobservedTaskException(object sender, UnobservedTaskExceptionEventArgs unobservedTaskExceptionEventArgs)
