@@ -29,7 +29,7 @@ namespace GarviTec.Helper
 			set
 			{
 				address = value;
-				PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("address"));
+				PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("Address"));
 			}
 		}
 		public OfficerWelfareStatus Status
@@ -41,7 +41,7 @@ namespace GarviTec.Helper
 			set
 			{
 				status = value;
-				PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("status"));
+				PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("Status"));
 			}
 		}
 		public Xamarin.Forms.GoogleMaps.Position Position
