@@ -63,7 +63,7 @@ namespace GarviTec.ViewModels.Communications
                             recentChat.GroupChatMessages = args;
                         }
 
-                        recentChat.LastReadDateTime = TimeConversion.UTCtimetoLocal((DateTime)recentChat.GroupChatMessages?.LastOrDefault()?.TimeStamp);
+                        recentChat.LastReadDateTime = recentChat.GroupChatMessages?.LastOrDefault()?.TimeStamp != null ? TimeConversion.UTCtimetoLocal(recentChat.GroupChatMessages?.LastOrDefault()?.TimeStamp) : null;
 
                         // update chat message label
                         Uri uri = null;
@@ -144,8 +144,9 @@ namespace GarviTec.ViewModels.Communications
                 {
                     Device.BeginInvokeOnMainThread(async () =>
                     {
-                        this.selectedIndex = 0;
+                        var selectedChat = this.selectedIndex != null ? this.GroupChats.ElementAtOrDefault((int)this.selectedIndex) : null;
                         await this.GetSingleChatGroup(args.Id, TorrerioData.AgentId);
+                        if (selectedChat != null) this.selectedIndex = this.GroupChats.IndexOf(selectedChat);
                     });
                 }
             });
@@ -253,13 +254,15 @@ namespace GarviTec.ViewModels.Communications
                         }
 
                         // Update also the chat messages
-                        if (!(this.Navigation.NavigationStack.LastOrDefault() is GroupChatPage) || this.Navigation.NavigationStack.LastOrDefault() is ChatTabbedPage)
+                        if (!(this.Navigation.NavigationStack.LastOrDefault() is GroupChatPage) || this.Navigation.NavigationStack.LastOrDefault() is ChatTabbedPage || (this.selectedIndex != null && this.GroupChats.ElementAtOrDefault((int)this.selectedIndex) != recentChat))
                         {
                             recentChat.GroupChatMessages.Add(new GroupChatMessage { Content = content, TimeStamp = args.TimeStamp, SenderId = args.UserId, SenderName = userName, SenderProfileImage = profileImage });
                         }
 
+                        var selectedChat = this.selectedIndex != null ? this.GroupChats.ElementAtOrDefault((int)this.selectedIndex) : null;
                         this.GroupChats.Remove(recentChat);
                         GroupChats.Insert(0, recentChat);
+                        if (selectedChat != null) this.selectedIndex = this.GroupChats.IndexOf(selectedChat);
                     }
                 }
             });
