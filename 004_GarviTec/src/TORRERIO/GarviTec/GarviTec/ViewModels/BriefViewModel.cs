@@ -345,13 +345,17 @@ namespace GarviTec.ViewModels
                             if (this.FilterBriefUpdates.Any(s => s.Id == args.BriefId))
                             {
                                 CaptinClientXamarinForms captinClientXamarinForms = Bootstrap.container.GetService(typeof(CaptinClientXamarinForms)) as CaptinClientXamarinForms;
+                                var previousBrief = this.FilterBriefUpdates.FirstOrDefault(s => s.Id == args.BriefId);
                                 if (args.IsBrief)
                                 {
                                     ApiResult<ZaltaTo.Captin.Models.Brief.Brief> apiRes = await captinClientXamarinForms.GetBriefById(args.BriefId, TorrerioData.AuthToken, cancelToken.Token);
                                     if (apiRes.Success && apiRes.Data != null)
                                     {
                                         MessagingCenter.Send<object, ZaltaTo.Captin.Models.Brief.Brief>(this, "UpdateEditedBrief", apiRes.Data);
-                                        foreach (var item in apiRes.Data.DigitalArtifacts)
+                                        if (previousBrief?.DigitalArtifacts != null)
+                                            foreach (var oldArtifact in previousBrief.DigitalArtifacts.ToList())
+                                                DigitalArtifacts.Remove(oldArtifact);
+                                        foreach (var item in apiRes.Data.DigitalArtifacts ?? Enumerable.Empty<DigitalArtifact>())
                                         {
                                             item.Uri = item.Uri == null ? item.Uri : item.Uri + KeyVaultManager.GetFileAccessSignature(item.Uri, false);
                                             DigitalArtifacts.Add(item);
@@ -364,7 +368,10 @@ namespace GarviTec.ViewModels
                                     if (apiRes.Success && apiRes.Data != null)
                                     {
                                         MessagingCenter.Send<object, BriefUpdate>(this, "UpdateEditedBriefUpdate", apiRes.Data);
-                                        foreach (var item in apiRes.Data.DigitalArtifacts)
+                                        if (previousBrief?.DigitalArtifacts != null)
+                                            foreach (var oldArtifact in previousBrief.DigitalArtifacts.ToList())
+                                                DigitalArtifacts.Remove(oldArtifact);
+                                        foreach (var item in apiRes.Data.DigitalArtifacts ?? Enumerable.Empty<DigitalArtifact>())
                                         {
                                             item.Uri = item.Uri == null ? item.Uri : item.Uri + KeyVaultManager.GetFileAccessSignature(item.Uri, false);
                                             DigitalArtifacts.Add(item);
@@ -1289,6 +1296,12 @@ namespace GarviTec.ViewModels
                 }
 
                 OnPropertyChanged(nameof(SelectedBriefIndex));
+            }
+
+            if (e.Action == NotifyCollectionChangedAction.Reset)
+            {
+                MarqueeTitleItems.Clear();
+                MarqueePictureItems.Clear();
             }
 
             if (e.OldItems != null)
