@@ -30,7 +30,7 @@ namespace GarviTec.ViewModels
             InitialiseCommands();
             SelectedAgent = selectedAgent;
             MessagingCenter.Subscribe<CaptinClientXamarinForms, UserDetailsArgs>(this, "UpdateUser", (sender, args) => {
-                if (args != null && selectedAgent != null)
+                if (args != null && selectedAgent != null && selectedAgent.Id == args.AgentId)
                 {
                     if (selectedAgent.ProfileImageUri != args.ProfileImagePath)
                     {
