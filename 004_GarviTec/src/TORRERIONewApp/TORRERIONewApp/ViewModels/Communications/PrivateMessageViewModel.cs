@@ -80,8 +80,9 @@ namespace GarviTec.ViewModels.Communications
                             }
 
                             // adds message only if message if from recipient
-                            if ((this.PrivateMessages != null && this.PrivateMessages.Any() ? agent.Id : this.newMember.Id) == args.UserId)
+                            if ((this.PrivateMessages != null && this.PrivateMessages.Any() && agent != null ? agent.Id : this.newMember?.Id) == args.UserId)
                             {
+                                this.PrivateMessages = this.PrivateMessages ?? new ObservableCollection<PrivateMessage>();
                                 this.PrivateMessages.Add(new PrivateMessage()
                                 {
                                     Content = args.MessageContent,
@@ -107,7 +108,7 @@ namespace GarviTec.ViewModels.Communications
                         agent = this.PrivateMessages?.FirstOrDefault(s => s.RecipientId != TorrerioData.AgentId)?.Recipient;
                     }
 
-                    if ((this.PrivateMessages != null && this.PrivateMessages.Any() ? agent.Id : this.newMember.Id) == args.AgentId)
+                    if ((this.PrivateMessages != null && this.PrivateMessages.Any() && agent != null ? agent.Id : this.newMember?.Id) == args.AgentId)
                     {
                         this.SenderAuthor.Avatar = args.ProfileImagePath;
                     }
@@ -595,7 +596,7 @@ namespace GarviTec.ViewModels.Communications
                         agent = this.PrivateMessages?.FirstOrDefault(s => s.RecipientId != TorrerioData.AgentId)?.Recipient;
                     }
 
-                    var id = this.PrivateMessages != null && this.PrivateMessages.Any() ? agent.Id : this.newMember.Id;
+                    var id = this.PrivateMessages != null && this.PrivateMessages.Any() ? agent?.Id ?? this.PrivateMessages.Select(s => s.SenderId != TorrerioData.AgentId ? s.SenderId : s.RecipientId).First() : this.newMember.Id;
                     ApiResult<PrivateMessage> newMessage = await ((CaptinClient)Bootstrap.container.GetService(typeof(CaptinClientXamarinForms)) as CaptinClientXamarinForms).AddPrivateMessage(TorrerioData.AgentId, id, TorrerioData.IncidentId, message.Trim(), TorrerioData.AuthToken, this.cancelToken.Token);
                     if (newMessage != null && newMessage.Success)
                     {
