@@ -215,7 +215,7 @@ namespace TORRERIO.Core.ViewModels
 
                             // remove any local leads that aren't in the DB
                             var unusedLeads = this.Leads.Where(s => !result.Data.Any(x => x.Id == s.Id));
-                            if (unusedLeads != null && unusedLeads.Any())
+                            if (!isLoadMoreItems && unusedLeads != null && unusedLeads.Any())
                             {
                                 foreach (var lead in unusedLeads.ToList())
                                 {
@@ -311,7 +311,7 @@ namespace TORRERIO.Core.ViewModels
         {
             this.IsLoadMoreLeads = true;
             await Task.Delay(1500);
-            this.take = this.skip + TorrerioData.LoadItemCount;
+            this.take = TorrerioData.LoadItemCount;
             await this.GetInvestigativeLead(true, 0, 0);
         }
 
