@@ -75,7 +75,7 @@ namespace GarviTec.Views.Communications
 
         protected async override void OnDisappearing()
         {
-            if (_viewModel.AddedConnections != null && _viewModel.AddedConnections.Count != 0)
+            if (_viewModel != null && _viewModel.AddedConnections != null && _viewModel.AddedConnections.Count != 0)
             {
                 ConnectionPageVm connpage = _parameters[0] as ConnectionPageVm;
 
