@@ -42,12 +42,18 @@ namespace ZaltaTo.TORRERIO.Droid
         {
             Device.BeginInvokeOnMainThread(async () =>
             {
-                MediaFile file = await camera();
-                if (file != null)
+                try
                 {
-                    string path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), Path.GetFileName(file.Path));
-                    File.Move(file.Path, path);
-                    setFilePath(path);
+                    MediaFile file = await camera();
+                    if (file != null)
+                    {
+                        string path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), Path.GetFileName(file.Path));
+                        File.Move(file.Path, path);
+                        setFilePath(path);
+                    }
+                }
+                catch (Exception)
+                {
                 }
                 await page.Navigation.PopAsync();
             });
