@@ -155,20 +155,16 @@ namespace ZaltaTo.TORRERIO.Droid
 
         public bool CheckStoragePermission()
         {
-            if ((int)Build.VERSION.SdkInt >= 23)
+            if ((int)Build.VERSION.SdkInt >= 23 && (int)Build.VERSION.SdkInt < 33)
             {
                 if (CheckSelfPermission(Android.Manifest.Permission.WriteExternalStorage) != Permission.Granted ||
-                    CheckSelfPermission(Android.Manifest.Permission.ReadExternalStorage) != Permission.Granted ||
-                     CheckSelfPermission(Android.Manifest.Permission.AccessFineLocation) != Permission.Granted ||
-                      CheckSelfPermission(Android.Manifest.Permission.AccessCoarseLocation) != Permission.Granted)
+                    CheckSelfPermission(Android.Manifest.Permission.ReadExternalStorage) != Permission.Granted)
                 {
                     // Permission is not granted. Request it.
                     ActivityCompat.RequestPermissions(this, new[]
                     {
                 Android.Manifest.Permission.WriteExternalStorage,
-                Android.Manifest.Permission.ReadExternalStorage,
-                Android.Manifest.Permission.AccessFineLocation,
-                Android.Manifest.Permission.AccessCoarseLocation
+                Android.Manifest.Permission.ReadExternalStorage
                     }, 1);
 
                     return false;
@@ -286,7 +282,10 @@ namespace ZaltaTo.TORRERIO.Droid
                         {
                             MessagingCenter.Send<object, string[]>(this, "OpenPrivateMessage", val);
                         }
-                        ClearNotification(int.Parse(val[1]));
+                        if (val != null && val.Length > 1)
+                        {
+                            ClearNotification(int.Parse(val[1]));
+                        }
                     }
                 }
             }
