@@ -111,7 +111,7 @@ namespace TORRERIO.Core.ViewModels
                     if (args.Message == MapAreaArgs.MessageType.Add ||
                         args.Message == MapAreaArgs.MessageType.DeleteAndUpdate)
                     {
-                        var response = await sender.GetMapAreasbyId(args.MapAreaId, App.AuthToken, cancelToken.Token);
+                        var response = await sender.GetMapAreasbyId(args.MapAreaId, App.AuthToken, cancelToken?.Token ?? CancellationToken.None);
                         if (response.Success)
                         {
                             MapAreas.Add(response.Data);
