@@ -181,7 +181,7 @@ namespace TORRERIO.Core.ViewModels
                         CreatedUTC = DateTime.UtcNow,
                         Name = Path.GetFileName(photo.FullPath),
                         Caption = Path.GetFileName(photo.FullPath),
-                        Size = photo.FullPath.Length,
+                        Size = new FileInfo(photo.FullPath).Length,
                         Uri = photo.FullPath
                     };
                     BugReport.DigitalArtifacts.Add(digitalArtifact);
@@ -204,7 +204,7 @@ namespace TORRERIO.Core.ViewModels
                 canSendBugReport = false;
                 try
                 {
-                    if (string.IsNullOrEmpty(BugReport.BugDetails) || string.IsNullOrWhiteSpace(BugReport.BugDetails))
+                    if (string.IsNullOrEmpty(BugReport.BugDetails) || string.IsNullOrWhiteSpace(BugReport.BugDetails) || SelectedBugReportType == null)
                     {
                         canSendBugReport = true;
                         await ShowPopup("Alert", AppResource.FillReportMessage, "Ok");
