@@ -32,6 +32,7 @@ namespace TORRERIO.Core.ViewModels
     public class MessageICViewModel : BaseViewModel
     {
         bool canSendMessage = true;
+        bool commentSent;
 
         /// <summary>
         /// isCommentIC specifies whether its the comment from briefing or commenting now
@@ -155,7 +156,7 @@ namespace TORRERIO.Core.ViewModels
                         CreatedUTC = DateTime.UtcNow,
                         Name = Path.GetFileName(result.FullPath),
                         Caption = Path.GetFileName(result.FullPath),
-                        Size = result.FullPath.Length,
+                        Size = new FileInfo(result.FullPath).Length,
                         Uri = result.FullPath
                     };
                     DigitalArtifacts.Add(dataa);
@@ -234,6 +235,11 @@ namespace TORRERIO.Core.ViewModels
                 }
                 await SendCommentToIC();
                 IsBusy = false;
+                if (!commentSent)
+                {
+                    canSendMessage = true;
+                    return;
+                }
                 if (obj != null)
                 {
                     var richText = obj as SfRichTextEditor;
@@ -243,6 +249,7 @@ namespace TORRERIO.Core.ViewModels
                     }
                 }
                 Comment = string.Empty;
+                DigitalArtifacts.Clear();
 
                 if (isCommentIC == false)
                 {
@@ -261,6 +268,7 @@ namespace TORRERIO.Core.ViewModels
 
         private async Task SendCommentToIC()
         {
+            commentSent = false;
             try
             {
                 if (App.IncidentId != default(Guid))
@@ -274,6 +282,7 @@ namespace TORRERIO.Core.ViewModels
 
                         if (response.Success)
                         {
+                            commentSent = true;
                             await ShowPopup("Alert", AppResource.MessageSentSuccessMessage, "OK");
                         }
 
