@@ -1,4 +1,4 @@
-// Stand-in for Xamarin.Essentials (not served here): PhoneDialer and Launcher print what they would open on standard output.
+// Stand-in for Xamarin.Essentials (not served here): PhoneDialer and Launcher (an address or a local file) print what they would open on standard output.
 using System;
 using System.Threading.Tasks;
 
@@ -22,6 +22,25 @@ namespace Xamarin.Essentials
                 throw new ArgumentNullException(nameof(uri));
             Console.WriteLine("[open] " + uri.AbsoluteUri);
             return Task.CompletedTask;
+        }
+
+        public static Task OpenAsync(OpenFileRequest request)
+        {
+            if (request?.File == null)
+                throw new ArgumentNullException(nameof(request));
+            return OpenAsync(new Uri(request.File.FullPath));
+        }
+    }
+
+    public class OpenFileRequest
+    {
+        public ReadOnlyFile File { get; set; }
+    }
+
+    public class ReadOnlyFile : FileBase
+    {
+        public ReadOnlyFile(string fullPath) : base(fullPath)
+        {
         }
     }
 }

@@ -19,7 +19,10 @@ namespace TORRERIO.Core.Helper
         /// <param name="path">A local file path or the file's address.</param>
         public static async void OpenFileForPreview(string path)
         {
-            await Launcher.OpenAsync(new Uri(path));
+            if (File.Exists(path))
+                await Launcher.OpenAsync(new OpenFileRequest { File = new ReadOnlyFile(path) });
+            else
+                await Launcher.OpenAsync(new Uri(path));
         }
 
         /// <summary>
