@@ -39,7 +39,7 @@ namespace TORRERIO.Core.Views
 					TextColor = (Color)FindResource("ContentTextColor")
 				};
 				Grid.SetColumn(photoCaption, 0);
-				photoCaption.SetBinding(Entry.TextProperty, new Binding("PhotoCaption", BindingMode.OneWay));
+				photoCaption.SetBinding(Entry.TextProperty, new Binding("PhotoCaption", BindingMode.TwoWay));
 
 				captionFrame.Content = photoCaption;
 				rootGrid.Children.Add(captionFrame);
@@ -54,7 +54,7 @@ namespace TORRERIO.Core.Views
 				};
 				evidence.SetValue(SfCheckBox.CornerRadiusProperty, 2d);
 				Grid.SetRow(evidence, 1);
-				evidence.SetBinding(ToggleButton.IsCheckedProperty, new Binding("IsPhotoEvidenceItemChecked", BindingMode.OneWay));
+				evidence.SetBinding(ToggleButton.IsCheckedProperty, new Binding("IsPhotoEvidenceItemChecked", BindingMode.TwoWay));
 				rootGrid.Children.Add(evidence);
 
 				var addButton = new Button
