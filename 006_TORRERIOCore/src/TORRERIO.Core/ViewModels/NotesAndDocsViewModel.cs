@@ -220,6 +220,7 @@ namespace TORRERIO.Core.ViewModels
                 if (!response.Success)
                 {
                     await ShowPopup("Alert", response.Message, "Ok");
+                    return agentNotes;
                 }
 
                 var list = response.Data.OrderBy(x => x.TimeStamp).GroupBy(x => x.TimeStamp.Date).Select(y => y.ToList()).ToList();
@@ -410,15 +411,24 @@ namespace TORRERIO.Core.ViewModels
 
         private async void LoadMoreNotes(object obj)
         {
+            if (IsLoadMoreNotes || IsBusy)
+                return;
             take = App.LoadMoreItemCount; 
             IsLoadMoreNotes = true;
             var narrativeList = await GetAgentsNotes();
 
             if (narrativeList != null)
             {
-                foreach (var narrative in narrativeList)
+                if (NotesItem == null)
                 {
-                    NotesItem.Add(narrative);
+                    NotesItem = narrativeList;
+                }
+                else
+                {
+                    foreach (var narrative in narrativeList)
+                    {
+                        NotesItem.Add(narrative);
+                    }
                 }
             }
             IsLoadMoreNotes = false;
