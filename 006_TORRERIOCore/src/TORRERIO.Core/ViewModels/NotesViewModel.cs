@@ -555,10 +555,7 @@ namespace TORRERIO.Core.ViewModels
             Device.BeginInvokeOnMainThread(async () =>
             {
                 await GetNarrativeWithArtifacts();
-                await Task.Run(() =>
-                {
-                    InitializeNarrativeData();
-                });
+                InitializeNarrativeData();
             });
             MessagingCenter.Subscribe<object>(this, "ScreenOff", (sender) =>
             {
@@ -805,8 +802,8 @@ namespace TORRERIO.Core.ViewModels
                     {
                         foreach (var nar in narrative.DigitalArtifacts)
                         {
-                            nar.Uri = nar.Uri + KeyVaultManager.GetFileAccessSignature(nar.Uri);
-                            if (nar.ThumnailUri != null)
+                            nar.Uri = nar.Uri == null || nar.Uri.Contains("?sv=") ? nar.Uri : nar.Uri + KeyVaultManager.GetFileAccessSignature(nar.Uri);
+                            if (nar.ThumnailUri != null && !nar.ThumnailUri.Contains("?sv="))
                                 nar.ThumnailUri = nar.ThumnailUri + KeyVaultManager.GetFileAccessSignature(nar.ThumnailUri);
                         }
 
@@ -848,8 +845,8 @@ namespace TORRERIO.Core.ViewModels
                     {
                         foreach (var nar in narrative.DigitalArtifacts)
                         {
-                            nar.Uri = nar.Uri + KeyVaultManager.GetFileAccessSignature(nar.Uri);
-                            if (nar.ThumnailUri != null)
+                            nar.Uri = nar.Uri == null || nar.Uri.Contains("?sv=") ? nar.Uri : nar.Uri + KeyVaultManager.GetFileAccessSignature(nar.Uri);
+                            if (nar.ThumnailUri != null && !nar.ThumnailUri.Contains("?sv="))
                                 nar.ThumnailUri = nar.ThumnailUri + KeyVaultManager.GetFileAccessSignature(nar.ThumnailUri);
                         }
 
@@ -913,6 +910,10 @@ namespace TORRERIO.Core.ViewModels
                         return;
                     }
                 }
+                else
+                {
+                    await ShowPopup("Alert", BaseViewModel.LocationErrorMessage, "Ok");
+                }
             }
             catch (Exception exception)
             {
@@ -924,12 +925,29 @@ namespace TORRERIO.Core.ViewModels
         #region Remove File
         private void RemoveFile(string fileType)
         {
+            var artifact = narrative.DigitalArtifacts.LastOrDefault(a => a.FileType == fileType);
+            if (artifact == null)
+                return;
+            narrative.DigitalArtifacts.Remove(artifact);
+
             if (fileType.Equals(EnumExtension.GetDescription(FileType.Audio)))
-                Audios.RemoveAt(Audios.Count - 1);
+            {
+                var audio = Audios.FirstOrDefault(a => a.AudioURL == artifact.Uri);
+                if (audio != null)
+                    Audios.Remove(audio);
+            }
             else if (fileType.Equals(EnumExtension.GetDescription(FileType.Video)))
-                VideoList.RemoveAt(VideoList.Count - 1);
+            {
+                var video = VideoList.FirstOrDefault(v => v.Path == artifact.Uri);
+                if (video != null)
+                    VideoList.Remove(video);
+            }
             else if (fileType.Equals(EnumExtension.GetDescription(FileType.Photo)))
-                PhotoList.RemoveAt(PhotoList.Count - 1);
+            {
+                var photo = PhotoList.FirstOrDefault(p => p.NarrativeImage == artifact.Uri);
+                if (photo != null)
+                    PhotoList.Remove(photo);
+            }
         }
         #endregion
 
@@ -1233,7 +1251,7 @@ namespace TORRERIO.Core.ViewModels
                             RecordName = String.Empty;
                             result.Caption = recordName;
                             Audios.Insert(0, result);
-                            skipAudios += Audios.Count;
+                            skipAudios += 1;
                             IsRecordButtonVisible = true;
 
                         }
@@ -1242,28 +1260,28 @@ namespace TORRERIO.Core.ViewModels
                         {
                             if (!await AgentLocation.CheckLocationStatus())
                             {
-                                IsBusy = false;
                                 await ShowPopup("Alert", BaseViewModel.LocationErrorMessage, "Ok");
-                                return;
                             }
-
-                            EvidenceItem evidenceItem = new EvidenceItem();
-                            evidenceItem.CollectingAgentId = App.AgentId;
-                            evidenceItem.Description = recordName;
-
-                            #region DigitalArtifacts Object for EvidenceItem
-                            evidenceItem.DigitalArtifacts.Add(new DigitalArtifact
+                            else
                             {
-                                Id = Guid.NewGuid(),
-                                CreatedUTC = DateTime.UtcNow,
-                                Name = Path.GetFileName(digitalArtifact),
-                                Caption = recordName,
-                                Size = digitalArtifact.Length,
-                                Uri = digitalArtifact,
-                                FileType = EnumExtension.GetDescription(FileType.Audio)
-                            });
-                            #endregion
-                            await AddEvidenceItem(evidenceItem);
+                                EvidenceItem evidenceItem = new EvidenceItem();
+                                evidenceItem.CollectingAgentId = App.AgentId;
+                                evidenceItem.Description = recordName;
+
+                                #region DigitalArtifacts Object for EvidenceItem
+                                evidenceItem.DigitalArtifacts.Add(new DigitalArtifact
+                                {
+                                    Id = Guid.NewGuid(),
+                                    CreatedUTC = DateTime.UtcNow,
+                                    Name = Path.GetFileName(digitalArtifact),
+                                    Caption = recordName,
+                                    Size = digitalArtifact.Length,
+                                    Uri = digitalArtifact,
+                                    FileType = EnumExtension.GetDescription(FileType.Audio)
+                                });
+                                #endregion
+                                await AddEvidenceItem(evidenceItem);
+                            }
                         }
 
                         await CreateOrUpdateNarrativeWithDigitalArtifact(narrativeName, EnumExtension.GetDescription(FileType.Audio));
@@ -1654,11 +1672,11 @@ namespace TORRERIO.Core.ViewModels
                     await AddEvidenceItem(evidenceItem);
                 }
 
-                await CreateOrUpdateNarrativeWithDigitalArtifact(narrativeName, "Video");
-
                 VideoList.Insert(0, video);
 
-                skipVideos += VideoList.Count;
+                skipVideos += 1;
+
+                await CreateOrUpdateNarrativeWithDigitalArtifact(narrativeName, "Video");
             }
             catch (Exception exc)
             {
@@ -1887,6 +1905,7 @@ namespace TORRERIO.Core.ViewModels
                         }
 
                         this.PhotoList.Insert(0, new Photo { NarrativeImage = recentfile, Caption = PhotoCaption });
+                        skipPhotos += 1;
 
                         narrative.DigitalArtifacts.Add(new DigitalArtifact
                         {
@@ -1967,6 +1986,7 @@ namespace TORRERIO.Core.ViewModels
                             }
 
                             this.PhotoList.Insert(0, new Photo { NarrativeImage = recentfile, Caption = PhotoCaption });
+                            skipPhotos += 1;
 
                             narrative.DigitalArtifacts.Add(new DigitalArtifact
                             {
@@ -2023,7 +2043,6 @@ namespace TORRERIO.Core.ViewModels
                 }
 
                 isFileNotExistInInternalStorage = false;
-                skipPhotos += this.PhotoList.Count;
 
                 IsBusy = false;
             }
