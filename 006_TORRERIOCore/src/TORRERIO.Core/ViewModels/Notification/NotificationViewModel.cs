@@ -626,6 +626,11 @@ namespace TORRERIO.Core.ViewModels
                 if (result != null && result.Success)
                 {
                     chatGroup = result.Data.Where(group => group.Id == groupId).FirstOrDefault();
+                    if (chatGroup == null)
+                    {
+                        await ShowPopup("Alert", AppResource.YouRemovedFromThisGroup, "Ok");
+                        return null;
+                    }
                     
                     var isAbsoluteUrl = Uri.TryCreate(chatGroup.Messages?.OrderBy(s => s.TimeStamp)?.LastOrDefault()?.Content, UriKind.Absolute, out var uriResult)
                         && (uriResult.Scheme == Uri.UriSchemeHttp);
