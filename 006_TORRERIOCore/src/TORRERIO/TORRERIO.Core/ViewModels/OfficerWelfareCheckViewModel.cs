@@ -80,6 +80,7 @@ namespace TORRERIO.Core.ViewModels
         public ICommand CancelCommand { get; set; }
 
         private bool canSendOfficerResponse = true;
+        private bool lastSendSucceeded;
         #endregion
 
         #region Constructor
@@ -676,7 +677,10 @@ namespace TORRERIO.Core.ViewModels
         private async void SendYesCheck()
         {
             await SendOfficerWelfareCheck(OfficerWelfareStatus.YES);
-            ShowSuccessPopup();
+            if (lastSendSucceeded)
+            {
+                ShowSuccessPopup();
+            }
         }
 
         /// <summary>
@@ -703,6 +707,7 @@ namespace TORRERIO.Core.ViewModels
         /// <param name="officerWelfareStatus"></param>
         private async Task SendOfficerWelfareCheck(OfficerWelfareStatus? officerWelfareStatus)
         {
+            lastSendSucceeded = false;
             try
             {
                 if (canSendOfficerResponse == true)
@@ -751,6 +756,7 @@ namespace TORRERIO.Core.ViewModels
                         {
                             IsBusy = false;
                             MessagingCenter.Send<object, bool>(this, "RemoveNotification", true);
+                            lastSendSucceeded = true;
 
                             if (IsFeedbackGridVisible == true)
                             {
