@@ -252,6 +252,8 @@ namespace TORRERIO.Core.ViewModels
 
                         }
 
+                        TeamPersons = new List<Agent>(TeamPersons);
+
                         //  Hide/show empty persons message
                         this.IsEmptyMessageVisible = !TeamPersons.Any();
                     }
