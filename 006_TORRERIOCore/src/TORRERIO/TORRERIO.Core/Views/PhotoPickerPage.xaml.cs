@@ -21,12 +21,19 @@ namespace TORRERIO.Core.Views
             InitializeComponent();
             BindingContext = new PhotoPickerViewModel(isPrivateChat);
 
-            ToolbarItem toolbarItem = new ToolbarItem
+            toolbarItem = new ToolbarItem
             {
                 Text = "OK",
                 Order = ToolbarItemOrder.Primary,
                 Priority = 0
             };
+        }
+
+        private ToolbarItem toolbarItem;
+
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
 
             MessagingCenter.Subscribe<object>(this, "AddToolBarItem", (sender) =>
             {
