@@ -26,6 +26,8 @@ namespace TORRERIO.Core.Views
             if (!result.Success)
             {
                 homeViewModel.IsActive = false;
+                Application.Current.Properties["IsAgentActive"] = false;
+                await Application.Current.SavePropertiesAsync();
                 MessagingCenter.Send<object, bool>(this, "CanShowFeatures", false);
                 await BaseViewModel.ShowPopup("Alert", result.Message, "Ok");
             }
