@@ -214,6 +214,7 @@ namespace TORRERIO.Core.ViewModels
             }
             catch (Exception ex)
             {
+                this.IsBusy = false;
                 await ShowPopup("Alert", this.InvestigativeLead == null ? NullErrorMessage : ErrorMessage + ex.Message, "OK");
             }
         }
@@ -332,6 +333,7 @@ namespace TORRERIO.Core.ViewModels
                 }
                 else
                 {
+                    this.IsBusy = false;
                     return;
                 }
 
@@ -348,10 +350,14 @@ namespace TORRERIO.Core.ViewModels
 
                     this.IsBusy = false;
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
+                    this.IsBusy = false;
+                    await ShowPopup("Alert", ErrorMessage + ex.Message, "Ok");
                 }
             }
+
+            this.IsBusy = false;
         }
     }
 }
