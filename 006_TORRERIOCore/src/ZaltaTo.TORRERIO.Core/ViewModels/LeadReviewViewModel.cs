@@ -191,6 +191,7 @@ namespace TORRERIO.Core.ViewModels
             }
             catch (Exception ex)
             {
+                this.IsBusy = false;
                 await ShowPopup("Alert", this.InvestigativeLead == null ? NullErrorMessage : ErrorMessage + ex.Message, "Ok");
             }
         }
