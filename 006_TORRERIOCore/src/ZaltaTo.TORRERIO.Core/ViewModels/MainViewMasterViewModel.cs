@@ -328,7 +328,12 @@ namespace TORRERIO.Core.ViewModels
                     this.IsBusy = true;
                     CancellationTokenSource cancelTokenSource = new CancellationTokenSource();
 
-                    (Bootstrap.container.GetService(typeof(CaptinClientXamarinForms)) as CaptinClientXamarinForms).DeactivateAgentAsync(App.AgentId, this.ShiftEndReason, App.AuthToken, cancelTokenSource.Token);
+                    var deactivation = await (Bootstrap.container.GetService(typeof(CaptinClientXamarinForms)) as CaptinClientXamarinForms).DeactivateAgentAsync(App.AgentId, this.ShiftEndReason, App.AuthToken, cancelTokenSource.Token);
+                    if (!deactivation.Success)
+                    {
+                        await ShowPopup("Alert", deactivation.Message, "Ok");
+                    }
+
                     BaseViewModel.UpdateOnlineStatus(false);
                     Application.Current.Properties["IsAgentActive"] = false;
                     App.AgentId = default(Guid);
