@@ -406,6 +406,7 @@ namespace ZaltaTo.Captin.Models.Lead
 			tip.PhoneNumber = phoneNumber;
 			tip.Classification = Classification.Confidential;
 			tip.MethodOfContact = MethodOfContact.Observation;
+			tip.EventNarrative = eventNarrative;
 			return tip;
 		}
 
