@@ -39,7 +39,7 @@ namespace ZaltaTo.Captin.Models.MapAreas
 			{
 				if (Points != null && Points.Count > 0)
 				{
-					return PointsData = JsonConvert.SerializeObject(Points);
+					return JsonConvert.SerializeObject(Points);
 				}
 				else
 				{
@@ -86,7 +86,7 @@ namespace ZaltaTo.Captin.Models.MapAreas
 			{
 				if (Points != null && Points.Count > 0)
 				{
-					return PointsData = JsonConvert.SerializeObject(Points);
+					return JsonConvert.SerializeObject(Points);
 				}
 				else
 				{
