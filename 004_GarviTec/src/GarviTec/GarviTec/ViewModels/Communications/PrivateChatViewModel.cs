@@ -163,14 +163,22 @@ namespace GarviTec.ViewModels.Communications
             SendCommand = new Command(SendButtonClicked, CanExecuteSendButton());
             ViewProfileCommand = new DelegateCommand(NavigateToUserProfile);
 
-            MessagingCenter.Subscribe<object, ObservableCollection<object>>(this, "SelectedPhotos", (sender, selectedPhotos) =>
+            MessagingCenter.Subscribe<object, ObservableCollection<object>>(this, "SelectedPhotos", async (sender, selectedPhotos) =>
             {
                 foreach (object selectedPhoto in selectedPhotos)
                 {
                     Photo photo = selectedPhoto as Photo;
                     if (photo != null)
                     {
-                        SendButtonClicked(photo.Path);
+                        try
+                        {
+                            await SendMessage(photo.Path);
+                        }
+                        catch (Exception exception)
+                        {
+                            IsBusy = false;
+                            await ShowPopup("Alert", exception.Message, "Ok");
+                        }
                     }
                 }
             });
