@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Net.Http;
 using System.Threading;
@@ -40,6 +41,15 @@ namespace TORRERIO.Tests
             session.WaitFor("?: (photo ", from);
             session.Until(s => s.ChatMessages.Any(m => m.SenderId == Seed.James && m.RecipientId == Seed.Aisha && m.Content.StartsWith("http://127.0.0.1:10000/")),
                 "James's photo to Aisha, uploaded to the blob storage");
+
+            // two photos picked at once from the device are both sent
+            Directory.CreateDirectory(Path.Combine(session.AppFiles, "Documents"));
+            foreach (string name in new[] { "a.jpg", "b.jpg" })
+                File.Copy(AppSession.Photo(), Path.Combine(session.AppFiles, "Documents", name));
+            session.Do("sleep 1000").Do("tap Attach").Do("wait Pick Photos").Do("pick list 0").Do("pick list 1").Do("wait OK").Do("tap OK");
+            session.Until(s => s.ChatMessages.Count(m => m.SenderId == Seed.James && m.Content.StartsWith("http://127.0.0.1:10000/")) == 3,
+                "James's camera photo and the two picked photos to Aisha");
+            session.Do("sleep 1000");
 
             from = session.Transcript.Length;
             aisha.Post("SendChatMessage", new { UserId = Seed.Aisha, RecipientId = Seed.James, MessageContent = "Copy that, James" });
@@ -102,17 +112,30 @@ namespace TORRERIO.Tests
             using var james = new Officer(session, "james.carter@metro.police", "FieldOne#1", null);
             james.Post("CreateChatGroup", new { UserId = Seed.James, GroupName = "Night Shift" });
             james.Post("AddMembersToGroup", new { UserId = Seed.James, GroupName = "Night Shift", Members = new[] { Seed.Aisha, Seed.Maria } });
+            james.Post("CreateChatGroup", new { UserId = Seed.James, GroupName = "Day Shift" }); // listed first: Night Shift is the second
             OpenChat(session);
-            session.Do("tap Groups").Do("wait Night Shift").Do("tap Night Shift").Do("wait Add Member")
-                .Do("type Type a message Briefing at 0600").Do("tap Send");
+            int from = session.Transcript.Length;
+            session.Do("tap Groups").Do("wait Night Shift").Do("tap Night Shift").Do("wait Add Member");
+            session.WaitFor("--- Night Shift ---", from);
+            // a message for the open group moves it to the top of the list, which still knows it as the open one
+            aisha.Post("SendGroupMessage", new { UserId = Seed.Aisha, GroupName = "Night Shift", MessageContent = "On my way" });
+            session.WaitFor("Aisha Khan: On my way", from);
+            session.Do("type Type a message Briefing at 0600").Do("tap Send");
             session.Until(s => s.GroupMessages.Any(m => m.SenderId == Seed.James && m.Content == "Briefing at 0600"), "James's text in the group");
             session.Do("sleep 1000");
 
-            int from = session.Transcript.Length;
+            from = session.Transcript.Length;
             session.Do("file " + AppSession.Photo()).Do("tap Camera");
             session.WaitFor("?: (photo ", from);
-            aisha.Post("SendGroupMessage", new { UserId = Seed.Aisha, GroupName = "Night Shift", MessageContent = "On my way" });
-            session.WaitFor("Aisha Khan: On my way", from);
+
+            // two photos picked at once from the device are both sent
+            Directory.CreateDirectory(Path.Combine(session.AppFiles, "Documents"));
+            foreach (string name in new[] { "a.jpg", "b.jpg" })
+                File.Copy(AppSession.Photo(), Path.Combine(session.AppFiles, "Documents", name));
+            session.Do("sleep 1000").Do("tap Attach").Do("wait Pick Photos").Do("pick list 0").Do("pick list 1").Do("wait OK").Do("tap OK");
+            session.Until(s => s.GroupMessages.Count(m => m.SenderId == Seed.James && m.Content.StartsWith("http://127.0.0.1:10000/")) == 3,
+                "James's camera photo and the two picked photos in the group");
+            session.Do("sleep 1000");
 
             from = session.Transcript.Length;
             session.Do("tap Add Member").Do("wait TickIcon").Do("pick agentStatusComboBox 2").Do("wait Tom Becker")
@@ -129,6 +152,15 @@ namespace TORRERIO.Tests
             }
             aisha.WaitHeard("RecieveGroupChatMessage", "Briefing at 0600");
             aisha.WaitHeard("NewChatGroup", "Tom Becker");
+
+            // back on the list, the other group holds none of it
+            from = session.Transcript.Length;
+            session.Do("back");
+            session.WaitFor("[1] Day Shift\n    (", session.WaitFor("[0] Night Shift", from));
+            from = session.Transcript.Length;
+            session.Do("tap Day Shift").Do("wait Add Member");
+            int page = session.WaitFor("--- Day Shift ---", from);
+            Assert.DoesNotContain("Briefing at 0600", session.Transcript.Substring(page, session.WaitFor("( Send )", page) - page));
         }
 
         [Fact]
