@@ -43,10 +43,7 @@ namespace TORRERIO.Tests
                 "James's photo to Aisha, uploaded to the blob storage");
 
             // two photos picked at once from the device are both sent
-            Directory.CreateDirectory(Path.Combine(session.AppFiles, "Documents"));
-            foreach (string name in new[] { "a.jpg", "b.jpg" })
-                File.Copy(AppSession.Photo(), Path.Combine(session.AppFiles, "Documents", name));
-            session.Do("sleep 1000").Do("tap Attach").Do("wait Pick Photos").Do("pick list 0").Do("pick list 1").Do("wait OK").Do("tap OK");
+            AttachTwoPhotos(session);
             session.Until(s => s.ChatMessages.Count(m => m.SenderId == Seed.James && m.Content.StartsWith("http://127.0.0.1:10000/")) == 3,
                 "James's camera photo and the two picked photos to Aisha");
             session.Do("sleep 1000");
@@ -129,10 +126,7 @@ namespace TORRERIO.Tests
             session.WaitFor("?: (photo ", from);
 
             // two photos picked at once from the device are both sent
-            Directory.CreateDirectory(Path.Combine(session.AppFiles, "Documents"));
-            foreach (string name in new[] { "a.jpg", "b.jpg" })
-                File.Copy(AppSession.Photo(), Path.Combine(session.AppFiles, "Documents", name));
-            session.Do("sleep 1000").Do("tap Attach").Do("wait Pick Photos").Do("pick list 0").Do("pick list 1").Do("wait OK").Do("tap OK");
+            AttachTwoPhotos(session);
             session.Until(s => s.GroupMessages.Count(m => m.SenderId == Seed.James && m.Content.StartsWith("http://127.0.0.1:10000/")) == 3,
                 "James's camera photo and the two picked photos in the group");
             session.Do("sleep 1000");
@@ -222,6 +216,15 @@ namespace TORRERIO.Tests
             session.WaitFor("--- CHAT ---", from);
             session.Until(s => !s.ChatGroups.Any(g => g.GroupName == "Evidence Team"), "the group Evidence Team deleted");
             aisha.WaitHeard("DeleteGroup", "");
+        }
+
+        /// <summary>Puts two photos on the device, picks both in the open chat's photo picker and sends them.</summary>
+        private static void AttachTwoPhotos(AppSession session)
+        {
+            Directory.CreateDirectory(Path.Combine(session.AppFiles, "Documents"));
+            foreach (string name in new[] { "a.jpg", "b.jpg" })
+                File.Copy(AppSession.Photo(), Path.Combine(session.AppFiles, "Documents", name));
+            session.Do("sleep 1000").Do("tap Attach").Do("wait Pick Photos").Do("pick list 0").Do("pick list 1").Do("wait OK").Do("tap OK");
         }
 
         /// <summary>Logs James in, goes on duty and opens the chat page from the Comms tab.</summary>
