@@ -19,26 +19,26 @@ namespace CaptinServer
             CaptinServerApp.Api(app, "GET", "/api/account/login", Login, anonymous: true);
             CaptinServerApp.Api(app, "GET", "GetAgent", c => AgentIdByEmail(c, "agentEmailId"));
             CaptinServerApp.Api(app, "GET", "GetAgentWithoutToken", c => AgentIdByEmail(c, "agentEmailId"), anonymous: true);
-            CaptinServerApp.Api(app, "GET", "GetAgentProfile", c => c.Store.Officer(c.G("agentId")).Agent);
+            CaptinServerApp.Api(app, "GET", "GetAgentProfile", c => c.Store.Officer(c.QueryId("agentId")).Agent);
             CaptinServerApp.Api(app, "PUT", "MarkTemporaryPassword", MarkTemporary);
             CaptinServerApp.Api(app, "PUT", "MarkTemporaryPasswordWithoutToken", MarkTemporary, anonymous: true);
             CaptinServerApp.Api(app, "PUT", "MarkDefaultPassword", c =>
             {
-                c.Store.Officer(c.G("agentId")).Agent.IsTemporaryPassword = false;
+                c.Store.Officer(c.QueryId("agentId")).Agent.IsTemporaryPassword = false;
                 return true;
             });
             CaptinServerApp.Api(app, "POST", "ActiveAgent", Activate);
             CaptinServerApp.Api(app, "PUT", "DeactivateAgent", Deactivate);
-            CaptinServerApp.Api(app, "GET", "UpdateAgentOnlineStatus", c => SetOnline(c, c.G("agentId"), c.B("isOnline")));
-            CaptinServerApp.Api(app, "GET", "CheckAgentActiveStatus", c => c.Store.Officer(c.G("agentId")).OnDuty);
+            CaptinServerApp.Api(app, "GET", "UpdateAgentOnlineStatus", c => SetOnline(c, c.QueryId("agentId"), c.QueryBool("isOnline")));
+            CaptinServerApp.Api(app, "GET", "CheckAgentActiveStatus", c => c.Store.Officer(c.QueryId("agentId")).OnDuty);
             CaptinServerApp.Api(app, "GET", "AgentlockOrDeleteStatus", LockOrDeleteStatus);
-            CaptinServerApp.Api(app, "GET", "GetAgentEffectivePermissions", c => c.Store.EffectivePermissions(c.G("officerId")));
-            CaptinServerApp.Api(app, "GET", "GetIncident", c => c.Store.ActiveIncidentOf(c.G("agentId"))?.Id ?? Guid.Empty);
+            CaptinServerApp.Api(app, "GET", "GetAgentEffectivePermissions", c => c.Store.EffectivePermissions(c.QueryId("officerId")));
+            CaptinServerApp.Api(app, "GET", "GetIncident", c => c.Store.ActiveIncidentOf(c.QueryId("agentId"))?.Id ?? Guid.Empty);
             CaptinServerApp.Api(app, "PUT", "UpdateAgentLocation", UpdateLocation);
             CaptinServerApp.Api(app, "GET", "GetIncidentOfficers", c =>
-                c.Store.Incident(c.G("incidentId")).OfficerIds.Select(c.Store.AgentOf).Where(a => a != null).ToList());
+                c.Store.Incident(c.QueryId("incidentId")).OfficerIds.Select(c.Store.AgentOf).Where(a => a != null).ToList());
             CaptinServerApp.Api(app, "GET", "GetAllAgencies", c =>
-                Store.Page(c.Store.Agencies.Where(a => string.IsNullOrEmpty(c.Q("searchText")) || a.Name.Contains(c.Q("searchText"), StringComparison.OrdinalIgnoreCase)), c.I("skip"), c.I("take")).ToList());
+                Store.Page(c.Store.Agencies.Where(a => string.IsNullOrEmpty(c.Query("searchText")) || a.Name.Contains(c.Query("searchText"), StringComparison.OrdinalIgnoreCase)), c.QueryInt("skip"), c.QueryInt("take")).ToList());
             CaptinServerApp.Api(app, "GET", "GetActiveAgentsByAgency", c => AgentsByAgency(c, onDuty: true));
             CaptinServerApp.Api(app, "GET", "GetInActiveAgentsByAgency", c => AgentsByAgency(c, onDuty: false));
 
@@ -60,33 +60,33 @@ namespace CaptinServer
 
             CaptinServerApp.Api(app, "POST", "AddOfficerWelfareCheck", AnswerWelfareCheck);
             // The commander's side (not called by the app): start a check for one officer (AgentId) or all officers of the incident.
-            CaptinServerApp.Api(app, "POST", "CreateOfficerWelfareCheck", c => StartWelfareChecks(c, c.Body<OfficerWelfareCheck>(), c.Q("intervalTime")));
+            CaptinServerApp.Api(app, "POST", "CreateOfficerWelfareCheck", c => StartWelfareChecks(c, c.Body<OfficerWelfareCheck>(), c.Query("intervalTime")));
             CaptinServerApp.Api(app, "POST", "SendWelfareCheckAsImmediate", c => StartWelfareChecks(c, c.Body<OfficerWelfareCheck>(), null));
         }
 
         private static object Login(Call c)
         {
-            var officer = c.Store.OfficerByEmail(c.Q("email"));
-            if (officer == null || officer.Password != c.Q("password"))
+            var officer = c.Store.OfficerByEmail(c.Query("email"));
+            if (officer == null || officer.Password != c.Query("password"))
             {
-                return new UserInfo { UserName = c.Q("email"), Success = false, Message = "Invalid e-mail or password." };
+                return new UserInfo { UserName = c.Query("email"), Success = false, Message = "Invalid e-mail or password." };
             }
             if (officer.Agent.IsLocked)
             {
-                return new UserInfo { UserName = c.Q("email"), Success = false, Message = "Your account is locked. Please contact your administrator." };
+                return new UserInfo { UserName = c.Query("email"), Success = false, Message = "Your account is locked. Please contact your administrator." };
             }
             var token = Guid.NewGuid().ToString("N") + Guid.NewGuid().ToString("N");
             c.Store.Tokens[token] = officer.Agent.Id;
             return new UserInfo { UserName = officer.Agent.Email, AuthToken = token, Success = true, Message = "Login successful." };
         }
 
-        private static object AgentIdByEmail(Call c, string name) => c.Store.OfficerByEmail(c.Q(name))?.Agent.Id ?? Guid.Empty;
+        private static object AgentIdByEmail(Call c, string name) => c.Store.OfficerByEmail(c.Query(name))?.Agent.Id ?? Guid.Empty;
 
         private static object MarkTemporary(Call c)
         {
-            var officer = c.Store.Officer(c.G("agentId"));
+            var officer = c.Store.Officer(c.QueryId("agentId"));
             officer.Agent.IsTemporaryPassword = true;
-            if (c.B("isRefreshToUser"))
+            if (c.QueryBool("isRefreshToUser"))
             {
                 c.Push(new[] { officer.Agent.Id }, "UpdateUser", new UserRefreshArgs { AgentId = officer.Agent.Id, EditorId = c.Caller, IsPasswordReset = true });
             }
@@ -95,7 +95,7 @@ namespace CaptinServer
 
         private static object Activate(Call c)
         {
-            var officer = c.Store.Officer(c.G("agentId"));
+            var officer = c.Store.Officer(c.QueryId("agentId"));
             officer.OnDuty = true;
             officer.CheckInTime = c.Body<DateTime>();
             return new CheckInOut { AgentId = officer.Agent.Id, CheckInTime = officer.CheckInTime };
@@ -103,10 +103,10 @@ namespace CaptinServer
 
         private static object Deactivate(Call c)
         {
-            var officer = c.Store.Officer(c.G("agentId"));
+            var officer = c.Store.Officer(c.QueryId("agentId"));
             officer.OnDuty = false;
             officer.CheckOutTime = c.Body<DateTime>();
-            officer.OffDutyReason = c.Q("otherReason");
+            officer.OffDutyReason = c.Query("otherReason");
             var incident = c.Store.ActiveIncidentOf(officer.Agent.Id);
             if (incident != null)
             {
@@ -129,10 +129,10 @@ namespace CaptinServer
 
         private static object LockOrDeleteStatus(Call c)
         {
-            var officer = c.Store.OfficerByEmail(c.Q("emailId"));
+            var officer = c.Store.OfficerByEmail(c.Query("emailId"));
             if (officer == null)
             {
-                return new UserInfo { UserName = c.Q("emailId"), Success = false, Message = "Your account has been deleted." };
+                return new UserInfo { UserName = c.Query("emailId"), Success = false, Message = "Your account has been deleted." };
             }
             return officer.Agent.IsLocked
                 ? new UserInfo { UserName = officer.Agent.Email, Success = false, Message = "Your account is locked." }
@@ -157,7 +157,7 @@ namespace CaptinServer
 
         private static object AgentsByAgency(Call c, bool onDuty)
         {
-            var agencyId = c.B("isAllAgency") ? Guid.Empty : c.G("agencyId");
+            var agencyId = c.QueryBool("isAllAgency") ? Guid.Empty : c.QueryId("agencyId");
             return c.Store.Officers.Values
                 .Where(o => !o.IsDeleted && o.OnDuty == onDuty && (agencyId == Guid.Empty || o.Agent.AgencyID == agencyId))
                 .Select(o => o.Agent).OrderBy(a => a.LastName).ThenBy(a => a.FirstName).ToList();
@@ -165,8 +165,8 @@ namespace CaptinServer
 
         private static IEnumerable<Notification> Notifications(Call c)
         {
-            var incidentId = c.G("incidentId");
-            var agentId = c.G("agentId");
+            var incidentId = c.QueryId("incidentId");
+            var agentId = c.QueryId("agentId");
             return c.Store.Notifications.Where(n => n.AgentId == agentId && !n.IsCleared
                 && (incidentId == Guid.Empty || n.IncidentId == null || n.IncidentId == incidentId));
         }
@@ -249,7 +249,7 @@ namespace CaptinServer
         {
             var answer = c.Body<OfficerWelfareCheck>();
             var check = c.Store.WelfareChecks.FirstOrDefault(w => w.Id == answer.Id) ?? throw new ApiError(404, "Welfare check not found.");
-            var editorId = c.Q("editorId") != "" ? c.G("editorId") : c.Caller;
+            var editorId = c.Query("editorId") != "" ? c.QueryId("editorId") : c.Caller;
             if (editorId != check.AgentId)
             {
                 throw new ApiError(403, "Only the officer asked can answer this welfare check.");

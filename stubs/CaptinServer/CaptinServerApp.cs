@@ -141,14 +141,14 @@ namespace CaptinServer
         public Guid Caller { get; set; }
         public List<Push> Pushes { get; } = new List<Push>();
 
-        public string Q(string name) => Http.Request.Query[name].ToString();
+        public string Query(string name) => Http.Request.Query[name].ToString();
 
-        public Guid G(string name) =>
-            Guid.TryParse(Q(name), out var id) ? id : throw new ApiError(400, "'" + name + "' is not a valid id.");
+        public Guid QueryId(string name) =>
+            Guid.TryParse(Query(name), out var id) ? id : throw new ApiError(400, "'" + name + "' is not a valid id.");
 
-        public int I(string name) => int.TryParse(Q(name), out var n) ? n : 0;
+        public int QueryInt(string name) => int.TryParse(Query(name), out var n) ? n : 0;
 
-        public bool B(string name) => bool.TryParse(Q(name), out var b) && b;
+        public bool QueryBool(string name) => bool.TryParse(Query(name), out var b) && b;
 
         public T Body<T>()
         {

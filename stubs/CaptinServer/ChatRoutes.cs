@@ -19,17 +19,17 @@ namespace CaptinServer
         public static void Map(WebApplication app)
         {
             CaptinServerApp.Api(app, "GET", "GetPrivateChatMessages", c =>
-                Conversation(c.Store.ChatMessages, m => m.SenderId, m => m.RecipientId, m => m.TimeStamp, c.G("senderId"), c.G("recipientId"), c.I("skip"), c.I("take"))
+                Conversation(c.Store.ChatMessages, m => m.SenderId, m => m.RecipientId, m => m.TimeStamp, c.QueryId("senderId"), c.QueryId("recipientId"), c.QueryInt("skip"), c.QueryInt("take"))
                     .Select(m => { var view = Json.Clone<PrivateChatMessage>(m); view.Sender = c.Store.AgentOf(m.SenderId); view.Recipient = c.Store.AgentOf(m.RecipientId); return view; }).ToList());
             CaptinServerApp.Api(app, "POST", "SendChatMessage", SendChatMessage);
             CaptinServerApp.Api(app, "GET", "GetUnreadChatCount", c =>
                 // the messages recipientId sent senderId that senderId has not read
-                c.Store.ChatMessages.Count(m => m.SenderId == c.G("recipientId") && m.RecipientId == c.G("senderId") && c.Store.UnreadChatMessages.Contains(m.Id)));
+                c.Store.ChatMessages.Count(m => m.SenderId == c.QueryId("recipientId") && m.RecipientId == c.QueryId("senderId") && c.Store.UnreadChatMessages.Contains(m.Id)));
             CaptinServerApp.Api(app, "POST", "UpdateUnreadChatCount", c =>
             {
                 // senderId has read the conversation with recipientId
-                var reader = c.G("senderId");
-                var other = c.G("recipientId");
+                var reader = c.QueryId("senderId");
+                var other = c.QueryId("recipientId");
                 foreach (var m in c.Store.ChatMessages.Where(m => m.SenderId == other && m.RecipientId == reader))
                 {
                     c.Store.UnreadChatMessages.Remove(m.Id);
@@ -37,7 +37,7 @@ namespace CaptinServer
                 return true;
             });
             CaptinServerApp.Api(app, "GET", "GetPrivateMessages", c =>
-                Conversation(c.Store.PrivateMessages, m => m.SenderId, m => m.RecipientId, m => m.TimeStamp, c.G("senderId"), c.G("recipientId"), c.I("skip"), c.I("take")));
+                Conversation(c.Store.PrivateMessages, m => m.SenderId, m => m.RecipientId, m => m.TimeStamp, c.QueryId("senderId"), c.QueryId("recipientId"), c.QueryInt("skip"), c.QueryInt("take")));
             CaptinServerApp.Api(app, "POST", "AddPrivateMessage", c =>
             {
                 var args = c.Body<PrivateMessageArgs>();
@@ -62,7 +62,7 @@ namespace CaptinServer
             });
             CaptinServerApp.Api(app, "DELETE", "DeleteChatGroup", c =>
             {
-                var group = c.Store.Group(c.G("chatGroupId"));
+                var group = c.Store.Group(c.QueryId("chatGroupId"));
                 if (group.OwnerId != c.Caller)
                 {
                     throw new ApiError(403, "Only the group's admin can delete it.");
@@ -72,20 +72,20 @@ namespace CaptinServer
             });
             CaptinServerApp.Api(app, "GET", "GetChatGroupsByUserId", c =>
             {
-                var userId = c.G("userId");
+                var userId = c.QueryId("userId");
                 var groups = c.Store.ChatGroups.Where(g => g.Members.Any(m => m.Id == userId))
                     .OrderByDescending(g => c.Store.GroupMessages.Where(m => m.ChatGroupId == g.Id).Select(m => m.TimeStamp).DefaultIfEmpty(g.CreatedUTC).Max());
-                return Store.Page(groups, c.I("skip"), c.I("take")).Select(g => c.Store.GroupView(g, userId, 0, 1)).ToList();
+                return Store.Page(groups, c.QueryInt("skip"), c.QueryInt("take")).Select(g => c.Store.GroupView(g, userId, 0, 1)).ToList();
             });
             CaptinServerApp.Api(app, "GET", "GetChatGroupByGroupandUserId", c =>
             {
-                var group = c.Store.Group(c.G("chatGroupId"));
-                RequireMember(group, c.G("userId"));
-                return c.Store.GroupView(group, c.G("userId"), c.I("skip"), c.I("take"));
+                var group = c.Store.Group(c.QueryId("chatGroupId"));
+                RequireMember(group, c.QueryId("userId"));
+                return c.Store.GroupView(group, c.QueryId("userId"), c.QueryInt("skip"), c.QueryInt("take"));
             });
             CaptinServerApp.Api(app, "GET", "UpdateUnreadGroupChatCount", c =>
             {
-                c.Store.UnreadGroupCounts[(c.G("chatGroupId"), c.G("userId"))] = 0;
+                c.Store.UnreadGroupCounts[(c.QueryId("chatGroupId"), c.QueryId("userId"))] = 0;
                 return true;
             });
             CaptinServerApp.Api(app, "POST", "SendGroupMessage", c => SendGroupMessage(c, c.Body<GroupChatMessageArgs>()));
@@ -145,7 +145,7 @@ namespace CaptinServer
         /// <summary>For each officer agentId has exchanged messages with, the latest first: [agentId, that officer].</summary>
         private static IEnumerable<Agent[]> Partners<T>(Call c, List<T> all, Func<T, Guid> from, Func<T, Guid> to, Func<T, DateTime> time)
         {
-            var me = c.G("agentId");
+            var me = c.QueryId("agentId");
             return all.Where(m => from(m) == me || to(m) == me).OrderByDescending(time)
                 .Select(m => from(m) == me ? to(m) : from(m)).Distinct()
                 .Where(id => c.Store.FindOfficer(id) != null)
@@ -193,8 +193,8 @@ namespace CaptinServer
         /// <summary>One private message, with the attachments, to each incident commander of the sender's open incident.</summary>
         private static object AddCommentIC(Call c)
         {
-            var senderId = c.G("senderId");
-            var incident = c.Store.Incident(c.G("incidentId"));
+            var senderId = c.QueryId("senderId");
+            var incident = c.Store.Incident(c.QueryId("incidentId"));
             if (incident.IsClosed || !incident.OfficerIds.Contains(senderId))
             {
                 throw new ApiError(400, "The incident is closed or you are not assigned to it.");
@@ -206,7 +206,7 @@ namespace CaptinServer
             {
                 throw new ApiError(404, "The incident has no incident commander.");
             }
-            var sent = commanders.Select(ic => AddPrivateMessage(c, senderId, ic, c.Q("content"), incident.Id, artifacts.Select(Json.Clone<DigitalArtifact>).ToList())).ToList();
+            var sent = commanders.Select(ic => AddPrivateMessage(c, senderId, ic, c.Query("content"), incident.Id, artifacts.Select(Json.Clone<DigitalArtifact>).ToList())).ToList();
             c.Push(commanders, "UpdateCommentIC", incident.Id.ToString());
             return sent;
         }

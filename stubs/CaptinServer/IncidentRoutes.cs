@@ -26,15 +26,15 @@ namespace CaptinServer
         public static void Map(WebApplication app)
         {
             CaptinServerApp.Api(app, "GET", "GetBrief", GetBrief);
-            CaptinServerApp.Api(app, "GET", "GetBriefById", c => BriefView(c.Store, FindBrief(c.Store, c.G("briefId")), 0, 0, null));
+            CaptinServerApp.Api(app, "GET", "GetBriefById", c => BriefView(c.Store, FindBrief(c.Store, c.QueryId("briefId")), 0, 0, null));
             CaptinServerApp.Api(app, "GET", "GetBriefUpdateById", c =>
-                c.Store.Briefs.SelectMany(b => b.BriefUpdates).FirstOrDefault(u => u.Id == c.G("briefUpdateId")) ?? throw new ApiError(404, "Brief update not found."));
+                c.Store.Briefs.SelectMany(b => b.BriefUpdates).FirstOrDefault(u => u.Id == c.QueryId("briefUpdateId")) ?? throw new ApiError(404, "Brief update not found."));
             CaptinServerApp.Api(app, "DELETE", "DeleteBrief", DeleteBrief);
             CaptinServerApp.Api(app, "DELETE", "DeleteBriefUpdate", DeleteBriefUpdate);
             // The commander's side (not called by the app): add an update to the incident's brief.
             CaptinServerApp.Api(app, "PUT", "CreateBriefUpdate", CreateBriefUpdate);
-            CaptinServerApp.Api(app, "GET", "GetIncidentReport", c => new FileData { Path = c.BaseUrl + "reports/incident/" + c.Store.Incident(c.G("incidentId")).Id + ".txt" });
-            CaptinServerApp.Api(app, "GET", "GetLeadDocxPath", c => new FileData { Path = c.BaseUrl + "reports/leads/" + c.Store.Incident(c.G("incidentId")).Id + ".txt" });
+            CaptinServerApp.Api(app, "GET", "GetIncidentReport", c => new FileData { Path = c.BaseUrl + "reports/incident/" + c.Store.Incident(c.QueryId("incidentId")).Id + ".txt" });
+            CaptinServerApp.Api(app, "GET", "GetLeadDocxPath", c => new FileData { Path = c.BaseUrl + "reports/leads/" + c.Store.Incident(c.QueryId("incidentId")).Id + ".txt" });
             app.MapGet("/reports/{kind}/{id}.txt", (string kind, Guid id, HttpContext http) =>
             {
                 var store = http.RequestServices.GetRequiredService<Store>();
@@ -46,23 +46,23 @@ namespace CaptinServer
 
             CaptinServerApp.Api(app, "GET", "GetInvestigativeLead", c =>
             {
-                var agentId = c.G("agentId");
-                var leads = c.Store.Leads.Where(l => !l.IsDeleted && l.IncidentId == c.G("incidentId") && c.Store.CanSeeLead(l, agentId));
-                return Store.Page(leads.OrderByDescending(l => l.ReceivedUTC), c.I("skip"), c.I("take")).Select(l => c.Store.LeadView(l, false)).ToList();
+                var agentId = c.QueryId("agentId");
+                var leads = c.Store.Leads.Where(l => !l.IsDeleted && l.IncidentId == c.QueryId("incidentId") && c.Store.CanSeeLead(l, agentId));
+                return Store.Page(leads.OrderByDescending(l => l.ReceivedUTC), c.QueryInt("skip"), c.QueryInt("take")).Select(l => c.Store.LeadView(l, false)).ToList();
             });
             CaptinServerApp.Api(app, "GET", "GetLeadWithNarratives", c =>
             {
-                var lead = c.Store.Lead(c.G("leadId"));
-                if (!c.Store.CanSeeLead(lead, c.G("agentId")))
+                var lead = c.Store.Lead(c.QueryId("leadId"));
+                if (!c.Store.CanSeeLead(lead, c.QueryId("agentId")))
                 {
                     throw new ApiError(403, "This lead is not assigned to you.");
                 }
-                return c.Store.LeadView(lead, true, c.I("skip"), c.I("take"));
+                return c.Store.LeadView(lead, true, c.QueryInt("skip"), c.QueryInt("take"));
             });
             CaptinServerApp.Api(app, "GET", "GetLeadById", c =>
             {
-                var lead = c.Store.Leads.FirstOrDefault(l => l.Id == c.G("leadId") && !l.IsDeleted);
-                return lead != null && c.Store.CanSeeLead(lead, c.G("agentId"));
+                var lead = c.Store.Leads.FirstOrDefault(l => l.Id == c.QueryId("leadId") && !l.IsDeleted);
+                return lead != null && c.Store.CanSeeLead(lead, c.QueryId("agentId"));
             });
             CaptinServerApp.Api(app, "GET", "GetNarrativeWithArtifacts", GetNarratives);
             CaptinServerApp.Api(app, "POST", "CreateLeadNarrative", c => AddNarrative(c, NarrativeType.Lead));
@@ -70,16 +70,16 @@ namespace CaptinServer
             CaptinServerApp.Api(app, "POST", "CreateDispositionNarrative", c => AddNarrative(c, NarrativeType.Disposition));
             CaptinServerApp.Api(app, "GET", "GetAgentLeadNarratives", c =>
             {
-                var agentId = c.G("agentId");
-                var all = c.Store.Leads.Where(l => !l.IsDeleted && l.IncidentId == c.G("incidentId")).SelectMany(c.Store.AllNarratives)
-                    .Select(x => x.Narrative).Where(n => c.B("isAdmin") || n.AgentId == agentId);
-                return Store.Page(all.OrderByDescending(n => n.TimeStamp), c.I("skip"), c.I("take")).Select(c.Store.NarrativeView).ToList();
+                var agentId = c.QueryId("agentId");
+                var all = c.Store.Leads.Where(l => !l.IsDeleted && l.IncidentId == c.QueryId("incidentId")).SelectMany(c.Store.AllNarratives)
+                    .Select(x => x.Narrative).Where(n => c.QueryBool("isAdmin") || n.AgentId == agentId);
+                return Store.Page(all.OrderByDescending(n => n.TimeStamp), c.QueryInt("skip"), c.QueryInt("take")).Select(c.Store.NarrativeView).ToList();
             });
             CaptinServerApp.Api(app, "POST", "CreateLeadReview", CreateLeadReview);
             CaptinServerApp.Api(app, "POST", "AddEvidence", c =>
             {
                 var item = c.Body<EvidenceItem>();
-                c.Store.Incident(c.G("incidentId"));
+                c.Store.Incident(c.QueryId("incidentId"));
                 item.Id = item.Id == Guid.Empty ? Guid.NewGuid() : item.Id;
                 item.CollectedTimeUTC = item.CollectedTimeUTC == default ? DateTime.UtcNow : item.CollectedTimeUTC;
                 item.CollectingAgentId = item.CollectingAgentId == Guid.Empty ? c.Caller : item.CollectingAgentId;
@@ -92,8 +92,8 @@ namespace CaptinServer
             {
                 var report = c.Body<BugReport>();
                 report.Id = Guid.NewGuid();
-                report.ReporterId = report.ReporterId == Guid.Empty ? c.G("creatorId") : report.ReporterId;
-                report.CreatorAgentId = c.G("creatorId");
+                report.ReporterId = report.ReporterId == Guid.Empty ? c.QueryId("creatorId") : report.ReporterId;
+                report.CreatorAgentId = c.QueryId("creatorId");
                 report.CreatedDateTime = DateTime.UtcNow;
                 report.DigitalArtifacts?.ToList().ForEach(Stamp);
                 c.Store.BugReports.Add(report);
@@ -102,14 +102,14 @@ namespace CaptinServer
             });
 
             CaptinServerApp.Api(app, "GET", "GetInvestigativeTeam", c =>
-                c.Store.Teams.Where(t => t.IncidentId == c.G("incidentId")).Select(c.Store.TeamView).ToList());
+                c.Store.Teams.Where(t => t.IncidentId == c.QueryId("incidentId")).Select(c.Store.TeamView).ToList());
             CaptinServerApp.Api(app, "GET", "GetInvestigaiveTeamOfficers", c =>
-                c.Store.TeamView(c.Store.Teams.FirstOrDefault(t => t.Id == c.G("teamId")) ?? throw new ApiError(404, "Team not found.")).Agents);
+                c.Store.TeamView(c.Store.Teams.FirstOrDefault(t => t.Id == c.QueryId("teamId")) ?? throw new ApiError(404, "Team not found.")).Agents);
             CaptinServerApp.Api(app, "POST", "CreateGroupChatWithTeamOfficers", ChatRoutes.CreateTeamGroup);
 
-            CaptinServerApp.Api(app, "GET", "GetMapAreasByIncident", c => c.Store.MapAreas.Where(m => m.IncidentId == c.G("incidentId")).ToList());
+            CaptinServerApp.Api(app, "GET", "GetMapAreasByIncident", c => c.Store.MapAreas.Where(m => m.IncidentId == c.QueryId("incidentId")).ToList());
             CaptinServerApp.Api(app, "GET", "GetMapAreasById", c =>
-                c.Store.MapAreas.FirstOrDefault(m => m.Id == c.G("mapAreaId")) ?? throw new ApiError(404, "Map area not found."));
+                c.Store.MapAreas.FirstOrDefault(m => m.Id == c.QueryId("mapAreaId")) ?? throw new ApiError(404, "Map area not found."));
             // The commander's side (not called by the app): draw a map area.
             CaptinServerApp.Api(app, "POST", "CreateMapArea", c =>
             {
@@ -154,9 +154,9 @@ namespace CaptinServer
 
         private static object GetBrief(Call c)
         {
-            var incident = c.Store.Incident(c.G("incidentId"));
+            var incident = c.Store.Incident(c.QueryId("incidentId"));
             var brief = c.Store.Briefs.FirstOrDefault(b => b.IncidentId == incident.Id);
-            return brief == null ? null : BriefView(c.Store, brief, c.I("skip"), c.I("take"), c.Q("searchText"));
+            return brief == null ? null : BriefView(c.Store, brief, c.QueryInt("skip"), c.QueryInt("take"), c.Query("searchText"));
         }
 
         private static void PushBrief(Call c, IncidentBrief brief, Guid briefOrUpdateId, bool isBrief, string method, string infoMethod, bool deletedParent = false)
@@ -180,8 +180,8 @@ namespace CaptinServer
 
         private static object DeleteBrief(Call c)
         {
-            var brief = FindBrief(c.Store, c.G("briefId"));
-            c.Store.RequirePermission(c.G("deletingAgentId"), CaptinConstants.DeleteDigitalBriefing);
+            var brief = FindBrief(c.Store, c.QueryId("briefId"));
+            c.Store.RequirePermission(c.QueryId("deletingAgentId"), CaptinConstants.DeleteDigitalBriefing);
             c.Store.Briefs.Remove(brief);
             PushBrief(c, brief, brief.Id, true, "DeleteBrief", "DeleteBriefInfo", deletedParent: true);
             return true;
@@ -189,9 +189,9 @@ namespace CaptinServer
 
         private static object DeleteBriefUpdate(Call c)
         {
-            var id = c.G("briefUpdateId");
+            var id = c.QueryId("briefUpdateId");
             var brief = c.Store.Briefs.FirstOrDefault(b => b.BriefUpdates.Any(u => u.Id == id)) ?? throw new ApiError(404, "Brief update not found.");
-            c.Store.RequirePermission(c.G("deletingAgentId"), CaptinConstants.DeleteDigitalBriefingUpdate);
+            c.Store.RequirePermission(c.QueryId("deletingAgentId"), CaptinConstants.DeleteDigitalBriefingUpdate);
             brief.BriefUpdates.Remove(brief.BriefUpdates.First(u => u.Id == id));
             PushBrief(c, brief, id, false, "DeleteBrief", "DeleteBriefInfo");
             return true;
@@ -200,7 +200,7 @@ namespace CaptinServer
         private static object CreateBriefUpdate(Call c)
         {
             var update = c.Body<BriefUpdate>();
-            var creatorId = c.G("creatorId");
+            var creatorId = c.QueryId("creatorId");
             c.Store.RequirePermission(creatorId, CaptinConstants.CreateDigitalBriefingUpdate);
             var brief = FindBrief(c.Store, update.BriefId);
             update.Id = update.Id == Guid.Empty ? Guid.NewGuid() : update.Id;
@@ -236,10 +236,10 @@ namespace CaptinServer
         /// <summary>The agent's narratives of one kind on a lead, newest first; with fileType only those artifacts (and narratives having one).</summary>
         private static object GetNarratives(Call c)
         {
-            var lead = c.Store.Lead(c.G("leadId"));
-            var agentId = c.G("agentId");
-            var fileType = c.Q("fileType");
-            var list = NarrativesOf(lead, ParseNarrativeType(c.Q("narrativeType"))).Where(n => agentId == Guid.Empty || n.AgentId == agentId).Select(c.Store.NarrativeView);
+            var lead = c.Store.Lead(c.QueryId("leadId"));
+            var agentId = c.QueryId("agentId");
+            var fileType = c.Query("fileType");
+            var list = NarrativesOf(lead, ParseNarrativeType(c.Query("narrativeType"))).Where(n => agentId == Guid.Empty || n.AgentId == agentId).Select(c.Store.NarrativeView);
             if (fileType != "")
             {
                 list = list.Select(n =>
@@ -248,7 +248,7 @@ namespace CaptinServer
                     return n;
                 }).Where(n => n.DigitalArtifacts.Count > 0);
             }
-            return Store.Page(list.OrderByDescending(n => n.TimeStamp), c.I("skip"), c.I("take")).ToList();
+            return Store.Page(list.OrderByDescending(n => n.TimeStamp), c.QueryInt("skip"), c.QueryInt("take")).ToList();
         }
 
         private static object AddNarrative(Call c, NarrativeType type)
