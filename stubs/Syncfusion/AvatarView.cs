@@ -9,12 +9,12 @@ namespace Syncfusion.XForms.AvatarView
 
     public class SfAvatarView : View
     {
-        public static readonly BindableProperty ContentTypeProperty = Bp.Of<SfAvatarView>(nameof(ContentType), typeof(ContentType), ContentType.Default);
-        public static readonly BindableProperty ImageSourceProperty = Bp.Of<SfAvatarView>(nameof(ImageSource), typeof(ImageSource));
-        public static readonly BindableProperty AvatarNameProperty = Bp.Of<SfAvatarView>(nameof(AvatarName), typeof(string));
-        public static readonly BindableProperty AvatarShapeProperty = Bp.Of<SfAvatarView>(nameof(AvatarShape), typeof(AvatarShape), AvatarShape.Circle);
-        public static readonly BindableProperty AvatarSizeProperty = Bp.Of<SfAvatarView>(nameof(AvatarSize), typeof(AvatarSize), AvatarSize.Medium);
-        public static readonly BindableProperty CornerRadiusProperty = Bp.Of<SfAvatarView>(nameof(CornerRadius), typeof(Thickness), default(Thickness));
+        public static readonly BindableProperty ContentTypeProperty = Bindable.Property<SfAvatarView>(nameof(ContentType), typeof(ContentType), ContentType.Default);
+        public static readonly BindableProperty ImageSourceProperty = Bindable.Property<SfAvatarView>(nameof(ImageSource), typeof(ImageSource));
+        public static readonly BindableProperty AvatarNameProperty = Bindable.Property<SfAvatarView>(nameof(AvatarName), typeof(string));
+        public static readonly BindableProperty AvatarShapeProperty = Bindable.Property<SfAvatarView>(nameof(AvatarShape), typeof(AvatarShape), AvatarShape.Circle);
+        public static readonly BindableProperty AvatarSizeProperty = Bindable.Property<SfAvatarView>(nameof(AvatarSize), typeof(AvatarSize), AvatarSize.Medium);
+        public static readonly BindableProperty CornerRadiusProperty = Bindable.Property<SfAvatarView>(nameof(CornerRadius), typeof(Thickness), default(Thickness));
 
         public ContentType ContentType { get => (ContentType)GetValue(ContentTypeProperty); set => SetValue(ContentTypeProperty, value); }
         public ImageSource ImageSource { get => (ImageSource)GetValue(ImageSourceProperty); set => SetValue(ImageSourceProperty, value); }

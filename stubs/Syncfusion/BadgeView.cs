@@ -14,8 +14,8 @@ namespace Syncfusion.XForms.BadgeView
 
     public class SfBadgeView : ContentView
     {
-        public static readonly BindableProperty BadgeTextProperty = Bp.Of<SfBadgeView>(nameof(BadgeText), typeof(string), string.Empty);
-        public static readonly BindableProperty BadgeSettingsProperty = Bp.Of<SfBadgeView>(nameof(BadgeSettings), typeof(BadgeSetting));
+        public static readonly BindableProperty BadgeTextProperty = Bindable.Property<SfBadgeView>(nameof(BadgeText), typeof(string), string.Empty);
+        public static readonly BindableProperty BadgeSettingsProperty = Bindable.Property<SfBadgeView>(nameof(BadgeSettings), typeof(BadgeSetting));
 
         public string BadgeText { get => (string)GetValue(BadgeTextProperty); set => SetValue(BadgeTextProperty, value); }
         public BadgeSetting BadgeSettings { get => (BadgeSetting)GetValue(BadgeSettingsProperty); set => SetValue(BadgeSettingsProperty, value); }

@@ -5,10 +5,10 @@ namespace Syncfusion.XForms.Border
 {
     public class SfBorder : ContentView
     {
-        public static readonly BindableProperty BorderColorProperty = Bp.Of<SfBorder>(nameof(BorderColor), typeof(Color), Color.Default);
-        public static readonly BindableProperty BorderWidthProperty = Bp.Of<SfBorder>(nameof(BorderWidth), typeof(double), 1d);
-        public static readonly BindableProperty CornerRadiusProperty = Bp.Of<SfBorder>(nameof(CornerRadius), typeof(Thickness), default(Thickness));
-        public static readonly BindableProperty DashArrayProperty = Bp.Of<SfBorder>(nameof(DashArray), typeof(double[]));
+        public static readonly BindableProperty BorderColorProperty = Bindable.Property<SfBorder>(nameof(BorderColor), typeof(Color), Color.Default);
+        public static readonly BindableProperty BorderWidthProperty = Bindable.Property<SfBorder>(nameof(BorderWidth), typeof(double), 1d);
+        public static readonly BindableProperty CornerRadiusProperty = Bindable.Property<SfBorder>(nameof(CornerRadius), typeof(Thickness), default(Thickness));
+        public static readonly BindableProperty DashArrayProperty = Bindable.Property<SfBorder>(nameof(DashArray), typeof(double[]));
 
         public Color BorderColor { get => (Color)GetValue(BorderColorProperty); set => SetValue(BorderColorProperty, value); }
         public double BorderWidth { get => (double)GetValue(BorderWidthProperty); set => SetValue(BorderWidthProperty, value); }

@@ -5,7 +5,7 @@ namespace Syncfusion.SfBusyIndicator.XForms
 {
     public class SfBusyIndicator : View
     {
-        public static readonly BindableProperty IsBusyProperty = Bp.Of<SfBusyIndicator>(nameof(IsBusy), typeof(bool), false);
+        public static readonly BindableProperty IsBusyProperty = Bindable.Property<SfBusyIndicator>(nameof(IsBusy), typeof(bool), false);
 
         public bool IsBusy { get => (bool)GetValue(IsBusyProperty); set => SetValue(IsBusyProperty, value); }
     }

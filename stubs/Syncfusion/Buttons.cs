@@ -9,20 +9,20 @@ namespace Syncfusion.XForms.Buttons
 
     public class SfButton : View
     {
-        public static readonly BindableProperty TextProperty = Bp.Of<SfButton>(nameof(Text), typeof(string), string.Empty);
-        public static readonly BindableProperty TextColorProperty = Bp.Of<SfButton>(nameof(TextColor), typeof(Color), Color.Default);
-        public static readonly BindableProperty FontSizeProperty = Bp.Of<SfButton>(nameof(FontSize), typeof(double), 14d);
-        public static readonly BindableProperty CommandProperty = Bp.Of<SfButton>(nameof(Command), typeof(ICommand));
-        public static readonly BindableProperty CommandParameterProperty = Bp.Of<SfButton>(nameof(CommandParameter), typeof(object));
-        public static readonly BindableProperty CornerRadiusProperty = Bp.Of<SfButton>(nameof(CornerRadius), typeof(Thickness), default(Thickness));
-        public static readonly BindableProperty BorderColorProperty = Bp.Of<SfButton>(nameof(BorderColor), typeof(Color), Color.Default);
-        public static readonly BindableProperty BorderThicknessProperty = Bp.Of<SfButton>(nameof(BorderThickness), typeof(Thickness), default(Thickness));
-        public static readonly BindableProperty BorderWidthProperty = Bp.Of<SfButton>(nameof(BorderWidth), typeof(double), 0d);
-        public static readonly BindableProperty HasShadowProperty = Bp.Of<SfButton>(nameof(HasShadow), typeof(bool), false);
-        public static readonly BindableProperty HorizontalTextAlignmentProperty = Bp.Of<SfButton>(nameof(HorizontalTextAlignment), typeof(TextAlignment), TextAlignment.Center);
-        public static readonly BindableProperty VerticalTextAlignmentProperty = Bp.Of<SfButton>(nameof(VerticalTextAlignment), typeof(TextAlignment), TextAlignment.Center);
-        public static readonly BindableProperty ImageAlignmentProperty = Bp.Of<SfButton>("ImageAlignment", typeof(Alignment), Alignment.Start);
-        public static readonly BindableProperty ShowIconProperty = Bp.Of<SfButton>("ShowIcon", typeof(bool), false);
+        public static readonly BindableProperty TextProperty = Bindable.Property<SfButton>(nameof(Text), typeof(string), string.Empty);
+        public static readonly BindableProperty TextColorProperty = Bindable.Property<SfButton>(nameof(TextColor), typeof(Color), Color.Default);
+        public static readonly BindableProperty FontSizeProperty = Bindable.Property<SfButton>(nameof(FontSize), typeof(double), 14d);
+        public static readonly BindableProperty CommandProperty = Bindable.Property<SfButton>(nameof(Command), typeof(ICommand));
+        public static readonly BindableProperty CommandParameterProperty = Bindable.Property<SfButton>(nameof(CommandParameter), typeof(object));
+        public static readonly BindableProperty CornerRadiusProperty = Bindable.Property<SfButton>(nameof(CornerRadius), typeof(Thickness), default(Thickness));
+        public static readonly BindableProperty BorderColorProperty = Bindable.Property<SfButton>(nameof(BorderColor), typeof(Color), Color.Default);
+        public static readonly BindableProperty BorderThicknessProperty = Bindable.Property<SfButton>(nameof(BorderThickness), typeof(Thickness), default(Thickness));
+        public static readonly BindableProperty BorderWidthProperty = Bindable.Property<SfButton>(nameof(BorderWidth), typeof(double), 0d);
+        public static readonly BindableProperty HasShadowProperty = Bindable.Property<SfButton>(nameof(HasShadow), typeof(bool), false);
+        public static readonly BindableProperty HorizontalTextAlignmentProperty = Bindable.Property<SfButton>(nameof(HorizontalTextAlignment), typeof(TextAlignment), TextAlignment.Center);
+        public static readonly BindableProperty VerticalTextAlignmentProperty = Bindable.Property<SfButton>(nameof(VerticalTextAlignment), typeof(TextAlignment), TextAlignment.Center);
+        public static readonly BindableProperty ImageAlignmentProperty = Bindable.Property<SfButton>("ImageAlignment", typeof(Alignment), Alignment.Start);
+        public static readonly BindableProperty ShowIconProperty = Bindable.Property<SfButton>("ShowIcon", typeof(bool), false);
 
         public event EventHandler Clicked;
 
@@ -63,12 +63,12 @@ namespace Syncfusion.XForms.Buttons
     // A tap toggles IsChecked (the screen stand-in sets it); every change raises StateChanged.
     public class ToggleButton : View
     {
-        public static readonly BindableProperty IsCheckedProperty = Bp.Of<ToggleButton>(nameof(IsChecked), typeof(bool?), false,
+        public static readonly BindableProperty IsCheckedProperty = Bindable.Property<ToggleButton>(nameof(IsChecked), typeof(bool?), false,
             (t, o, n) => t.StateChanged?.Invoke(t, new StateChangedEventArgs((bool?)n)), BindingMode.TwoWay);
-        public static readonly BindableProperty TextProperty = Bp.Of<ToggleButton>(nameof(Text), typeof(string), string.Empty);
-        public static readonly BindableProperty TextColorProperty = Bp.Of<ToggleButton>(nameof(TextColor), typeof(Color), Color.Default);
-        public static readonly BindableProperty FontSizeProperty = Bp.Of<ToggleButton>(nameof(FontSize), typeof(double), 14d);
-        public static readonly BindableProperty FontFamilyProperty = Bp.Of<ToggleButton>(nameof(FontFamily), typeof(string));
+        public static readonly BindableProperty TextProperty = Bindable.Property<ToggleButton>(nameof(Text), typeof(string), string.Empty);
+        public static readonly BindableProperty TextColorProperty = Bindable.Property<ToggleButton>(nameof(TextColor), typeof(Color), Color.Default);
+        public static readonly BindableProperty FontSizeProperty = Bindable.Property<ToggleButton>(nameof(FontSize), typeof(double), 14d);
+        public static readonly BindableProperty FontFamilyProperty = Bindable.Property<ToggleButton>(nameof(FontFamily), typeof(string));
 
         public event EventHandler<StateChangedEventArgs> StateChanged;
 
@@ -81,12 +81,12 @@ namespace Syncfusion.XForms.Buttons
 
     public class SfCheckBox : ToggleButton
     {
-        public static readonly BindableProperty CheckedColorProperty = Bp.Of<SfCheckBox>(nameof(CheckedColor), typeof(Color), Color.Default);
-        public static readonly BindableProperty UncheckedColorProperty = Bp.Of<SfCheckBox>(nameof(UncheckedColor), typeof(Color), Color.Default);
-        public static readonly BindableProperty CornerRadiusProperty = Bp.Of<SfCheckBox>(nameof(CornerRadius), typeof(double), 0d);
-        public static readonly BindableProperty BorderWidthProperty = Bp.Of<SfCheckBox>(nameof(BorderWidth), typeof(double), 2d);
-        public static readonly BindableProperty ControlSizeProperty = Bp.Of<SfCheckBox>(nameof(ControlSize), typeof(double), 20d);
-        public static readonly BindableProperty PaddingProperty = Bp.Of<SfCheckBox>(nameof(Padding), typeof(Thickness), default(Thickness));
+        public static readonly BindableProperty CheckedColorProperty = Bindable.Property<SfCheckBox>(nameof(CheckedColor), typeof(Color), Color.Default);
+        public static readonly BindableProperty UncheckedColorProperty = Bindable.Property<SfCheckBox>(nameof(UncheckedColor), typeof(Color), Color.Default);
+        public static readonly BindableProperty CornerRadiusProperty = Bindable.Property<SfCheckBox>(nameof(CornerRadius), typeof(double), 0d);
+        public static readonly BindableProperty BorderWidthProperty = Bindable.Property<SfCheckBox>(nameof(BorderWidth), typeof(double), 2d);
+        public static readonly BindableProperty ControlSizeProperty = Bindable.Property<SfCheckBox>(nameof(ControlSize), typeof(double), 20d);
+        public static readonly BindableProperty PaddingProperty = Bindable.Property<SfCheckBox>(nameof(Padding), typeof(Thickness), default(Thickness));
 
         public Color CheckedColor { get => (Color)GetValue(CheckedColorProperty); set => SetValue(CheckedColorProperty, value); }
         public Color UncheckedColor { get => (Color)GetValue(UncheckedColorProperty); set => SetValue(UncheckedColorProperty, value); }

@@ -83,11 +83,11 @@ namespace Syncfusion.XForms.Chat
     // The conversation is data (Messages: author, text, image); the screen stand-in prints it and sends with Send.
     public class SfChat : View
     {
-        public static readonly BindableProperty MessagesProperty = Bp.Of<SfChat>(nameof(Messages), typeof(object));
-        public static readonly BindableProperty CurrentUserProperty = Bp.Of<SfChat>(nameof(CurrentUser), typeof(Author));
-        public static readonly BindableProperty SendMessageCommandProperty = Bp.Of<SfChat>(nameof(SendMessageCommand), typeof(ICommand));
-        public static readonly BindableProperty LoadMoreBehaviorProperty = Bp.Of<SfChat>(nameof(LoadMoreBehavior), typeof(LoadMoreOption), LoadMoreOption.None);
-        public static readonly BindableProperty LoadMoreCommandProperty = Bp.Of<SfChat>(nameof(LoadMoreCommand), typeof(ICommand));
+        public static readonly BindableProperty MessagesProperty = Bindable.Property<SfChat>(nameof(Messages), typeof(object));
+        public static readonly BindableProperty CurrentUserProperty = Bindable.Property<SfChat>(nameof(CurrentUser), typeof(Author));
+        public static readonly BindableProperty SendMessageCommandProperty = Bindable.Property<SfChat>(nameof(SendMessageCommand), typeof(ICommand));
+        public static readonly BindableProperty LoadMoreBehaviorProperty = Bindable.Property<SfChat>(nameof(LoadMoreBehavior), typeof(LoadMoreOption), LoadMoreOption.None);
+        public static readonly BindableProperty LoadMoreCommandProperty = Bindable.Property<SfChat>(nameof(LoadMoreCommand), typeof(ICommand));
 
         public SfChat()
         {

@@ -63,27 +63,27 @@ namespace Syncfusion.XForms.ComboBox
 
     public class SfComboBox : View
     {
-        public static readonly BindableProperty DataSourceProperty = Bp.Of<SfComboBox>(nameof(DataSource), typeof(IEnumerable), null, (c, o, n) => c.OnDataSourceChanged());
-        public static readonly BindableProperty DisplayMemberPathProperty = Bp.Of<SfComboBox>(nameof(DisplayMemberPath), typeof(string));
-        public static readonly BindableProperty TextMemberPathProperty = Bp.Of<SfComboBox>(nameof(TextMemberPath), typeof(string));
-        public static readonly BindableProperty ValueMemberPathProperty = Bp.Of<SfComboBox>(nameof(ValueMemberPath), typeof(string));
-        public static readonly BindableProperty SelectedItemProperty = Bp.Of<SfComboBox>(nameof(SelectedItem), typeof(object), null, (c, o, n) => c.OnSelectedItemChanged(o, n), BindingMode.TwoWay);
-        public static readonly BindableProperty SelectedIndexProperty = Bp.Of<SfComboBox>(nameof(SelectedIndex), typeof(int), -1, (c, o, n) => c.OnSelectedIndexChanged(), BindingMode.TwoWay);
-        public static readonly BindableProperty TextProperty = Bp.Of<SfComboBox>(nameof(Text), typeof(string), string.Empty, (c, o, n) => c.OnTextChanged((string)o, (string)n), BindingMode.TwoWay);
-        public static readonly BindableProperty MultiItemSelectionProperty = Bp.Of<SfComboBox>(nameof(MultiItemSelection), typeof(bool), false);
-        public static readonly BindableProperty IsEditableModeProperty = Bp.Of<SfComboBox>(nameof(IsEditableMode), typeof(bool), false);
-        public static readonly BindableProperty ShowClearButtonProperty = Bp.Of<SfComboBox>(nameof(ShowClearButton), typeof(bool), true);
-        public static readonly BindableProperty ShowBorderProperty = Bp.Of<SfComboBox>(nameof(ShowBorder), typeof(bool), true);
-        public static readonly BindableProperty TextSizeProperty = Bp.Of<SfComboBox>(nameof(TextSize), typeof(double), 14d);
-        public static readonly BindableProperty FontSizeProperty = Bp.Of<SfComboBox>(nameof(FontSize), typeof(double), 14d);
-        public static readonly BindableProperty TextColorProperty = Bp.Of<SfComboBox>(nameof(TextColor), typeof(Color), Color.Default);
-        public static readonly BindableProperty BorderColorProperty = Bp.Of<SfComboBox>(nameof(BorderColor), typeof(Color), Color.Default);
-        public static readonly BindableProperty CommandParameterProperty = Bp.Of<SfComboBox>(nameof(CommandParameter), typeof(object));
-        public static readonly BindableProperty DropDownCornerRadiusProperty = Bp.Of<SfComboBox>(nameof(DropDownCornerRadius), typeof(double), 0d);
-        public static readonly BindableProperty DropDownMinWidthProperty = Bp.Of<SfComboBox>(nameof(DropDownMinWidth), typeof(double), 0d);
-        public static readonly BindableProperty TextMemberModeProperty = Bp.Of<SfComboBox>(nameof(TextMemberMode), typeof(string));
-        public static readonly BindableProperty TokensWrapModeProperty = Bp.Of<SfComboBox>(nameof(TokensWrapMode), typeof(TokensWrapMode), TokensWrapMode.None);
-        public static readonly BindableProperty DropDownButtonSettingsProperty = Bp.Of<SfComboBox>(nameof(DropDownButtonSettings), typeof(DropDownButtonSettings));
+        public static readonly BindableProperty DataSourceProperty = Bindable.Property<SfComboBox>(nameof(DataSource), typeof(IEnumerable), null, (c, o, n) => c.OnDataSourceChanged());
+        public static readonly BindableProperty DisplayMemberPathProperty = Bindable.Property<SfComboBox>(nameof(DisplayMemberPath), typeof(string));
+        public static readonly BindableProperty TextMemberPathProperty = Bindable.Property<SfComboBox>(nameof(TextMemberPath), typeof(string));
+        public static readonly BindableProperty ValueMemberPathProperty = Bindable.Property<SfComboBox>(nameof(ValueMemberPath), typeof(string));
+        public static readonly BindableProperty SelectedItemProperty = Bindable.Property<SfComboBox>(nameof(SelectedItem), typeof(object), null, (c, o, n) => c.OnSelectedItemChanged(o, n), BindingMode.TwoWay);
+        public static readonly BindableProperty SelectedIndexProperty = Bindable.Property<SfComboBox>(nameof(SelectedIndex), typeof(int), -1, (c, o, n) => c.OnSelectedIndexChanged(), BindingMode.TwoWay);
+        public static readonly BindableProperty TextProperty = Bindable.Property<SfComboBox>(nameof(Text), typeof(string), string.Empty, (c, o, n) => c.OnTextChanged((string)o, (string)n), BindingMode.TwoWay);
+        public static readonly BindableProperty MultiItemSelectionProperty = Bindable.Property<SfComboBox>(nameof(MultiItemSelection), typeof(bool), false);
+        public static readonly BindableProperty IsEditableModeProperty = Bindable.Property<SfComboBox>(nameof(IsEditableMode), typeof(bool), false);
+        public static readonly BindableProperty ShowClearButtonProperty = Bindable.Property<SfComboBox>(nameof(ShowClearButton), typeof(bool), true);
+        public static readonly BindableProperty ShowBorderProperty = Bindable.Property<SfComboBox>(nameof(ShowBorder), typeof(bool), true);
+        public static readonly BindableProperty TextSizeProperty = Bindable.Property<SfComboBox>(nameof(TextSize), typeof(double), 14d);
+        public static readonly BindableProperty FontSizeProperty = Bindable.Property<SfComboBox>(nameof(FontSize), typeof(double), 14d);
+        public static readonly BindableProperty TextColorProperty = Bindable.Property<SfComboBox>(nameof(TextColor), typeof(Color), Color.Default);
+        public static readonly BindableProperty BorderColorProperty = Bindable.Property<SfComboBox>(nameof(BorderColor), typeof(Color), Color.Default);
+        public static readonly BindableProperty CommandParameterProperty = Bindable.Property<SfComboBox>(nameof(CommandParameter), typeof(object));
+        public static readonly BindableProperty DropDownCornerRadiusProperty = Bindable.Property<SfComboBox>(nameof(DropDownCornerRadius), typeof(double), 0d);
+        public static readonly BindableProperty DropDownMinWidthProperty = Bindable.Property<SfComboBox>(nameof(DropDownMinWidth), typeof(double), 0d);
+        public static readonly BindableProperty TextMemberModeProperty = Bindable.Property<SfComboBox>(nameof(TextMemberMode), typeof(string));
+        public static readonly BindableProperty TokensWrapModeProperty = Bindable.Property<SfComboBox>(nameof(TokensWrapMode), typeof(TokensWrapMode), TokensWrapMode.None);
+        public static readonly BindableProperty DropDownButtonSettingsProperty = Bindable.Property<SfComboBox>(nameof(DropDownButtonSettings), typeof(DropDownButtonSettings));
 
         readonly List<object> _selectedItems = new List<object>();
         bool _selecting;

@@ -9,7 +9,7 @@ namespace Syncfusion.XForms.EffectsView
 
     public class SfEffectsView : ContentView
     {
-        public static readonly BindableProperty TouchDownEffectsProperty = Bp.Of<SfEffectsView>(nameof(TouchDownEffects), typeof(SfEffects), SfEffects.Ripple);
+        public static readonly BindableProperty TouchDownEffectsProperty = Bindable.Property<SfEffectsView>(nameof(TouchDownEffects), typeof(SfEffects), SfEffects.Ripple);
 
         public SfEffects TouchDownEffects { get => (SfEffects)GetValue(TouchDownEffectsProperty); set => SetValue(TouchDownEffectsProperty, value); }
     }

@@ -9,12 +9,12 @@ namespace Syncfusion.XForms.Expander
     [ContentProperty("Content")]
     public class SfExpander : View
     {
-        public static readonly BindableProperty HeaderProperty = Bp.Of<SfExpander>(nameof(Header), typeof(View), null, (x, o, n) => x.Swap(o, n));
-        public static readonly BindableProperty ContentProperty = Bp.Of<SfExpander>(nameof(Content), typeof(View), null, (x, o, n) => x.Swap(o, n));
-        public static readonly BindableProperty IsExpandedProperty = Bp.Of<SfExpander>(nameof(IsExpanded), typeof(bool), false, null, BindingMode.TwoWay);
-        public static readonly BindableProperty AnimationDurationProperty = Bp.Of<SfExpander>(nameof(AnimationDuration), typeof(double), 100d);
-        public static readonly BindableProperty AnimationEasingProperty = Bp.Of<SfExpander>(nameof(AnimationEasing), typeof(AnimationEasing), AnimationEasing.Linear);
-        public static readonly BindableProperty HeaderBackgroundColorProperty = Bp.Of<SfExpander>(nameof(HeaderBackgroundColor), typeof(Color), Color.Default);
+        public static readonly BindableProperty HeaderProperty = Bindable.Property<SfExpander>(nameof(Header), typeof(View), null, (x, o, n) => x.Swap(o, n));
+        public static readonly BindableProperty ContentProperty = Bindable.Property<SfExpander>(nameof(Content), typeof(View), null, (x, o, n) => x.Swap(o, n));
+        public static readonly BindableProperty IsExpandedProperty = Bindable.Property<SfExpander>(nameof(IsExpanded), typeof(bool), false, null, BindingMode.TwoWay);
+        public static readonly BindableProperty AnimationDurationProperty = Bindable.Property<SfExpander>(nameof(AnimationDuration), typeof(double), 100d);
+        public static readonly BindableProperty AnimationEasingProperty = Bindable.Property<SfExpander>(nameof(AnimationEasing), typeof(AnimationEasing), AnimationEasing.Linear);
+        public static readonly BindableProperty HeaderBackgroundColorProperty = Bindable.Property<SfExpander>(nameof(HeaderBackgroundColor), typeof(Color), Color.Default);
 
         public View Header { get => (View)GetValue(HeaderProperty); set => SetValue(HeaderProperty, value); }
         public View Content { get => (View)GetValue(ContentProperty); set => SetValue(ContentProperty, value); }

@@ -21,7 +21,7 @@ namespace Syncfusion.XForms.Graphics
 
     public class SfGradientView : View
     {
-        public static readonly BindableProperty BackgroundBrushProperty = Bp.Of<SfGradientView>(nameof(BackgroundBrush), typeof(SfGradientBrush));
+        public static readonly BindableProperty BackgroundBrushProperty = Bindable.Property<SfGradientView>(nameof(BackgroundBrush), typeof(SfGradientBrush));
 
         public SfGradientBrush BackgroundBrush { get => (SfGradientBrush)GetValue(BackgroundBrushProperty); set => SetValue(BackgroundBrushProperty, value); }
     }

@@ -12,10 +12,10 @@ namespace Syncfusion.SfImageEditor.XForms
 
     public class SfImageEditor : View
     {
-        public static readonly BindableProperty SourceProperty = Bp.Of<SfImageEditor>(nameof(Source), typeof(ImageSource));
-        public static readonly BindableProperty EnableZoomingProperty = Bp.Of<SfImageEditor>(nameof(EnableZooming), typeof(bool), true);
-        public static readonly BindableProperty PanningModeProperty = Bp.Of<SfImageEditor>(nameof(PanningMode), typeof(PanningMode), PanningMode.TwoFinger);
-        public static readonly BindableProperty ToolbarSettingsProperty = Bp.Of<SfImageEditor>(nameof(ToolbarSettings), typeof(ToolbarSettings));
+        public static readonly BindableProperty SourceProperty = Bindable.Property<SfImageEditor>(nameof(Source), typeof(ImageSource));
+        public static readonly BindableProperty EnableZoomingProperty = Bindable.Property<SfImageEditor>(nameof(EnableZooming), typeof(bool), true);
+        public static readonly BindableProperty PanningModeProperty = Bindable.Property<SfImageEditor>(nameof(PanningMode), typeof(PanningMode), PanningMode.TwoFinger);
+        public static readonly BindableProperty ToolbarSettingsProperty = Bindable.Property<SfImageEditor>(nameof(ToolbarSettings), typeof(ToolbarSettings));
 
         public ImageSource Source { get => (ImageSource)GetValue(SourceProperty); set => SetValue(SourceProperty, value); }
         public bool EnableZooming { get => (bool)GetValue(EnableZoomingProperty); set => SetValue(EnableZoomingProperty, value); }

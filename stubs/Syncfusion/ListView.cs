@@ -57,7 +57,7 @@ namespace Syncfusion.ListView.XForms
 
     public class GridLayout : LayoutBase
     {
-        public static readonly BindableProperty SpanCountProperty = Bp.Of<GridLayout>(nameof(SpanCount), typeof(int), 2);
+        public static readonly BindableProperty SpanCountProperty = Bindable.Property<GridLayout>(nameof(SpanCount), typeof(int), 2);
 
         public int SpanCount { get => (int)GetValue(SpanCountProperty); set => SetValue(SpanCountProperty, value); }
     }
@@ -69,32 +69,32 @@ namespace Syncfusion.ListView.XForms
 
     public class SfListView : View
     {
-        public static readonly BindableProperty ItemsSourceProperty = Bp.Of<SfListView>(nameof(ItemsSource), typeof(IEnumerable), null, (l, o, n) => l.OnItemsSourceChanged());
-        public static readonly BindableProperty ItemTemplateProperty = Bp.Of<SfListView>(nameof(ItemTemplate), typeof(DataTemplate), null, (l, o, n) => l.RefreshItems(true));
-        public static readonly BindableProperty SelectedItemTemplateProperty = Bp.Of<SfListView>(nameof(SelectedItemTemplate), typeof(DataTemplate), null, (l, o, n) => l.RefreshItems(true));
-        public static readonly BindableProperty LoadMoreTemplateProperty = Bp.Of<SfListView>(nameof(LoadMoreTemplate), typeof(DataTemplate), null, (l, o, n) => l.UpdateLoadMoreView());
-        public static readonly BindableProperty DataSourceProperty = Bp.Of<SfListView>(nameof(DataSource), typeof(DataSource.DataSource), null, (l, o, n) => l.OnDataSourceChanged((DataSource.DataSource)o));
-        public static readonly BindableProperty LayoutManagerProperty = Bp.Of<SfListView>(nameof(LayoutManager), typeof(LayoutBase));
-        public static readonly BindableProperty SelectionModeProperty = Bp.Of<SfListView>(nameof(SelectionMode), typeof(SelectionMode), SelectionMode.Single);
-        public static readonly BindableProperty SelectionGestureProperty = Bp.Of<SfListView>(nameof(SelectionGesture), typeof(TouchGesture), TouchGesture.Tap);
-        public static readonly BindableProperty SelectedItemProperty = Bp.Of<SfListView>(nameof(SelectedItem), typeof(object), null, (l, o, n) => l.OnSelectedItemChanged(n), BindingMode.TwoWay);
-        public static readonly BindableProperty SelectedItemsProperty = Bp.Of<SfListView>(nameof(SelectedItems), typeof(ObservableCollection<object>), null, (l, o, n) => l.OnSelectedItemsChanged((ObservableCollection<object>)o), BindingMode.TwoWay);
-        public static readonly BindableProperty SelectedIndexProperty = Bp.Of<SfListView>(nameof(SelectedIndex), typeof(int), -1, (l, o, n) => l.OnSelectedIndexChanged((int)n), BindingMode.TwoWay);
-        public static readonly BindableProperty TapCommandProperty = Bp.Of<SfListView>(nameof(TapCommand), typeof(ICommand));
-        public static readonly BindableProperty SelectionChangedCommandProperty = Bp.Of<SfListView>(nameof(SelectionChangedCommand), typeof(ICommand));
-        public static readonly BindableProperty LoadMoreCommandProperty = Bp.Of<SfListView>(nameof(LoadMoreCommand), typeof(ICommand));
-        public static readonly BindableProperty LoadMoreOptionProperty = Bp.Of<SfListView>(nameof(LoadMoreOption), typeof(LoadMoreOption), LoadMoreOption.None, (l, o, n) => l.UpdateLoadMoreView());
-        public static readonly BindableProperty LoadMorePositionProperty = Bp.Of<SfListView>(nameof(LoadMorePosition), typeof(LoadMorePosition), LoadMorePosition.Bottom, (l, o, n) => l.Arrange());
-        public static readonly BindableProperty IsBusyProperty = Bp.Of<SfListView>(nameof(IsBusy), typeof(bool), false);
-        public static readonly BindableProperty AutoFitModeProperty = Bp.Of<SfListView>(nameof(AutoFitMode), typeof(AutoFitMode), AutoFitMode.None);
-        public static readonly BindableProperty ItemSizeProperty = Bp.Of<SfListView>(nameof(ItemSize), typeof(double), 40d);
-        public static readonly BindableProperty ItemSpacingProperty = Bp.Of<SfListView>(nameof(ItemSpacing), typeof(Thickness), default(Thickness));
-        public static readonly BindableProperty OrientationProperty = Bp.Of<SfListView>(nameof(Orientation), typeof(Orientation), Orientation.Vertical);
-        public static readonly BindableProperty SelectionBackgroundColorProperty = Bp.Of<SfListView>(nameof(SelectionBackgroundColor), typeof(Color), Color.Default);
-        public static readonly BindableProperty FocusBorderColorProperty = Bp.Of<SfListView>(nameof(FocusBorderColor), typeof(Color), Color.Default);
-        public static readonly BindableProperty IsScrollBarVisibleProperty = Bp.Of<SfListView>(nameof(IsScrollBarVisible), typeof(bool), true);
-        public static readonly BindableProperty IsScrollingEnabledProperty = Bp.Of<SfListView>(nameof(IsScrollingEnabled), typeof(bool), true);
-        public static readonly BindableProperty AllowSwipingProperty = Bp.Of<SfListView>(nameof(AllowSwiping), typeof(bool), false);
+        public static readonly BindableProperty ItemsSourceProperty = Bindable.Property<SfListView>(nameof(ItemsSource), typeof(IEnumerable), null, (l, o, n) => l.OnItemsSourceChanged());
+        public static readonly BindableProperty ItemTemplateProperty = Bindable.Property<SfListView>(nameof(ItemTemplate), typeof(DataTemplate), null, (l, o, n) => l.RefreshItems(true));
+        public static readonly BindableProperty SelectedItemTemplateProperty = Bindable.Property<SfListView>(nameof(SelectedItemTemplate), typeof(DataTemplate), null, (l, o, n) => l.RefreshItems(true));
+        public static readonly BindableProperty LoadMoreTemplateProperty = Bindable.Property<SfListView>(nameof(LoadMoreTemplate), typeof(DataTemplate), null, (l, o, n) => l.UpdateLoadMoreView());
+        public static readonly BindableProperty DataSourceProperty = Bindable.Property<SfListView>(nameof(DataSource), typeof(DataSource.DataSource), null, (l, o, n) => l.OnDataSourceChanged((DataSource.DataSource)o));
+        public static readonly BindableProperty LayoutManagerProperty = Bindable.Property<SfListView>(nameof(LayoutManager), typeof(LayoutBase));
+        public static readonly BindableProperty SelectionModeProperty = Bindable.Property<SfListView>(nameof(SelectionMode), typeof(SelectionMode), SelectionMode.Single);
+        public static readonly BindableProperty SelectionGestureProperty = Bindable.Property<SfListView>(nameof(SelectionGesture), typeof(TouchGesture), TouchGesture.Tap);
+        public static readonly BindableProperty SelectedItemProperty = Bindable.Property<SfListView>(nameof(SelectedItem), typeof(object), null, (l, o, n) => l.OnSelectedItemChanged(n), BindingMode.TwoWay);
+        public static readonly BindableProperty SelectedItemsProperty = Bindable.Property<SfListView>(nameof(SelectedItems), typeof(ObservableCollection<object>), null, (l, o, n) => l.OnSelectedItemsChanged((ObservableCollection<object>)o), BindingMode.TwoWay);
+        public static readonly BindableProperty SelectedIndexProperty = Bindable.Property<SfListView>(nameof(SelectedIndex), typeof(int), -1, (l, o, n) => l.OnSelectedIndexChanged((int)n), BindingMode.TwoWay);
+        public static readonly BindableProperty TapCommandProperty = Bindable.Property<SfListView>(nameof(TapCommand), typeof(ICommand));
+        public static readonly BindableProperty SelectionChangedCommandProperty = Bindable.Property<SfListView>(nameof(SelectionChangedCommand), typeof(ICommand));
+        public static readonly BindableProperty LoadMoreCommandProperty = Bindable.Property<SfListView>(nameof(LoadMoreCommand), typeof(ICommand));
+        public static readonly BindableProperty LoadMoreOptionProperty = Bindable.Property<SfListView>(nameof(LoadMoreOption), typeof(LoadMoreOption), LoadMoreOption.None, (l, o, n) => l.UpdateLoadMoreView());
+        public static readonly BindableProperty LoadMorePositionProperty = Bindable.Property<SfListView>(nameof(LoadMorePosition), typeof(LoadMorePosition), LoadMorePosition.Bottom, (l, o, n) => l.Arrange());
+        public static readonly BindableProperty IsBusyProperty = Bindable.Property<SfListView>(nameof(IsBusy), typeof(bool), false);
+        public static readonly BindableProperty AutoFitModeProperty = Bindable.Property<SfListView>(nameof(AutoFitMode), typeof(AutoFitMode), AutoFitMode.None);
+        public static readonly BindableProperty ItemSizeProperty = Bindable.Property<SfListView>(nameof(ItemSize), typeof(double), 40d);
+        public static readonly BindableProperty ItemSpacingProperty = Bindable.Property<SfListView>(nameof(ItemSpacing), typeof(Thickness), default(Thickness));
+        public static readonly BindableProperty OrientationProperty = Bindable.Property<SfListView>(nameof(Orientation), typeof(Orientation), Orientation.Vertical);
+        public static readonly BindableProperty SelectionBackgroundColorProperty = Bindable.Property<SfListView>(nameof(SelectionBackgroundColor), typeof(Color), Color.Default);
+        public static readonly BindableProperty FocusBorderColorProperty = Bindable.Property<SfListView>(nameof(FocusBorderColor), typeof(Color), Color.Default);
+        public static readonly BindableProperty IsScrollBarVisibleProperty = Bindable.Property<SfListView>(nameof(IsScrollBarVisible), typeof(bool), true);
+        public static readonly BindableProperty IsScrollingEnabledProperty = Bindable.Property<SfListView>(nameof(IsScrollingEnabled), typeof(bool), true);
+        public static readonly BindableProperty AllowSwipingProperty = Bindable.Property<SfListView>(nameof(AllowSwiping), typeof(bool), false);
 
         sealed class Row
         {

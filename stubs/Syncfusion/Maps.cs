@@ -71,8 +71,8 @@ namespace Syncfusion.SfMaps.XForms
 
     public class ShapeFileLayer : MapLayer
     {
-        public static readonly BindableProperty ShapeTypeProperty = Bp.Of<ShapeFileLayer>(nameof(ShapeType), typeof(ShapeType), ShapeType.Polygon);
-        public static readonly BindableProperty ShapeIDPathProperty = Bp.Of<ShapeFileLayer>(nameof(ShapeIDPath), typeof(string));
+        public static readonly BindableProperty ShapeTypeProperty = Bindable.Property<ShapeFileLayer>(nameof(ShapeType), typeof(ShapeType), ShapeType.Polygon);
+        public static readonly BindableProperty ShapeIDPathProperty = Bindable.Property<ShapeFileLayer>(nameof(ShapeIDPath), typeof(string));
 
         public ShapeType ShapeType { get => (ShapeType)GetValue(ShapeTypeProperty); set => SetValue(ShapeTypeProperty, value); }
         public string ShapeIDPath { get => (string)GetValue(ShapeIDPathProperty); set => SetValue(ShapeIDPathProperty, value); }
@@ -83,12 +83,12 @@ namespace Syncfusion.SfMaps.XForms
     // Sublayers are logical children of the layer; markers stay data (MarkerItemsSource).
     public class ImageryLayer : MapLayer
     {
-        public static readonly BindableProperty GeoCoordinatesProperty = Bp.Of<ImageryLayer>(nameof(GeoCoordinates), typeof(Point), default(Point), null, BindingMode.TwoWay);
-        public static readonly BindableProperty MarkerItemsSourceProperty = Bp.Of<ImageryLayer>(nameof(MarkerItemsSource), typeof(IEnumerable));
-        public static readonly BindableProperty MarkerTemplateProperty = Bp.Of<ImageryLayer>(nameof(MarkerTemplate), typeof(DataTemplate));
-        public static readonly BindableProperty BingMapKeyProperty = Bp.Of<ImageryLayer>(nameof(BingMapKey), typeof(string));
-        public static readonly BindableProperty LayerTypeProperty = Bp.Of<ImageryLayer>(nameof(LayerType), typeof(LayerType), LayerType.OSM);
-        public static readonly BindableProperty ResetOnDoubleTapProperty = Bp.Of<ImageryLayer>(nameof(ResetOnDoubleTap), typeof(bool), true);
+        public static readonly BindableProperty GeoCoordinatesProperty = Bindable.Property<ImageryLayer>(nameof(GeoCoordinates), typeof(Point), default(Point), null, BindingMode.TwoWay);
+        public static readonly BindableProperty MarkerItemsSourceProperty = Bindable.Property<ImageryLayer>(nameof(MarkerItemsSource), typeof(IEnumerable));
+        public static readonly BindableProperty MarkerTemplateProperty = Bindable.Property<ImageryLayer>(nameof(MarkerTemplate), typeof(DataTemplate));
+        public static readonly BindableProperty BingMapKeyProperty = Bindable.Property<ImageryLayer>(nameof(BingMapKey), typeof(string));
+        public static readonly BindableProperty LayerTypeProperty = Bindable.Property<ImageryLayer>(nameof(LayerType), typeof(LayerType), LayerType.OSM);
+        public static readonly BindableProperty ResetOnDoubleTapProperty = Bindable.Property<ImageryLayer>(nameof(ResetOnDoubleTap), typeof(bool), true);
 
         public ImageryLayer()
         {
@@ -151,11 +151,11 @@ namespace Syncfusion.SfMaps.XForms
 
     public class SfMaps : View
     {
-        public static readonly BindableProperty ZoomLevelProperty = Bp.Of<SfMaps>(nameof(ZoomLevel), typeof(double), 1d, null, BindingMode.TwoWay);
-        public static readonly BindableProperty MinZoomProperty = Bp.Of<SfMaps>(nameof(MinZoom), typeof(double), 1d);
-        public static readonly BindableProperty MaxZoomProperty = Bp.Of<SfMaps>(nameof(MaxZoom), typeof(double), 20d);
-        public static readonly BindableProperty EnableZoomingProperty = Bp.Of<SfMaps>(nameof(EnableZooming), typeof(bool), true);
-        public static readonly BindableProperty EnablePanningProperty = Bp.Of<SfMaps>(nameof(EnablePanning), typeof(bool), true);
+        public static readonly BindableProperty ZoomLevelProperty = Bindable.Property<SfMaps>(nameof(ZoomLevel), typeof(double), 1d, null, BindingMode.TwoWay);
+        public static readonly BindableProperty MinZoomProperty = Bindable.Property<SfMaps>(nameof(MinZoom), typeof(double), 1d);
+        public static readonly BindableProperty MaxZoomProperty = Bindable.Property<SfMaps>(nameof(MaxZoom), typeof(double), 20d);
+        public static readonly BindableProperty EnableZoomingProperty = Bindable.Property<SfMaps>(nameof(EnableZooming), typeof(bool), true);
+        public static readonly BindableProperty EnablePanningProperty = Bindable.Property<SfMaps>(nameof(EnablePanning), typeof(bool), true);
 
         public SfMaps()
         {

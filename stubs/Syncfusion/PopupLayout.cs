@@ -38,15 +38,15 @@ namespace Syncfusion.XForms.PopupLayout
     // The popup's box: while open its logical children are the views made from HeaderTemplate (if ShowHeader) and ContentTemplate.
     public class PopupView : View
     {
-        public static readonly BindableProperty HeaderTemplateProperty = Bp.Of<PopupView>(nameof(HeaderTemplate), typeof(DataTemplate), null, (p, o, n) => p.Rebuild());
-        public static readonly BindableProperty ContentTemplateProperty = Bp.Of<PopupView>(nameof(ContentTemplate), typeof(DataTemplate), null, (p, o, n) => p.Rebuild());
-        public static readonly BindableProperty ShowHeaderProperty = Bp.Of<PopupView>(nameof(ShowHeader), typeof(bool), true, (p, o, n) => p.Rebuild());
-        public static readonly BindableProperty ShowFooterProperty = Bp.Of<PopupView>(nameof(ShowFooter), typeof(bool), true);
-        public static readonly BindableProperty ShowCloseButtonProperty = Bp.Of<PopupView>(nameof(ShowCloseButton), typeof(bool), true);
-        public static readonly BindableProperty HeaderHeightProperty = Bp.Of<PopupView>(nameof(HeaderHeight), typeof(double), 55d);
-        public static readonly BindableProperty AnimationModeProperty = Bp.Of<PopupView>(nameof(AnimationMode), typeof(AnimationMode), AnimationMode.Zoom);
-        public static readonly BindableProperty AutoSizeModeProperty = Bp.Of<PopupView>(nameof(AutoSizeMode), typeof(AutoSizeMode), AutoSizeMode.None);
-        public static readonly BindableProperty PopupStyleProperty = Bp.Of<PopupView>(nameof(PopupStyle), typeof(PopupStyle));
+        public static readonly BindableProperty HeaderTemplateProperty = Bindable.Property<PopupView>(nameof(HeaderTemplate), typeof(DataTemplate), null, (p, o, n) => p.Rebuild());
+        public static readonly BindableProperty ContentTemplateProperty = Bindable.Property<PopupView>(nameof(ContentTemplate), typeof(DataTemplate), null, (p, o, n) => p.Rebuild());
+        public static readonly BindableProperty ShowHeaderProperty = Bindable.Property<PopupView>(nameof(ShowHeader), typeof(bool), true, (p, o, n) => p.Rebuild());
+        public static readonly BindableProperty ShowFooterProperty = Bindable.Property<PopupView>(nameof(ShowFooter), typeof(bool), true);
+        public static readonly BindableProperty ShowCloseButtonProperty = Bindable.Property<PopupView>(nameof(ShowCloseButton), typeof(bool), true);
+        public static readonly BindableProperty HeaderHeightProperty = Bindable.Property<PopupView>(nameof(HeaderHeight), typeof(double), 55d);
+        public static readonly BindableProperty AnimationModeProperty = Bindable.Property<PopupView>(nameof(AnimationMode), typeof(AnimationMode), AnimationMode.Zoom);
+        public static readonly BindableProperty AutoSizeModeProperty = Bindable.Property<PopupView>(nameof(AutoSizeMode), typeof(AutoSizeMode), AutoSizeMode.None);
+        public static readonly BindableProperty PopupStyleProperty = Bindable.Property<PopupView>(nameof(PopupStyle), typeof(PopupStyle));
 
         View _header;
         View _content;
@@ -82,10 +82,10 @@ namespace Syncfusion.XForms.PopupLayout
 
     public class SfPopupLayout : ContentView
     {
-        public static readonly BindableProperty PopupViewProperty = Bp.Of<SfPopupLayout>(nameof(PopupView), typeof(PopupView), null, (l, o, n) => l.OnPopupViewChanged((PopupView)o, (PopupView)n));
-        public static readonly BindableProperty IsOpenProperty = Bp.Of<SfPopupLayout>(nameof(IsOpen), typeof(bool), false, (l, o, n) => l.OnIsOpenChanged((bool)n), BindingMode.TwoWay);
-        public static readonly BindableProperty StaysOpenProperty = Bp.Of<SfPopupLayout>(nameof(StaysOpen), typeof(bool), false);
-        public static readonly BindableProperty ClosePopupOnBackButtonPressedProperty = Bp.Of<SfPopupLayout>(nameof(ClosePopupOnBackButtonPressed), typeof(bool), true);
+        public static readonly BindableProperty PopupViewProperty = Bindable.Property<SfPopupLayout>(nameof(PopupView), typeof(PopupView), null, (l, o, n) => l.OnPopupViewChanged((PopupView)o, (PopupView)n));
+        public static readonly BindableProperty IsOpenProperty = Bindable.Property<SfPopupLayout>(nameof(IsOpen), typeof(bool), false, (l, o, n) => l.OnIsOpenChanged((bool)n), BindingMode.TwoWay);
+        public static readonly BindableProperty StaysOpenProperty = Bindable.Property<SfPopupLayout>(nameof(StaysOpen), typeof(bool), false);
+        public static readonly BindableProperty ClosePopupOnBackButtonPressedProperty = Bindable.Property<SfPopupLayout>(nameof(ClosePopupOnBackButtonPressed), typeof(bool), true);
 
         public SfPopupLayout()
         {

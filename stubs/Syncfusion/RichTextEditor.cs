@@ -7,11 +7,11 @@ namespace Syncfusion.XForms.RichTextEditor
 
     public class SfRichTextEditor : View
     {
-        public static readonly BindableProperty TextProperty = Bp.Of<SfRichTextEditor>(nameof(Text), typeof(string), string.Empty, null, BindingMode.TwoWay);
-        public static readonly BindableProperty PlaceHolderProperty = Bp.Of<SfRichTextEditor>(nameof(PlaceHolder), typeof(string), string.Empty);
-        public static readonly BindableProperty DefaultFontColorProperty = Bp.Of<SfRichTextEditor>(nameof(DefaultFontColor), typeof(Color), Color.Default);
-        public static readonly BindableProperty ShowToolbarProperty = Bp.Of<SfRichTextEditor>(nameof(ShowToolbar), typeof(bool), true);
-        public static readonly BindableProperty AutoSizeProperty = Bp.Of<SfRichTextEditor>(nameof(AutoSize), typeof(AutoSizeOption), AutoSizeOption.None);
+        public static readonly BindableProperty TextProperty = Bindable.Property<SfRichTextEditor>(nameof(Text), typeof(string), string.Empty, null, BindingMode.TwoWay);
+        public static readonly BindableProperty PlaceHolderProperty = Bindable.Property<SfRichTextEditor>(nameof(PlaceHolder), typeof(string), string.Empty);
+        public static readonly BindableProperty DefaultFontColorProperty = Bindable.Property<SfRichTextEditor>(nameof(DefaultFontColor), typeof(Color), Color.Default);
+        public static readonly BindableProperty ShowToolbarProperty = Bindable.Property<SfRichTextEditor>(nameof(ShowToolbar), typeof(bool), true);
+        public static readonly BindableProperty AutoSizeProperty = Bindable.Property<SfRichTextEditor>(nameof(AutoSize), typeof(AutoSizeOption), AutoSizeOption.None);
 
         public string Text { get => (string)GetValue(TextProperty); set => SetValue(TextProperty, value); }
         public string PlaceHolder { get => (string)GetValue(PlaceHolderProperty); set => SetValue(PlaceHolderProperty, value); }

@@ -11,11 +11,11 @@ namespace Syncfusion.SfRotator.XForms
     // Its one logical child is the view of the selected item (BindingContext = item); the screen moves it by setting SelectedIndex.
     public class SfRotator : View
     {
-        public static readonly BindableProperty ItemsSourceProperty = Bp.Of<SfRotator>(nameof(ItemsSource), typeof(IEnumerable), null, (r, o, n) => r.OnItemsSourceChanged(o as INotifyCollectionChanged));
-        public static readonly BindableProperty ItemTemplateProperty = Bp.Of<SfRotator>(nameof(ItemTemplate), typeof(DataTemplate), null, (r, o, n) => r.ShowSelected());
-        public static readonly BindableProperty SelectedIndexProperty = Bp.Of<SfRotator>(nameof(SelectedIndex), typeof(int), 0, (r, o, n) => r.ShowSelected(), BindingMode.TwoWay);
-        public static readonly BindableProperty DotPlacementProperty = Bp.Of<SfRotator>(nameof(DotPlacement), typeof(DotsPlacement), DotsPlacement.Default);
-        public static readonly BindableProperty EnableLoopingProperty = Bp.Of<SfRotator>(nameof(EnableLooping), typeof(bool), true);
+        public static readonly BindableProperty ItemsSourceProperty = Bindable.Property<SfRotator>(nameof(ItemsSource), typeof(IEnumerable), null, (r, o, n) => r.OnItemsSourceChanged(o as INotifyCollectionChanged));
+        public static readonly BindableProperty ItemTemplateProperty = Bindable.Property<SfRotator>(nameof(ItemTemplate), typeof(DataTemplate), null, (r, o, n) => r.ShowSelected());
+        public static readonly BindableProperty SelectedIndexProperty = Bindable.Property<SfRotator>(nameof(SelectedIndex), typeof(int), 0, (r, o, n) => r.ShowSelected(), BindingMode.TwoWay);
+        public static readonly BindableProperty DotPlacementProperty = Bindable.Property<SfRotator>(nameof(DotPlacement), typeof(DotsPlacement), DotsPlacement.Default);
+        public static readonly BindableProperty EnableLoopingProperty = Bindable.Property<SfRotator>(nameof(EnableLooping), typeof(bool), true);
 
         View _shown;
 

@@ -7,10 +7,10 @@ using Xamarin.Forms;
 
 namespace Syncfusion
 {
-    internal static class Bp
+    internal static class Bindable
     {
         // BindableProperty.Create with the owner's type in the callbacks.
-        public static BindableProperty Of<TOwner>(string name, Type type, object defaultValue = null, Action<TOwner, object, object> changed = null,
+        public static BindableProperty Property<TOwner>(string name, Type type, object defaultValue = null, Action<TOwner, object, object> changed = null,
             BindingMode mode = BindingMode.OneWay) where TOwner : BindableObject
             => BindableProperty.Create(name, type, typeof(TOwner), defaultValue, mode,
                 propertyChanged: changed == null ? null : (BindableProperty.BindingPropertyChangedDelegate)((b, o, n) => changed((TOwner)b, o, n)));

@@ -37,14 +37,14 @@ namespace Syncfusion.XForms.TabView
     [ContentProperty("Content")]
     public class SfTabItem : View
     {
-        public static readonly BindableProperty TitleProperty = Bp.Of<SfTabItem>(nameof(Title), typeof(string), string.Empty);
-        public static readonly BindableProperty ContentProperty = Bp.Of<SfTabItem>(nameof(Content), typeof(View), null, (t, o, n) => t.Swap(o, n));
-        public static readonly BindableProperty HeaderContentProperty = Bp.Of<SfTabItem>(nameof(HeaderContent), typeof(View), null, (t, o, n) => t.Swap(o, n));
-        public static readonly BindableProperty SelectionColorProperty = Bp.Of<SfTabItem>(nameof(SelectionColor), typeof(Color), Color.Default);
-        public static readonly BindableProperty TitleFontColorProperty = Bp.Of<SfTabItem>(nameof(TitleFontColor), typeof(Color), Color.Default);
-        public static readonly BindableProperty TitleFontSizeProperty = Bp.Of<SfTabItem>(nameof(TitleFontSize), typeof(double), 14d);
-        public static readonly BindableProperty TitleFontAttributesProperty = Bp.Of<SfTabItem>(nameof(TitleFontAttributes), typeof(FontAttributes), FontAttributes.None);
-        public static readonly BindableProperty TitleFontFamilyProperty = Bp.Of<SfTabItem>(nameof(TitleFontFamily), typeof(string));
+        public static readonly BindableProperty TitleProperty = Bindable.Property<SfTabItem>(nameof(Title), typeof(string), string.Empty);
+        public static readonly BindableProperty ContentProperty = Bindable.Property<SfTabItem>(nameof(Content), typeof(View), null, (t, o, n) => t.Swap(o, n));
+        public static readonly BindableProperty HeaderContentProperty = Bindable.Property<SfTabItem>(nameof(HeaderContent), typeof(View), null, (t, o, n) => t.Swap(o, n));
+        public static readonly BindableProperty SelectionColorProperty = Bindable.Property<SfTabItem>(nameof(SelectionColor), typeof(Color), Color.Default);
+        public static readonly BindableProperty TitleFontColorProperty = Bindable.Property<SfTabItem>(nameof(TitleFontColor), typeof(Color), Color.Default);
+        public static readonly BindableProperty TitleFontSizeProperty = Bindable.Property<SfTabItem>(nameof(TitleFontSize), typeof(double), 14d);
+        public static readonly BindableProperty TitleFontAttributesProperty = Bindable.Property<SfTabItem>(nameof(TitleFontAttributes), typeof(FontAttributes), FontAttributes.None);
+        public static readonly BindableProperty TitleFontFamilyProperty = Bindable.Property<SfTabItem>(nameof(TitleFontFamily), typeof(string));
 
         public string Title { get => (string)GetValue(TitleProperty); set => SetValue(TitleProperty, value); }
         public View Content { get => (View)GetValue(ContentProperty); set => SetValue(ContentProperty, value); }
@@ -66,15 +66,15 @@ namespace Syncfusion.XForms.TabView
     [ContentProperty("Items")]
     public class SfTabView : View
     {
-        public static readonly BindableProperty SelectedIndexProperty = Bp.Of<SfTabView>(nameof(SelectedIndex), typeof(int), 0, (t, o, n) => t.OnSelectedIndexChanged((int)n), BindingMode.TwoWay);
-        public static readonly BindableProperty DisplayModeProperty = Bp.Of<SfTabView>(nameof(DisplayMode), typeof(TabDisplayMode), TabDisplayMode.Text);
-        public static readonly BindableProperty EnableSwipingProperty = Bp.Of<SfTabView>(nameof(EnableSwiping), typeof(bool), true);
-        public static readonly BindableProperty TabHeaderPositionProperty = Bp.Of<SfTabView>(nameof(TabHeaderPosition), typeof(TabHeaderPosition), TabHeaderPosition.Top);
-        public static readonly BindableProperty TabHeightProperty = Bp.Of<SfTabView>(nameof(TabHeight), typeof(double), 48d);
-        public static readonly BindableProperty VisibleHeaderCountProperty = Bp.Of<SfTabView>(nameof(VisibleHeaderCount), typeof(double), -1d);
-        public static readonly BindableProperty OverflowModeProperty = Bp.Of<SfTabView>(nameof(OverflowMode), typeof(OverflowMode), OverflowMode.Scroll);
-        public static readonly BindableProperty CenterButtonViewProperty = Bp.Of<SfTabView>(nameof(CenterButtonView), typeof(View), null, (t, o, n) => t.Swap(o, n));
-        public static readonly BindableProperty SelectionIndicatorSettingsProperty = Bp.Of<SfTabView>(nameof(SelectionIndicatorSettings), typeof(SelectionIndicatorSettings));
+        public static readonly BindableProperty SelectedIndexProperty = Bindable.Property<SfTabView>(nameof(SelectedIndex), typeof(int), 0, (t, o, n) => t.OnSelectedIndexChanged((int)n), BindingMode.TwoWay);
+        public static readonly BindableProperty DisplayModeProperty = Bindable.Property<SfTabView>(nameof(DisplayMode), typeof(TabDisplayMode), TabDisplayMode.Text);
+        public static readonly BindableProperty EnableSwipingProperty = Bindable.Property<SfTabView>(nameof(EnableSwiping), typeof(bool), true);
+        public static readonly BindableProperty TabHeaderPositionProperty = Bindable.Property<SfTabView>(nameof(TabHeaderPosition), typeof(TabHeaderPosition), TabHeaderPosition.Top);
+        public static readonly BindableProperty TabHeightProperty = Bindable.Property<SfTabView>(nameof(TabHeight), typeof(double), 48d);
+        public static readonly BindableProperty VisibleHeaderCountProperty = Bindable.Property<SfTabView>(nameof(VisibleHeaderCount), typeof(double), -1d);
+        public static readonly BindableProperty OverflowModeProperty = Bindable.Property<SfTabView>(nameof(OverflowMode), typeof(OverflowMode), OverflowMode.Scroll);
+        public static readonly BindableProperty CenterButtonViewProperty = Bindable.Property<SfTabView>(nameof(CenterButtonView), typeof(View), null, (t, o, n) => t.Swap(o, n));
+        public static readonly BindableProperty SelectionIndicatorSettingsProperty = Bindable.Property<SfTabView>(nameof(SelectionIndicatorSettings), typeof(SelectionIndicatorSettings));
 
         readonly List<SfTabItem> _items = new List<SfTabItem>();
 

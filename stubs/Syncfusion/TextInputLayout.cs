@@ -9,18 +9,18 @@ namespace Syncfusion.XForms.TextInputLayout
     [ContentProperty("InputView")]
     public class SfTextInputLayout : View
     {
-        public static readonly BindableProperty InputViewProperty = Bp.Of<SfTextInputLayout>(nameof(InputView), typeof(View), null, (l, o, n) => l.Swap(o, n));
-        public static readonly BindableProperty LeadingViewProperty = Bp.Of<SfTextInputLayout>(nameof(LeadingView), typeof(View), null, (l, o, n) => l.Swap(o, n));
-        public static readonly BindableProperty TrailingViewProperty = Bp.Of<SfTextInputLayout>(nameof(TrailingView), typeof(View), null, (l, o, n) => l.Swap(o, n));
-        public static readonly BindableProperty HasErrorProperty = Bp.Of<SfTextInputLayout>(nameof(HasError), typeof(bool), false);
-        public static readonly BindableProperty ErrorColorProperty = Bp.Of<SfTextInputLayout>(nameof(ErrorColor), typeof(Color), Color.Default);
-        public static readonly BindableProperty FocusedColorProperty = Bp.Of<SfTextInputLayout>(nameof(FocusedColor), typeof(Color), Color.Default);
-        public static readonly BindableProperty UnfocusedColorProperty = Bp.Of<SfTextInputLayout>(nameof(UnfocusedColor), typeof(Color), Color.Default);
-        public static readonly BindableProperty ContainerBackgroundColorProperty = Bp.Of<SfTextInputLayout>(nameof(ContainerBackgroundColor), typeof(Color), Color.Default);
-        public static readonly BindableProperty ContainerTypeProperty = Bp.Of<SfTextInputLayout>(nameof(ContainerType), typeof(ContainerType), ContainerType.Filled);
-        public static readonly BindableProperty InputViewPaddingProperty = Bp.Of<SfTextInputLayout>(nameof(InputViewPadding), typeof(Thickness), default(Thickness));
-        public static readonly BindableProperty OutlineCornerRadiusProperty = Bp.Of<SfTextInputLayout>(nameof(OutlineCornerRadius), typeof(double), 4d);
-        public static readonly BindableProperty TrailingViewPositionProperty = Bp.Of<SfTextInputLayout>(nameof(TrailingViewPosition), typeof(ViewPosition), ViewPosition.Inside);
+        public static readonly BindableProperty InputViewProperty = Bindable.Property<SfTextInputLayout>(nameof(InputView), typeof(View), null, (l, o, n) => l.Swap(o, n));
+        public static readonly BindableProperty LeadingViewProperty = Bindable.Property<SfTextInputLayout>(nameof(LeadingView), typeof(View), null, (l, o, n) => l.Swap(o, n));
+        public static readonly BindableProperty TrailingViewProperty = Bindable.Property<SfTextInputLayout>(nameof(TrailingView), typeof(View), null, (l, o, n) => l.Swap(o, n));
+        public static readonly BindableProperty HasErrorProperty = Bindable.Property<SfTextInputLayout>(nameof(HasError), typeof(bool), false);
+        public static readonly BindableProperty ErrorColorProperty = Bindable.Property<SfTextInputLayout>(nameof(ErrorColor), typeof(Color), Color.Default);
+        public static readonly BindableProperty FocusedColorProperty = Bindable.Property<SfTextInputLayout>(nameof(FocusedColor), typeof(Color), Color.Default);
+        public static readonly BindableProperty UnfocusedColorProperty = Bindable.Property<SfTextInputLayout>(nameof(UnfocusedColor), typeof(Color), Color.Default);
+        public static readonly BindableProperty ContainerBackgroundColorProperty = Bindable.Property<SfTextInputLayout>(nameof(ContainerBackgroundColor), typeof(Color), Color.Default);
+        public static readonly BindableProperty ContainerTypeProperty = Bindable.Property<SfTextInputLayout>(nameof(ContainerType), typeof(ContainerType), ContainerType.Filled);
+        public static readonly BindableProperty InputViewPaddingProperty = Bindable.Property<SfTextInputLayout>(nameof(InputViewPadding), typeof(Thickness), default(Thickness));
+        public static readonly BindableProperty OutlineCornerRadiusProperty = Bindable.Property<SfTextInputLayout>(nameof(OutlineCornerRadius), typeof(double), 4d);
+        public static readonly BindableProperty TrailingViewPositionProperty = Bindable.Property<SfTextInputLayout>(nameof(TrailingViewPosition), typeof(ViewPosition), ViewPosition.Inside);
 
         public View InputView { get => (View)GetValue(InputViewProperty); set => SetValue(InputViewProperty, value); }
         public View LeadingView { get => (View)GetValue(LeadingViewProperty); set => SetValue(LeadingViewProperty, value); }

@@ -64,8 +64,8 @@ namespace Xamarin.Forms
 
         public string ToHex()
         {
-            int C(double v) => (int)Math.Round(v * 255);
-            return $"#{C(A):X2}{C(R):X2}{C(G):X2}{C(B):X2}";
+            int ToByte(double v) => (int)Math.Round(v * 255);
+            return $"#{ToByte(A):X2}{ToByte(R):X2}{ToByte(G):X2}{ToByte(B):X2}";
         }
 
         public bool Equals(Color other) => _isDefault == other._isDefault && (_isDefault || (R == other.R && G == other.G && B == other.B && A == other.A));

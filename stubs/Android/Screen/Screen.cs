@@ -395,7 +395,7 @@ namespace Android
                         Line(1, alert.Message);
                     foreach (string button in alert.Buttons)
                         Add(new Target { Text = button, Tap = () => AlertHub.Answer(button) });
-                    Line(1, string.Join(" ", alert.Buttons.Select(Btn)));
+                    Line(1, string.Join(" ", alert.Buttons.Select(AsButton)));
                 }
                 _layer = ShadeLayer;
                 foreach ((int id, Android.App.Notification n) in NotificationManager.Posted)
@@ -404,7 +404,7 @@ namespace Android
                     foreach (Android.App.Notification.Action action in n.Actions)
                         Add(new Target { Text = action.Title, Tap = () => Deliver(action.Intent) });
                     if (n.Actions.Count > 0)
-                        Line(1, string.Join(" ", n.Actions.Select(a => Btn(a.Title))));
+                        Line(1, string.Join(" ", n.Actions.Select(a => AsButton(a.Title))));
                 }
                 var text = new StringBuilder();
                 text.Append("--- ").Append(title).Append(" ---\n");
@@ -419,7 +419,7 @@ namespace Android
                 return true;
             }
 
-            static string Btn(string text) => "( " + text + " )";
+            static string AsButton(string text) => "( " + text + " )";
 
             // A chat photo by its file name (a blob's name without the access signature).
             static string PhotoName(ImageSource source) => source is UriImageSource uri ? Path.GetFileName(uri.Uri?.AbsolutePath)
@@ -459,7 +459,7 @@ namespace Android
                 {
                     if (e is FlyoutPage flyout && !flyout.IsPresented && flyout.Flyout != null)
                     {
-                        tools.Add(Btn("menu"));
+                        tools.Add(AsButton("menu"));
                         Add(new Target { Name = "menu", Text = "menu", Tap = () => UIDispatcher.Invoke(() => flyout.IsPresented = true) });
                         break;
                     }
@@ -467,7 +467,7 @@ namespace Android
                 foreach (ToolbarItem item in page.ToolbarItems)
                 {
                     string text = item.Text ?? item.StyleId ?? "tool";
-                    tools.Add(Btn(text));
+                    tools.Add(AsButton(text));
                     Add(new Target { Name = item.StyleId, Text = item.Text, Tap = () => UIDispatcher.Invoke(() => { item.Activate(); return item.IsEnabled; }) });
                 }
                 if (tools.Count > 0)
@@ -484,16 +484,16 @@ namespace Android
             // A tap on an element: what Xamarin.Forms does with it, else the list item holding it.
             static Func<bool> TapOf(Element element, Func<bool> itemTap) => () => UserInput.Tap(element) || (itemTap?.Invoke() ?? false);
 
-            void WalkPopup(SfPopupLayout popupLayout, int d, string name)
+            void WalkPopup(SfPopupLayout popupLayout, int depth, string name)
             {
                 if (popupLayout.IsOpen && popupLayout.PopupView != null)
                 {
                     _popups.Add(popupLayout);
                     int layer = _layer;
                     _layer = PopupLayer;
-                    Line(d, "## Popup" + (name != null ? ": " + name : ""));
+                    Line(depth, "## Popup" + (name != null ? ": " + name : ""));
                     foreach (Element child in popupLayout.PopupView.LogicalChildren)
-                        Walk(child, d + 1, null);
+                        Walk(child, depth + 1, null);
                     _layer = layer;
                 }
             }
@@ -516,7 +516,7 @@ namespace Android
                 return $"{label}: [{shown}]";
             }
 
-            void Walk(Element e, int d, Func<bool> itemTap)
+            void Walk(Element e, int depth, Func<bool> itemTap)
             {
                 if (e == null || (e is VisualElement visual && !visual.IsVisible))
                     return;
@@ -527,28 +527,28 @@ namespace Android
                         string text = Shown(label.FormattedText?.ToString() ?? label.Text);
                         if (string.IsNullOrWhiteSpace(text))
                             return;
-                        Line(d, text);
+                        Line(depth, text);
                         Add(new Target { Name = name, Text = text, Tap = Tappable(label, itemTap) ? TapOf(label, itemTap) : null });
                         return;
                     case Button button:
-                        Line(d, Btn(Shown(button.Text) ?? name ?? "button") + (button.IsEnabled ? "" : " (disabled)"));
+                        Line(depth, AsButton(Shown(button.Text) ?? name ?? "button") + (button.IsEnabled ? "" : " (disabled)"));
                         Add(new Target { Name = name, Text = Shown(button.Text), Tap = TapOf(button, itemTap) });
                         return;
                     case ImageButton imageButton:
-                        Line(d, Btn(name ?? "image button") + (imageButton.IsEnabled ? "" : " (disabled)"));
+                        Line(depth, AsButton(name ?? "image button") + (imageButton.IsEnabled ? "" : " (disabled)"));
                         Add(new Target { Name = name, Tap = TapOf(imageButton, itemTap) });
                         return;
                     case SfButton sfButton:
-                        Line(d, Btn(sfButton.Text ?? name ?? "button") + (sfButton.IsEnabled ? "" : " (disabled)"));
+                        Line(depth, AsButton(sfButton.Text ?? name ?? "button") + (sfButton.IsEnabled ? "" : " (disabled)"));
                         Add(new Target { Name = name, Text = sfButton.Text, Tap = () => UIDispatcher.Invoke(() => { sfButton.SendClicked(); return sfButton.IsEnabled; }) });
                         return;
                     case ToggleButton toggle:
-                        Line(d, (toggle.IsChecked == true ? "[x] " : "[ ] ") + (string.IsNullOrEmpty(toggle.Text) ? name : toggle.Text));
+                        Line(depth, (toggle.IsChecked == true ? "[x] " : "[ ] ") + (string.IsNullOrEmpty(toggle.Text) ? name : toggle.Text));
                         Add(new Target { Name = name, Text = toggle.Text, Tap = () => UIDispatcher.Invoke(() => { toggle.IsChecked = toggle.IsChecked != true; return true; }) });
                         return;
                     case InputView input:
                         string fieldLabel = input.Placeholder ?? name ?? input.GetType().Name.ToLowerInvariant();
-                        Line(d, Field(fieldLabel, input.Text, input is Entry entry && entry.IsPassword) + (input.IsEnabled && !input.IsReadOnly ? "" : " (read only)"));
+                        Line(depth, Field(fieldLabel, input.Text, input is Entry entry && entry.IsPassword) + (input.IsEnabled && !input.IsReadOnly ? "" : " (read only)"));
                         Add(new Target
                         {
                             Name = name, Text = input.Placeholder, Tap = () => UIDispatcher.Invoke(() => input.Focus()),
@@ -556,30 +556,30 @@ namespace Android
                         });
                         return;
                     case SfRichTextEditor rich:
-                        Line(d, Field(string.IsNullOrEmpty(rich.PlaceHolder) ? name ?? "editor" : rich.PlaceHolder, rich.Text, false));
+                        Line(depth, Field(string.IsNullOrEmpty(rich.PlaceHolder) ? name ?? "editor" : rich.PlaceHolder, rich.Text, false));
                         Add(new Target { Name = name, Text = rich.PlaceHolder, Type = s => UIDispatcher.Invoke(() => { rich.Text = s; return rich.IsEnabled; }) });
                         return;
                     case Switch toggleSwitch:
-                        Line(d, $"{name ?? "switch"}: <{(toggleSwitch.IsToggled ? "on" : "off")}>");
+                        Line(depth, $"{name ?? "switch"}: <{(toggleSwitch.IsToggled ? "on" : "off")}>");
                         Add(new Target { Name = name, Text = name ?? "switch", Tap = TapOf(toggleSwitch, null) });
                         return;
                     case CheckBox checkBox:
-                        Line(d, (checkBox.IsChecked ? "[x] " : "[ ] ") + name);
+                        Line(depth, (checkBox.IsChecked ? "[x] " : "[ ] ") + name);
                         Add(new Target { Name = name, Text = name, Tap = TapOf(checkBox, null) });
                         return;
                     case ActivityIndicator indicator:
                         if (indicator.IsRunning)
-                            Line(d, "(working...)");
+                            Line(depth, "(working...)");
                         return;
                     case SfBusyIndicator busy:
                         if (busy.IsBusy)
-                            Line(d, "(working...)");
+                            Line(depth, "(working...)");
                         return;
                     case IItemsHost host:
-                        WalkItems(e, host.ItemElements, d, name, "list", i => UserInput.Pick(host, i), i => host.Items.Count > i ? host.Items[i] : null);
+                        WalkItems(e, host.ItemElements, depth, name, "list", i => UserInput.Pick(host, i), i => host.Items.Count > i ? host.Items[i] : null);
                         return;
                     case SfListView listView:
-                        WalkItems(e, listView.ItemViews.Cast<Element>().ToList(), d, name, "list", i =>
+                        WalkItems(e, listView.ItemViews.Cast<Element>().ToList(), depth, name, "list", i =>
                         {
                             if (i < 0 || i >= listView.ItemViews.Count)
                                 return false;
@@ -590,7 +590,7 @@ namespace Android
                     case SfComboBox combo:
                         IReadOnlyList<string> options = combo.ItemTexts;
                         string choices = options.Count == 0 ? "" : "  (" + string.Join(" | ", options.Take(12).Select((o, i) => $"{i} {o}")) + (options.Count > 12 ? " | ..." : "") + ")";
-                        Line(d, $"{name ?? "choose"}: [{(string.IsNullOrEmpty(combo.Text) ? "          " : combo.Text)} v]{choices}");
+                        Line(depth, $"{name ?? "choose"}: [{(string.IsNullOrEmpty(combo.Text) ? "          " : combo.Text)} v]{choices}");
                         Add(new Target
                         {
                             Name = name, Text = "combo",
@@ -610,14 +610,14 @@ namespace Android
                             Add(new Target { Name = tabs.Items[i].StyleId, Text = title, Tap = () => UIDispatcher.Invoke(() => { tabs.SelectedIndex = index; return true; }) });
                         }
                         Add(new Target { Name = name, Text = "tabs", Pick = i => i >= 0 && i < tabs.Items.Count && UIDispatcher.Invoke(() => { tabs.SelectedIndex = i; return true; }) });
-                        Line(d, "Tabs: " + string.Join(" | ", titles));
+                        Line(depth, "Tabs: " + string.Join(" | ", titles));
                         if (tabs.SelectedIndex >= 0 && tabs.SelectedIndex < tabs.Items.Count)
-                            Walk(tabs.Items[tabs.SelectedIndex].Content, d + 1, itemTap);
-                        Walk(tabs.CenterButtonView, d, itemTap);
+                            Walk(tabs.Items[tabs.SelectedIndex].Content, depth + 1, itemTap);
+                        Walk(tabs.CenterButtonView, depth, itemTap);
                         return;
                     case SfPopupLayout popupLayout:
-                        Walk(popupLayout.Content, d, itemTap);
-                        WalkPopup(popupLayout, d, name);
+                        Walk(popupLayout.Content, depth, itemTap);
+                        WalkPopup(popupLayout, depth, name);
                         return;
                     case Syncfusion.XForms.PopupLayout.PopupView:
                         return;
@@ -625,55 +625,55 @@ namespace Android
                         foreach (object message in (chat.Messages as IEnumerable)?.Cast<object>() ?? Enumerable.Empty<object>())
                         {
                             if (message is Syncfusion.XForms.Chat.IImageMessage imageMessage)
-                                Line(d, $"{imageMessage.Author?.Name ?? "?"}: (photo {PhotoName(imageMessage.Source)}) {imageMessage.Text}".TrimEnd());
+                                Line(depth, $"{imageMessage.Author?.Name ?? "?"}: (photo {PhotoName(imageMessage.Source)}) {imageMessage.Text}".TrimEnd());
                             else if (message is Syncfusion.XForms.Chat.ITextMessage textMessage)
-                                Line(d, $"{textMessage.Author?.Name ?? "?"}: {textMessage.Text}");
+                                Line(depth, $"{textMessage.Author?.Name ?? "?"}: {textMessage.Text}");
                         }
-                        Line(d, Field(name ?? "message", null, false));
+                        Line(depth, Field(name ?? "message", null, false));
                         Add(new Target { Name = name, Text = "message", Type = s => UIDispatcher.Invoke(() => { chat.Send(s); return true; }) });
                         return;
                     case Syncfusion.XForms.BadgeView.SfBadgeView badge:
-                        Walk(badge.Content, d, itemTap);
+                        Walk(badge.Content, depth, itemTap);
                         if (!string.IsNullOrEmpty(badge.BadgeText))
-                            Line(d, "badge: " + badge.BadgeText);
+                            Line(depth, "badge: " + badge.BadgeText);
                         return;
                     case SfExpander expander:
                         int before = _targets.Count;
-                        Walk(expander.Header, d, itemTap);
+                        Walk(expander.Header, depth, itemTap);
                         Func<bool> toggleExpander = () => UIDispatcher.Invoke(() => { expander.IsExpanded = !expander.IsExpanded; return true; });
                         foreach (Target header in _targets.Skip(before).Where(t => t.Tap == null))
                             header.Tap = toggleExpander;
                         if (name != null)
                             Add(new Target { Name = name, Tap = toggleExpander });
                         if (expander.IsExpanded)
-                            Walk(expander.Content, d + 1, itemTap);
+                            Walk(expander.Content, depth + 1, itemTap);
                         return;
                     case Syncfusion.SfMaps.XForms.ImageryLayer mapLayer:
                         // The map as a person reads it: each marker's label (else its icon) where it stands, and the outlined areas.
-                        Line(d, $"Map centred on {mapLayer.GeoCoordinates.X}, {mapLayer.GeoCoordinates.Y}");
+                        Line(depth, $"Map centred on {mapLayer.GeoCoordinates.X}, {mapLayer.GeoCoordinates.Y}");
                         foreach ((Syncfusion.SfMaps.XForms.MapMarker marker, View markerView) in mapLayer.MarkerViews)
                         {
                             int firstLine = _lines.Count;
-                            Walk(markerView, d + 1, itemTap);
+                            Walk(markerView, depth + 1, itemTap);
                             string at = $" @ {marker.Latitude}, {marker.Longitude}";
                             if (_lines.Count == firstLine)
-                                Line(d + 1, "(" + (ImageOf(markerView) ?? "marker") + ")" + at);
+                                Line(depth + 1, "(" + (ImageOf(markerView) ?? "marker") + ")" + at);
                             else
                                 _lines[firstLine] = (_lines[firstLine].Depth, _lines[firstLine].Text + at);
                         }
                         foreach (Syncfusion.SfMaps.XForms.ShapeFileLayer area in mapLayer.LogicalChildren.OfType<Syncfusion.SfMaps.XForms.ShapeFileLayer>())
-                            Line(d + 1, $"area outline of {area.Points.Count} points");
+                            Line(depth + 1, $"area outline of {area.Points.Count} points");
                         return;
                 }
                 // An image with a tap gesture (an icon button): shown and tapped as a button named by its image file.
                 if (e is View icon && !e.LogicalChildren.Any() && icon.GestureRecognizers.OfType<TapGestureRecognizer>().Any() && ImageOf(e) is string iconName)
                 {
-                    Line(d, Btn(name ?? iconName));
+                    Line(depth, AsButton(name ?? iconName));
                     Add(new Target { Name = name, Text = name ?? iconName, Tap = TapOf(e, itemTap) });
                     return;
                 }
                 foreach (Element child in e.LogicalChildren)
-                    Walk(child, d, itemTap);
+                    Walk(child, depth, itemTap);
             }
 
             // The file name (without extension) of the image an element or its first imaged child shows.
@@ -687,10 +687,10 @@ namespace Android
                     : e.LogicalChildren.Select(ImageOf).FirstOrDefault(f => f != null);
 
             // Items as "[i] first line" with the rest of the item indented under it; a tap anywhere in an item taps the item.
-            void WalkItems(Element list, IReadOnlyList<Element> items, int d, string name, string kind, Func<int, bool> pick, Func<int, object> itemAt)
+            void WalkItems(Element list, IReadOnlyList<Element> items, int depth, string name, string kind, Func<int, bool> pick, Func<int, object> itemAt)
             {
                 foreach (Element child in list.LogicalChildren.Where(c => !items.Contains(c)))
-                    Walk(child, d, null);
+                    Walk(child, depth, null);
                 Add(new Target { Name = name, Text = kind, Pick = pick });
                 for (int i = 0; i < items.Count; i++)
                 {
@@ -699,14 +699,14 @@ namespace Android
                     Func<bool> tap = () => (items[index] is View root && root.GestureRecognizers.OfType<TapGestureRecognizer>().Any() && UserInput.Tap(root)) || pick(index);
                     int first = _lines.Count;
                     int firstTarget = _targets.Count;
-                    Walk(items[i], d + 1, tap);
+                    Walk(items[i], depth + 1, tap);
                     string summary = string.Join(" ", _lines.Skip(first).Select(l => l.Text));
                     if (_lines.Count == first)
                     {
                         summary = itemAt(i)?.ToString() ?? "";
-                        _lines.Add((d + 1, summary));
+                        _lines.Add((depth + 1, summary));
                     }
-                    _lines[first] = (d, $"[{i}] {_lines[first].Text}");
+                    _lines[first] = (depth, $"[{i}] {_lines[first].Text}");
                     Add(new Target { Name = items[i].StyleId, Text = summary, Tap = tap });
                     // The whole item first, so `tap TEXT` with an item's words picks the item rather than one of its labels.
                     Target whole = _targets[_targets.Count - 1];
