@@ -9,7 +9,6 @@ namespace GarviTec.Helper
 	{
 		public static DateTime LocaltimetoUtc(DateTime dateTime)
 		{
-			var kind = dateTime.Kind;
 			var localDateTime = DateTime.SpecifyKind(dateTime, DateTimeKind.Local);
 			localDateTime = localDateTime.ToUniversalTime();
 			return localDateTime;
@@ -19,7 +18,6 @@ namespace GarviTec.Helper
 		{
 			if (dateTime is not null)
 			{
-				var kind = dateTime.Value.Kind;
 				var localDateTime = DateTime.SpecifyKind(dateTime.Value, DateTimeKind.Utc);
 				localDateTime = localDateTime.ToLocalTime();
 				return localDateTime;

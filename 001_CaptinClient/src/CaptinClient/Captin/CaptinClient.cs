@@ -27,9 +27,7 @@ namespace ZaltaTo.Captin.Client
 
             url = GetQueryStringUrl(keyValues, url);
 
-            var result = await httpRepository.PutAsync<bool>(url, null, authToken, token);
-
-            return result;
+            return await httpRepository.PutAsync<bool>(url, null, authToken, token);
         }
 
         #endregion Tip Services
@@ -47,9 +45,7 @@ namespace ZaltaTo.Captin.Client
 
             url = GetQueryStringUrl(keyValues, url);
 
-            var result = await httpRepository.GetAsync<List<Models.Tips.Keyword>>(url, authToken, token);
-
-            return result;
+            return await httpRepository.GetAsync<List<Models.Tips.Keyword>>(url, authToken, token);
         }
         
         public async Task<ApiResult<Models.Tips.Keyword>> CreateTipKeywordAsync(Models.Tips.Keyword keyword, string authToken, CancellationToken token)
@@ -57,8 +53,7 @@ namespace ZaltaTo.Captin.Client
             Dictionary<string, string> keyValues = new Dictionary<string, string>();
             var url = MainSiteUrl(connectionManager.BaseURL, Models.Resources.APIUrlResource.CreateTipKeyword);
             url = GetQueryStringUrl(keyValues, url);
-            var result = await httpRepository.PostAsync<Models.Tips.Keyword>(url, keyword, authToken, token);
-            return result;
+            return await httpRepository.PostAsync<Models.Tips.Keyword>(url, keyword, authToken, token);
         }
 
         public async Task<ApiResult<Models.Tips.Keyword>> UpdateTipKeywordAsync(Models.Tips.Keyword keyword, string authToken, CancellationToken token)
@@ -69,9 +64,7 @@ namespace ZaltaTo.Captin.Client
 
             url = GetQueryStringUrl(keyValues, url);
 
-            var result = await httpRepository.PutAsync<Models.Tips.Keyword>(url, keyword, authToken, token);
-
-            return result;
+            return await httpRepository.PutAsync<Models.Tips.Keyword>(url, keyword, authToken, token);
         }
 
         public async Task<ApiResult<bool>> DeleteTipKeywordAsync(Guid keywordId, Guid deletingAgentId, Guid agencyId, string authToken, CancellationToken token)
@@ -86,9 +79,7 @@ namespace ZaltaTo.Captin.Client
 
             url = GetQueryStringUrl(keyValues, url);
 
-            var result = await httpRepository.DeleteAsync<bool>(url, authToken, token);
-
-            return result;
+            return await httpRepository.DeleteAsync<bool>(url, authToken, token);
         }
         #endregion Keyword Services
 
@@ -103,9 +94,7 @@ namespace ZaltaTo.Captin.Client
 
             url = GetQueryStringUrl(keyValues, url);
 
-            var result = await httpRepository.PutAsync<bool>(url, locationArgs, authToken, token);
-
-            return result;
+            return await httpRepository.PutAsync<bool>(url, locationArgs, authToken, token);
         }
 
         #endregion Dashboard Services
@@ -132,8 +121,7 @@ namespace ZaltaTo.Captin.Client
             keyValues.Add("creatorId", creatorId.ToString());
             var url = MainSiteUrl(connectionManager.BaseURL, Models.Resources.APIUrlResource.CreateNewAgency);
             url = GetQueryStringUrl(keyValues, url);
-            var result = await httpRepository.PostAsync<Models.Agency.Agency>(url, agency, authToken, token);
-            return result;
+            return await httpRepository.PostAsync<Models.Agency.Agency>(url, agency, authToken, token);
         }
 
         public async Task<ApiResult<bool>> UpdateAgency(Models.Agency.Agency agency, Guid updatedAgentId, string authToken, CancellationToken token)
@@ -145,9 +133,7 @@ namespace ZaltaTo.Captin.Client
 
             url = GetQueryStringUrl(keyValues, url);
 
-            var result = await httpRepository.PutAsync<bool>(url, agency, authToken, token);
-
-            return result;
+            return await httpRepository.PutAsync<bool>(url, agency, authToken, token);
         }
         public async Task<ApiResult<bool>> DeleteAgency(Guid agencyId, string authToken, CancellationToken token)
         {
@@ -158,9 +144,7 @@ namespace ZaltaTo.Captin.Client
 
             url = GetQueryStringUrl(keyValues, url);
 
-            var result = await httpRepository.DeleteAsync<bool>(url, authToken, token);
-
-            return result;
+            return await httpRepository.DeleteAsync<bool>(url, authToken, token);
         }
 
         public async Task<ApiResult<List<Models.Agency.Agent>>> GetActiveAgentsByAgency(Guid agencyId,bool isAllAgency, string authToken, CancellationToken token)
@@ -173,9 +157,7 @@ namespace ZaltaTo.Captin.Client
 
             url = GetQueryStringUrl(keyValues, url);
 
-            var result = await httpRepository.GetAsync<List<Models.Agency.Agent>>(url, authToken, token);
-
-            return result;
+            return await httpRepository.GetAsync<List<Models.Agency.Agent>>(url, authToken, token);
         }
 
         public async Task<ApiResult<List<Models.Agency.Agent>>> GetInActiveAgentsByAgency(Guid agencyId, bool isAllAgency, string authToken, CancellationToken token)
@@ -188,9 +170,7 @@ namespace ZaltaTo.Captin.Client
 
             url = GetQueryStringUrl(keyValues, url);
 
-            var result = await httpRepository.GetAsync<List<Models.Agency.Agent>>(url, authToken, token);
-
-            return result;
+            return await httpRepository.GetAsync<List<Models.Agency.Agent>>(url, authToken, token);
         }
 
         public async Task<ApiResult<bool>> UpdateOnlineStatus(Guid agentId, bool isOnline, string authToken, CancellationToken token)
@@ -204,9 +184,7 @@ namespace ZaltaTo.Captin.Client
 
             url = GetQueryStringUrl(keyValues, url);
 
-            var result = await httpRepository.GetAsync<bool>(url, authToken, token);
-
-            return result;
+            return await httpRepository.GetAsync<bool>(url, authToken, token);
         }
 
         public async Task<ApiResult<List<Models.Agency.Agency>>> GetAllAgencies(string authToken, CancellationToken cancellationToken, int skip=0, int take=0, string searchText = null)
@@ -220,9 +198,7 @@ namespace ZaltaTo.Captin.Client
 
             url = GetQueryStringUrl(keyValues, url);
 
-            var result = await httpRepository.GetAsync<List<Models.Agency.Agency>>(url, authToken, cancellationToken);
-
-            return result;
+            return await httpRepository.GetAsync<List<Models.Agency.Agency>>(url, authToken, cancellationToken);
         }
 
         public async Task<ApiResult<List<Models.Configuration.AgencyTeam>>> GetAgencyTeams(Guid agencyId, string authToken, CancellationToken token)
@@ -234,9 +210,7 @@ namespace ZaltaTo.Captin.Client
 
             url = GetQueryStringUrl(keyValues, url);
 
-            var result = await httpRepository.GetAsync<List<Models.Configuration.AgencyTeam>>(url, authToken, token);
-
-            return result;
+            return await httpRepository.GetAsync<List<Models.Configuration.AgencyTeam>>(url, authToken, token);
         }
        
 
@@ -253,9 +227,7 @@ namespace ZaltaTo.Captin.Client
 
             url = GetQueryStringUrl(keyValues, url);
 
-            var result = await httpRepository.PostAsync<Models.Agency.Agent>(url, person, authToken, token);
-
-            return result;
+            return await httpRepository.PostAsync<Models.Agency.Agent>(url, person, authToken, token);
         }
         #endregion Person Services
 
@@ -272,9 +244,7 @@ namespace ZaltaTo.Captin.Client
 
             url = GetQueryStringUrl(keyValues, url);
 
-            var result = await httpRepository.PostAsync<Models.Agency.Agent>(url, agent, authToken, token);
-
-            return result;
+            return await httpRepository.PostAsync<Models.Agency.Agent>(url, agent, authToken, token);
         }
 
         public async Task<ApiResult<bool>> UpdateAgent(Models.Agency.Agent agent, string presentEmail, Guid editorId, string authToken, CancellationToken token)
@@ -288,9 +258,7 @@ namespace ZaltaTo.Captin.Client
 
             url = GetQueryStringUrl(keyValues, url);
 
-            var result = await httpRepository.PutAsync<bool>(url, agent, authToken, token);
-
-            return result;
+            return await httpRepository.PutAsync<bool>(url, agent, authToken, token);
         }
 
         public async Task<ApiResult<UserInfo>> DeleteAgent(string emailId, Guid agentId,Guid agencyId,  Guid deletingAgentId, string authToken, CancellationToken token)
@@ -305,9 +273,7 @@ namespace ZaltaTo.Captin.Client
 
             url = GetQueryStringUrl(keyValues, url);
 
-            var result = await httpRepository.DeleteAsync<UserInfo>(url, authToken, token);
-
-            return result;
+            return await httpRepository.DeleteAsync<UserInfo>(url, authToken, token);
         }
 
         public async Task<ApiResult<List<Models.Agency.Agent>>> GetAgencyAgents(Guid agencyId, Guid incidentId, string authToken, CancellationToken token,int skip=0, int take=0, string searchText = null)
@@ -322,9 +288,7 @@ namespace ZaltaTo.Captin.Client
 
             url = GetQueryStringUrl(keyValues, url);
 
-            var result = await httpRepository.GetAsync<List<Models.Agency.Agent>>(url, authToken, token);
-
-            return result;
+            return await httpRepository.GetAsync<List<Models.Agency.Agent>>(url, authToken, token);
         }
 
         /// <summary>
@@ -338,9 +302,7 @@ namespace ZaltaTo.Captin.Client
 
             url = GetQueryStringUrl(keyValues, url);
 
-            var result = await httpRepository.GetAsync<List<Models.Agency.Agent>>(url, authToken, token);
-
-            return result;
+            return await httpRepository.GetAsync<List<Models.Agency.Agent>>(url, authToken, token);
         }
 
         public async Task<ApiResult<Dictionary<Guid, Models.Agency.Agent>>> GetAgentsDetails(List<Guid> agentIds, string authToken, CancellationToken token)
@@ -354,9 +316,7 @@ namespace ZaltaTo.Captin.Client
 
             url = GetQueryStringUrl(keyValues, url);
 
-            var result = await httpRepository.PostAsync<Dictionary<Guid, Models.Agency.Agent>>(url, agentIds, authToken, token);
-
-            return result;
+            return await httpRepository.PostAsync<Dictionary<Guid, Models.Agency.Agent>>(url, agentIds, authToken, token);
         }
 
         #endregion Agency Agent
@@ -375,9 +335,7 @@ namespace ZaltaTo.Captin.Client
 
             url = GetQueryStringUrl(keyValues, url);
 
-            var result = await httpRepository.GetAsync<List<Models.Agency.Agent>>(url, authToken, token);
-
-            return result;
+            return await httpRepository.GetAsync<List<Models.Agency.Agent>>(url, authToken, token);
         }
 
         public async Task<ApiResult<UserInfo>> DeleteUser(string email, string authToken, CancellationToken token)
@@ -386,8 +344,7 @@ namespace ZaltaTo.Captin.Client
             keyValues.Add("agentEmail", email);
             var url = MainSiteUrl(connectionManager.BaseURL, Models.Resources.APIUrlResource.DeleteUser);
             url = GetQueryStringUrl(keyValues, url);
-            var result = await httpRepository.DeleteAsync<UserInfo>(url, authToken, token);
-            return result;
+            return await httpRepository.DeleteAsync<UserInfo>(url, authToken, token);
         }
 
         public async Task<ApiResult<UserInfo>> LockorUnLockUser(string emailId, Guid agentId, Guid agencyId, bool isLocked,Guid editorId, string authToken, CancellationToken token)
@@ -400,8 +357,7 @@ namespace ZaltaTo.Captin.Client
             keyValues.Add("editorId", editorId.ToString());
             var url = MainSiteUrl(connectionManager.BaseURL, Models.Resources.APIUrlResource.LockorUnlockUser);
             url = GetQueryStringUrl(keyValues, url);
-            var result = await httpRepository.PutAsync<UserInfo>(url, null, authToken, token);
-            return result;
+            return await httpRepository.PutAsync<UserInfo>(url, null, authToken, token);
         }
         
         public async Task<ApiResult<UserInfo>> CheckAgentDeleteOrLockStatus(string emailId, string authToken, CancellationToken token)
@@ -414,9 +370,7 @@ namespace ZaltaTo.Captin.Client
 
             url = GetQueryStringUrl(keyValues, url);
 
-            var result = await httpRepository.GetAsync<UserInfo>(url, authToken, token);
-
-            return result;
+            return await httpRepository.GetAsync<UserInfo>(url, authToken, token);
         }
 
         #endregion Application Admin Agent
@@ -432,8 +386,7 @@ namespace ZaltaTo.Captin.Client
             keyValues.Add("creatorId", creatorId.ToString());
             var url = MainSiteUrl(connectionManager.BaseURL, Models.Resources.APIUrlResource.CreateNewBrief);
             url = GetQueryStringUrl(keyValues, url);
-            var result = await httpRepository.PostAsync<Models.Brief.Brief>(url, brief, authToken, token);
-            return result;
+            return await httpRepository.PostAsync<Models.Brief.Brief>(url, brief, authToken, token);
         }
 
         public async Task<ApiResult<Models.Brief.BriefUpdate>> CreateBriefUpdate(Models.Brief.BriefUpdate briefUpdate, Guid creatorId, string authToken, CancellationToken token)
@@ -445,9 +398,7 @@ namespace ZaltaTo.Captin.Client
 
             url = GetQueryStringUrl(keyValues, url);
 
-            var result = await httpRepository.PutAsync<Models.Brief.BriefUpdate>(url, briefUpdate, authToken, token);
-
-            return result;
+            return await httpRepository.PutAsync<Models.Brief.BriefUpdate>(url, briefUpdate, authToken, token);
         }
 
         public async Task<ApiResult<Models.Brief.Brief>> UpdateBrief(Models.Brief.Brief brief, Guid editorId, string authToken, CancellationToken token)
@@ -456,8 +407,7 @@ namespace ZaltaTo.Captin.Client
             keyValues.Add("editorId", editorId.ToString());
             var url = MainSiteUrl(connectionManager.BaseURL, Models.Resources.APIUrlResource.UpdateBrief);
             url = GetQueryStringUrl(keyValues, url);
-            var result = await httpRepository.PostAsync<Models.Brief.Brief>(url, brief, authToken, token);
-            return result;
+            return await httpRepository.PostAsync<Models.Brief.Brief>(url, brief, authToken, token);
         }
 
         public async Task<ApiResult<Models.Brief.BriefUpdate>> UpdateBriefUpdate(Models.Brief.BriefUpdate briefUpdate, Guid editorId, string authToken, CancellationToken token)
@@ -469,9 +419,7 @@ namespace ZaltaTo.Captin.Client
 
             url = GetQueryStringUrl(keyValues, url);
 
-            var result = await httpRepository.PostAsync<Models.Brief.BriefUpdate>(url, briefUpdate, authToken, token);
-
-            return result;
+            return await httpRepository.PostAsync<Models.Brief.BriefUpdate>(url, briefUpdate, authToken, token);
         }
 
         public async Task<ApiResult<bool>> DeleteBrief(Guid briefId, Guid deletingAgentId, string authToken, CancellationToken token)
@@ -481,8 +429,7 @@ namespace ZaltaTo.Captin.Client
             keyValues.Add("deletingAgentId", deletingAgentId.ToString());
             var url = MainSiteUrl(connectionManager.BaseURL, Models.Resources.APIUrlResource.DeleteBrief);
             url = GetQueryStringUrl(keyValues, url);
-            var result = await httpRepository.DeleteAsync<bool>(url, authToken, token);
-            return result;
+            return await httpRepository.DeleteAsync<bool>(url, authToken, token);
         }
 
         public async Task<ApiResult<bool>> DeleteBriefUpdate(Guid briefUpdateId, Guid deletingAgentId, string authToken, CancellationToken token)
@@ -495,9 +442,7 @@ namespace ZaltaTo.Captin.Client
 
             url = GetQueryStringUrl(keyValues, url);
 
-            var result = await httpRepository.DeleteAsync<bool>(url, authToken, token);
-
-            return result;
+            return await httpRepository.DeleteAsync<bool>(url, authToken, token);
         }
 
         #endregion Brief CRUD
@@ -517,9 +462,7 @@ namespace ZaltaTo.Captin.Client
 
             url = GetQueryStringUrl(keyValues, url);
 
-            var result = await httpRepository.PostAsync<Models.Incident.Incident>(url, incident, authToken, token);
-
-            return result;
+            return await httpRepository.PostAsync<Models.Incident.Incident>(url, incident, authToken, token);
         }
 
         /// <summary>
@@ -536,9 +479,7 @@ namespace ZaltaTo.Captin.Client
 
             url = GetQueryStringUrl(keyValues, url);
 
-            var result = await httpRepository.PutAsync<Models.Incident.Incident>(url, incident, authToken, token);
-
-            return result;
+            return await httpRepository.PutAsync<Models.Incident.Incident>(url, incident, authToken, token);
         }
 
         public async Task<ApiResult<bool>> DeleteTORRERIOIncident(Guid incidentId, Guid deletingAgentId, string authToken, CancellationToken token)
@@ -551,9 +492,7 @@ namespace ZaltaTo.Captin.Client
 
             url = GetQueryStringUrl(keyValues, url);
 
-            var result = await httpRepository.DeleteAsync<bool>(url, authToken, token);
-
-            return result;
+            return await httpRepository.DeleteAsync<bool>(url, authToken, token);
         }
 
         /// <summary>
@@ -569,9 +508,7 @@ namespace ZaltaTo.Captin.Client
 
             url = GetQueryStringUrl(keyValues, url);
 
-            var result = await httpRepository.PutAsync<bool>(url, null, authToken, token);
-
-            return result;
+            return await httpRepository.PutAsync<bool>(url, null, authToken, token);
         }
 
         #endregion TORRERIO Incident Services
@@ -591,9 +528,7 @@ namespace ZaltaTo.Captin.Client
 
             url = GetQueryStringUrl(keyValues, url);
 
-            var result = await httpRepository.PostAsync<bool>(url, officerIds, authToken, token);
-
-            return result;
+            return await httpRepository.PostAsync<bool>(url, officerIds, authToken, token);
         }
         /// <summary>
         /// Getting All Incident By Officer Id
@@ -616,9 +551,7 @@ namespace ZaltaTo.Captin.Client
 
             url = GetQueryStringUrl(keyValues, url);
 
-            var result = await httpRepository.GetAsync<List<Incident>>(url, authToken, token);
-
-            return result;
+            return await httpRepository.GetAsync<List<Incident>>(url, authToken, token);
         }
 
         #endregion Incident Services

@@ -17,15 +17,13 @@ namespace ZaltaTo.Captin.Client.Services
 
         public static HttpRequestMessage CreateWebApiRequestMessage(string url, object payload, HttpMethod method)
         {
-            var result = new HttpRequestMessage
+            return new HttpRequestMessage
             {
                 Headers = { { "Accept", "application/json" } },
                 Method = method,
                 Content = payload != null ? new StringContent(JsonConvert.SerializeObject(payload), Encoding.UTF8, "application/json") : (HttpContent)null,
                 RequestUri = new Uri(url)
             };
-
-            return result;
         }
         public static string PrepareQueryString(Dictionary<string, string> values)
         {

@@ -7,17 +7,9 @@ namespace GarviTec.Views.Communications
     {
         #region DataTemplates
 
-        DataTemplate _incomingImageTemplate => new DataTemplate(() =>
-        {
-            var incomingImageTemplate = new IncomingImageTemplate();
-            return incomingImageTemplate;
-        });
+        DataTemplate _incomingImageTemplate => new DataTemplate(() => new IncomingImageTemplate());
 
-        DataTemplate _OutGoingImageTemplate => new DataTemplate(() =>
-        {
-            var outgoingImageTemplate = new OutgoingImageTemplate();
-            return outgoingImageTemplate;
-        });
+        DataTemplate _OutGoingImageTemplate => new DataTemplate(() => new OutgoingImageTemplate());
         #endregion
     }
 }

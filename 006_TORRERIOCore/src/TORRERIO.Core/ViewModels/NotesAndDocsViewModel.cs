@@ -214,7 +214,7 @@ namespace TORRERIO.Core.ViewModels
                 {
                 var tokenSource = new CancellationTokenSource();
 
-                var response = await ((CaptinClient)(Bootstrap.container.GetService(typeof(CaptinClientXamarinForms)) as CaptinClientXamarinForms))
+                var response = await (Bootstrap.container.GetService(typeof(CaptinClientXamarinForms)) as CaptinClientXamarinForms)
                     .GetAgentLeadNarratives(App.AgentId, App.IncidentId, false, App.AuthToken, tokenSource.Token, skip, take);
 
                 if (!response.Success)

@@ -154,7 +154,7 @@ namespace GarviTec.ViewModels.Communications
                             GroupImage = this.GroupImage,
                             Id = this.chat.Id
                         };
-                        var result = await ((CaptinClient)Bootstrap.container.GetService(typeof(CaptinClientXamarinForms)) as CaptinClientXamarinForms)
+                        var result = await (Bootstrap.container.GetService(typeof(CaptinClientXamarinForms)) as CaptinClientXamarinForms)
                             .UpdateChatGroupAsync(args, TorrerioData.AuthToken, cancelToken.Token);
                         if (result != null && result.Success && result.Data)
                         {

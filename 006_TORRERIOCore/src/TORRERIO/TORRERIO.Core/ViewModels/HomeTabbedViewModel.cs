@@ -355,7 +355,7 @@ namespace TORRERIO.Core.ViewModels
                     NotificationsCount = string.Empty;
                     var cancellationToken = new CancellationTokenSource();
 
-                    ApiResult<int> result = await ((CaptinClient)(Bootstrap.container.GetService(typeof(CaptinClientXamarinForms)) as CaptinClientXamarinForms)).GetAgentNotificationsCount(App.IncidentId, App.AgentId, App.AuthToken, cancellationToken.Token);
+                    ApiResult<int> result = await (Bootstrap.container.GetService(typeof(CaptinClientXamarinForms)) as CaptinClientXamarinForms).GetAgentNotificationsCount(App.IncidentId, App.AgentId, App.AuthToken, cancellationToken.Token);
                     if (!result.Success)
                     {
                         await ShowPopup("Alert", result.Message, "Ok");

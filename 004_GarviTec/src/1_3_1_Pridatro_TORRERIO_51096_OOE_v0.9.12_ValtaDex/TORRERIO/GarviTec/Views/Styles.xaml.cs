@@ -46,9 +46,8 @@ namespace GarviTec.Views
 				};
 				StackLayout stackLayout = new StackLayout();
 				stackLayout.Children.Add(horizontalLineView);
-				StackLayout grid3 = stackLayout;
-				grid3.SetValue(Grid.RowProperty, 1);
-				grid.Children.Add(grid3);
+				stackLayout.SetValue(Grid.RowProperty, 1);
+				grid.Children.Add(stackLayout);
 				Label textLabel = new Label
 				{
 					Padding = new Thickness(8, 0, 8, 0),

@@ -464,7 +464,7 @@ namespace GarviTec.ViewModels.Communications
             try
             {
                 this.IsBusy = true;
-                ApiResult<List<PrivateMessage>> getMessages = await ((CaptinClient)Bootstrap.container.GetService(typeof(CaptinClientXamarinForms)) as CaptinClientXamarinForms).GetPrivateMessages(senderId, participantId, TorrerioData.AuthToken, this.cancelToken.Token, skip: this.skip, take: this.take);
+                ApiResult<List<PrivateMessage>> getMessages = await (Bootstrap.container.GetService(typeof(CaptinClientXamarinForms)) as CaptinClientXamarinForms).GetPrivateMessages(senderId, participantId, TorrerioData.AuthToken, this.cancelToken.Token, skip: this.skip, take: this.take);
 
                 if (getMessages != null && getMessages.Success)
                 {
@@ -499,7 +499,7 @@ namespace GarviTec.ViewModels.Communications
                 {
                     
                     this.take = this.skip + TorrerioData.LoadItemCount;
-                    ApiResult<List<PrivateMessage>> messages = await ((CaptinClient)Bootstrap.container.GetService(typeof(CaptinClientXamarinForms)) as CaptinClientXamarinForms).GetPrivateMessages(TorrerioData.AgentId, this.newMember != null ? this.newMember.Id : agent.Id, TorrerioData.AuthToken, this.cancelToken.Token, skip: this.skip, take: this.take);
+                    ApiResult<List<PrivateMessage>> messages = await (Bootstrap.container.GetService(typeof(CaptinClientXamarinForms)) as CaptinClientXamarinForms).GetPrivateMessages(TorrerioData.AgentId, this.newMember != null ? this.newMember.Id : agent.Id, TorrerioData.AuthToken, this.cancelToken.Token, skip: this.skip, take: this.take);
                     if (messages != null && messages.Success && messages.Data != null)
                     {
                         this.IsLoadMoreMessages = false;
@@ -597,7 +597,7 @@ namespace GarviTec.ViewModels.Communications
                     }
 
                     var id = this.PrivateMessages != null && this.PrivateMessages.Any() ? agent?.Id ?? this.PrivateMessages.Select(s => s.SenderId != TorrerioData.AgentId ? s.SenderId : s.RecipientId).First() : this.newMember.Id;
-                    ApiResult<PrivateMessage> newMessage = await ((CaptinClient)Bootstrap.container.GetService(typeof(CaptinClientXamarinForms)) as CaptinClientXamarinForms).AddPrivateMessage(TorrerioData.AgentId, id, TorrerioData.IncidentId, message.Trim(), TorrerioData.AuthToken, this.cancelToken.Token);
+                    ApiResult<PrivateMessage> newMessage = await (Bootstrap.container.GetService(typeof(CaptinClientXamarinForms)) as CaptinClientXamarinForms).AddPrivateMessage(TorrerioData.AgentId, id, TorrerioData.IncidentId, message.Trim(), TorrerioData.AuthToken, this.cancelToken.Token);
                     if (newMessage != null && newMessage.Success)
                     {
                         if (this.PrivateMessages == null)
@@ -659,7 +659,7 @@ namespace GarviTec.ViewModels.Communications
                     notification.AgentId = TorrerioData.AgentId;
                     notification.RecipientId = id;
                     notification.NotificationType = NotificationType.PrivateMessage;
-                    var updateSeen = await ((CaptinClient)Bootstrap.container.GetService(typeof(CaptinClientXamarinForms)) as CaptinClientXamarinForms).UpdateSeenNotifcationForCurrentUser(notification, TorrerioData.AuthToken, this.cancelToken.Token);
+                    var updateSeen = await (Bootstrap.container.GetService(typeof(CaptinClientXamarinForms)) as CaptinClientXamarinForms).UpdateSeenNotifcationForCurrentUser(notification, TorrerioData.AuthToken, this.cancelToken.Token);
                     if (!updateSeen.Success && !this.cancelToken.IsCancellationRequested)
                     {
                         await BaseViewModel.ShowPopup("Alert", updateSeen.Message, "Ok");

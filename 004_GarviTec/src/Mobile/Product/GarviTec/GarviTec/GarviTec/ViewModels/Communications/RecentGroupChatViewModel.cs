@@ -63,7 +63,7 @@ namespace GarviTec.ViewModels.Communications
                             recentChat.GroupChatMessages = args;
                         }
 
-                        recentChat.LastReadDateTime = recentChat.GroupChatMessages?.LastOrDefault()?.TimeStamp != null ? TimeConversion.UTCtimetoLocal(recentChat.GroupChatMessages?.LastOrDefault()?.TimeStamp) : null;
+                        recentChat.LastReadDateTime = TimeConversion.UTCtimetoLocal(recentChat.GroupChatMessages?.LastOrDefault()?.TimeStamp);
 
                         // update chat message label
                         Uri uri = null;
