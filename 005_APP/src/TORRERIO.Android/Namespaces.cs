@@ -1,2 +1,2 @@
-// Namespaces that MainActivity imports and nothing of it uses (own-gaps §1b): declared here so the imports resolve.
+// Namespaces that MainActivity imports and nothing of it uses: declared here so the imports resolve.
 namespace TORRERIO.Core.Model.Helper { }

@@ -437,13 +437,13 @@ namespace ZaltaTo.Captin.Client
 
             string url = connectionManager.BaseURL + APIUrlResource.ForgetPassword;
 
-            HttpWebRequest request0 = HttpWebRequest.Create(url) as HttpWebRequest;
-            request0.Method = "GET";
+            HttpWebRequest formRequest = HttpWebRequest.Create(url) as HttpWebRequest;
+            formRequest.Method = "GET";
 
-            request0.CookieContainer = new CookieContainer();
-            using (HttpWebResponse response0 = await request0.GetResponseAsync() as HttpWebResponse)
+            formRequest.CookieContainer = new CookieContainer();
+            using (HttpWebResponse formResponse = await formRequest.GetResponseAsync() as HttpWebResponse)
             {
-                foreach (Cookie cook in response0.Cookies)
+                foreach (Cookie cook in formResponse.Cookies)
                 {
                     if (cook.Name.StartsWith(".AspNetCore.Antiforgery."))
                     {
@@ -451,27 +451,27 @@ namespace ZaltaTo.Captin.Client
                     }
                 }
 
-                if (response0.StatusCode == HttpStatusCode.OK)
+                if (formResponse.StatusCode == HttpStatusCode.OK)
                 {
-                    var responseStream = response0.GetResponseStream();
+                    var responseStream = formResponse.GetResponseStream();
                     StreamReader sr = null;
 
-                    if (response0.CharacterSet == null)
+                    if (formResponse.CharacterSet == null)
                     {
                         sr = new StreamReader(responseStream);
                     }
                     else
                     {
-                        sr = new StreamReader(responseStream, System.Text.Encoding.GetEncoding(response0.CharacterSet));
+                        sr = new StreamReader(responseStream, System.Text.Encoding.GetEncoding(formResponse.CharacterSet));
                     }
 
                     var html = sr.ReadToEnd();
-                    int iRVT = html.IndexOf("__RequestVerificationToken");
-                    int iVal = html.IndexOf("value=", iRVT + 26); // __RequestVerificationToken has 26 characters
+                    int tokenNameIndex = html.IndexOf("__RequestVerificationToken");
+                    int valueIndex = html.IndexOf("value=", tokenNameIndex + 26); // __RequestVerificationToken has 26 characters
                                                                   // value="
-                    int iStart = iVal + 7;
-                    int iEnd = html.IndexOf("\"", iVal + 7);
-                    token = html.Substring(iStart, iEnd - iStart);
+                    int tokenStart = valueIndex + 7;
+                    int tokenEnd = html.IndexOf("\"", valueIndex + 7);
+                    token = html.Substring(tokenStart, tokenEnd - tokenStart);
 
                     sr.Close();
                 }
@@ -479,30 +479,30 @@ namespace ZaltaTo.Captin.Client
 
             string postData = "Input.Email=" + WebUtility.UrlEncode(emailId) + "&Input.IsSendTemporaryPassword=" + true.ToString() + "&Input.EmailTitle=" + WebUtility.UrlEncode(emailTitle) + "&__RequestVerificationToken=" + token;
 
-            HttpWebRequest request1 = HttpWebRequest.Create(url + "/") as HttpWebRequest;
-            request1.Method = "POST";
-            request1.ContentType = "application/x-www-form-urlencoded";
-            request1.CookieContainer = new CookieContainer();
-            request1.CookieContainer.Add(antiForgeryCookie);
+            HttpWebRequest postRequest = HttpWebRequest.Create(url + "/") as HttpWebRequest;
+            postRequest.Method = "POST";
+            postRequest.ContentType = "application/x-www-form-urlencoded";
+            postRequest.CookieContainer = new CookieContainer();
+            postRequest.CookieContainer.Add(antiForgeryCookie);
 
             byte[] byteArray = Encoding.UTF8.GetBytes(postData);
 
             // Set the ContentLength property of the WebRequest.
-            request1.ContentLength = byteArray.Length;
+            postRequest.ContentLength = byteArray.Length;
 
             // Get the request stream.
-            using (Stream dataStream = await request1.GetRequestStreamAsync())
+            using (Stream dataStream = await postRequest.GetRequestStreamAsync())
             {
                 // Write the data to the request stream.
                 await dataStream.WriteAsync(byteArray, 0, byteArray.Length);
             }
 
-            using (HttpWebResponse response0 = await request1.GetResponseAsync() as HttpWebResponse)
+            using (HttpWebResponse postResponse = await postRequest.GetResponseAsync() as HttpWebResponse)
             {
-                Cookie isUserAdded = response0.Cookies["IsTemporaryPasswordSuccess"];
+                Cookie temporaryPasswordSent = postResponse.Cookies["IsTemporaryPasswordSuccess"];
 
                 // return true if the temporary password was sent else false
-                if (isUserAdded != null && isUserAdded.Value == "true")
+                if (temporaryPasswordSent != null && temporaryPasswordSent.Value == "true")
                     return true;
             }
             return false;
@@ -525,13 +525,13 @@ namespace ZaltaTo.Captin.Client
             var url = MainSiteUrl(connectionManager.BaseURL, APIUrlResource.ResetPassword);
             url = GetQueryStringUrl(queryParams, url);
 
-            HttpWebRequest request0 = HttpWebRequest.Create(url) as HttpWebRequest;
-            request0.Method = "GET";
+            HttpWebRequest formRequest = HttpWebRequest.Create(url) as HttpWebRequest;
+            formRequest.Method = "GET";
 
-            request0.CookieContainer = new CookieContainer();
-            using (HttpWebResponse response0 = await request0.GetResponseAsync() as HttpWebResponse)
+            formRequest.CookieContainer = new CookieContainer();
+            using (HttpWebResponse formResponse = await formRequest.GetResponseAsync() as HttpWebResponse)
             {
-                foreach (Cookie cook in response0.Cookies)
+                foreach (Cookie cook in formResponse.Cookies)
                 {
                     if (cook.Name.StartsWith(".AspNetCore.Antiforgery."))
                     {
@@ -539,27 +539,27 @@ namespace ZaltaTo.Captin.Client
                     }
                 }
 
-                if (response0.StatusCode == HttpStatusCode.OK)
+                if (formResponse.StatusCode == HttpStatusCode.OK)
                 {
-                    var responseStream = response0.GetResponseStream();
+                    var responseStream = formResponse.GetResponseStream();
                     StreamReader sr = null;
 
-                    if (response0.CharacterSet == null)
+                    if (formResponse.CharacterSet == null)
                     {
                         sr = new StreamReader(responseStream);
                     }
                     else
                     {
-                        sr = new StreamReader(responseStream, System.Text.Encoding.GetEncoding(response0.CharacterSet));
+                        sr = new StreamReader(responseStream, System.Text.Encoding.GetEncoding(formResponse.CharacterSet));
                     }
 
                     var html = sr.ReadToEnd();
-                    int iRVT = html.IndexOf("__RequestVerificationToken");
-                    int iVal = html.IndexOf("value=", iRVT + 26); // __RequestVerificationToken has 26 characters
+                    int tokenNameIndex = html.IndexOf("__RequestVerificationToken");
+                    int valueIndex = html.IndexOf("value=", tokenNameIndex + 26); // __RequestVerificationToken has 26 characters
                                                                   // value="
-                    int iStart = iVal + 7;
-                    int iEnd = html.IndexOf("\"", iVal + 7);
-                    token = html.Substring(iStart, iEnd - iStart);
+                    int tokenStart = valueIndex + 7;
+                    int tokenEnd = html.IndexOf("\"", valueIndex + 7);
+                    token = html.Substring(tokenStart, tokenEnd - tokenStart);
 
                     sr.Close();
                 }
@@ -567,27 +567,27 @@ namespace ZaltaTo.Captin.Client
 
             string postData = "Input.Email=" + WebUtility.UrlEncode(emailId) + "&Input.Password=" + WebUtility.UrlEncode(newPassword) + "&__RequestVerificationToken=" + token;
 
-            HttpWebRequest request1 = HttpWebRequest.Create(connectionManager.BaseURL + APIUrlResource.ResetPassword + "/") as HttpWebRequest;
-            request1.Method = "POST";
-            request1.ContentType = "application/x-www-form-urlencoded";
-            request1.CookieContainer = new CookieContainer();
-            request1.CookieContainer.Add(antiForgeryCookie);
+            HttpWebRequest postRequest = HttpWebRequest.Create(connectionManager.BaseURL + APIUrlResource.ResetPassword + "/") as HttpWebRequest;
+            postRequest.Method = "POST";
+            postRequest.ContentType = "application/x-www-form-urlencoded";
+            postRequest.CookieContainer = new CookieContainer();
+            postRequest.CookieContainer.Add(antiForgeryCookie);
 
             byte[] byteArray = Encoding.UTF8.GetBytes(postData);
 
             // Set the ContentLength property of the WebRequest.
-            request1.ContentLength = byteArray.Length;
+            postRequest.ContentLength = byteArray.Length;
 
             // Get the request stream.
-            using (Stream dataStream = await request1.GetRequestStreamAsync())
+            using (Stream dataStream = await postRequest.GetRequestStreamAsync())
             {
                 // Write the data to the request stream.
                 await dataStream.WriteAsync(byteArray, 0, byteArray.Length);
             }
 
-            using (HttpWebResponse response0 = await request1.GetResponseAsync() as HttpWebResponse)
+            using (HttpWebResponse postResponse = await postRequest.GetResponseAsync() as HttpWebResponse)
             {
-                Cookie isPasswordReset = response0.Cookies["isPasswordResetSuccess"];
+                Cookie isPasswordReset = postResponse.Cookies["isPasswordResetSuccess"];
                 if (isPasswordReset != null && isPasswordReset.Value == "true")
                     return true;
             }
@@ -639,13 +639,13 @@ namespace ZaltaTo.Captin.Client
 
             var url = MainSiteUrl(connectionManager.BaseURL, APIUrlResource.RegisterNewUser);
 
-            HttpWebRequest request0 = HttpWebRequest.Create(url) as HttpWebRequest;
-            request0.Method = "GET";
+            HttpWebRequest formRequest = HttpWebRequest.Create(url) as HttpWebRequest;
+            formRequest.Method = "GET";
 
-            request0.CookieContainer = new CookieContainer();
-            using (HttpWebResponse response0 = await request0.GetResponseAsync() as HttpWebResponse)
+            formRequest.CookieContainer = new CookieContainer();
+            using (HttpWebResponse formResponse = await formRequest.GetResponseAsync() as HttpWebResponse)
             {
-                foreach (Cookie cook in response0.Cookies)
+                foreach (Cookie cook in formResponse.Cookies)
                 {
                     if (cook.Name.StartsWith(".AspNetCore.Antiforgery."))
                     {
@@ -653,27 +653,27 @@ namespace ZaltaTo.Captin.Client
                     }
                 }
 
-                if (response0.StatusCode == HttpStatusCode.OK)
+                if (formResponse.StatusCode == HttpStatusCode.OK)
                 {
-                    var responseStream = response0.GetResponseStream();
+                    var responseStream = formResponse.GetResponseStream();
                     StreamReader sr = null;
 
-                    if (response0.CharacterSet == null)
+                    if (formResponse.CharacterSet == null)
                     {
                         sr = new StreamReader(responseStream);
                     }
                     else
                     {
-                        sr = new StreamReader(responseStream, System.Text.Encoding.GetEncoding(response0.CharacterSet));
+                        sr = new StreamReader(responseStream, System.Text.Encoding.GetEncoding(formResponse.CharacterSet));
                     }
 
                     var html = sr.ReadToEnd();
-                    int iRVT = html.IndexOf("__RequestVerificationToken");
-                    int iVal = html.IndexOf("value=", iRVT + 26); // __RequestVerificationToken has 26 characters
+                    int tokenNameIndex = html.IndexOf("__RequestVerificationToken");
+                    int valueIndex = html.IndexOf("value=", tokenNameIndex + 26); // __RequestVerificationToken has 26 characters
                                                                   // value="
-                    int iStart = iVal + 7;
-                    int iEnd = html.IndexOf("\"", iVal + 7);
-                    token = html.Substring(iStart, iEnd - iStart);
+                    int tokenStart = valueIndex + 7;
+                    int tokenEnd = html.IndexOf("\"", valueIndex + 7);
+                    token = html.Substring(tokenStart, tokenEnd - tokenStart);
 
                     sr.Close();
                 }
@@ -681,28 +681,28 @@ namespace ZaltaTo.Captin.Client
 
             string postData = "Input.Email=" + WebUtility.UrlEncode(email) + "&Input.Password=" + WebUtility.UrlEncode(password) + "&Input.PhoneNumber=" + WebUtility.UrlEncode(phoneNumber) + "&__RequestVerificationToken=" + token;
 
-            HttpWebRequest request1 = HttpWebRequest.Create(url + "/") as HttpWebRequest;
-            request1.Method = "POST";
-            request1.ContentType = "application/x-www-form-urlencoded";
-            request1.CookieContainer = new CookieContainer();
-            request1.CookieContainer.Add(antiForgeryCookie);
+            HttpWebRequest postRequest = HttpWebRequest.Create(url + "/") as HttpWebRequest;
+            postRequest.Method = "POST";
+            postRequest.ContentType = "application/x-www-form-urlencoded";
+            postRequest.CookieContainer = new CookieContainer();
+            postRequest.CookieContainer.Add(antiForgeryCookie);
 
             byte[] byteArray = Encoding.UTF8.GetBytes(postData);
 
             // Set the ContentLength property of the WebRequest.
-            request1.ContentLength = byteArray.Length;
+            postRequest.ContentLength = byteArray.Length;
 
             // Get the request stream.
-            using (Stream dataStream = await request1.GetRequestStreamAsync())
+            using (Stream dataStream = await postRequest.GetRequestStreamAsync())
             {
 
                 // Write the data to the request stream.
                 await dataStream.WriteAsync(byteArray, 0, byteArray.Length);
             }
 
-            using (HttpWebResponse response0 = await request1.GetResponseAsync() as HttpWebResponse)
+            using (HttpWebResponse postResponse = await postRequest.GetResponseAsync() as HttpWebResponse)
             {
-                Cookie isUserAdded = response0.Cookies["isUserAdded"];
+                Cookie isUserAdded = postResponse.Cookies["isUserAdded"];
 
                 // return true if User is Added else false
                 if (isUserAdded != null && isUserAdded.Value == "true")
@@ -712,7 +712,7 @@ namespace ZaltaTo.Captin.Client
                     return apiResult;
                 }
 
-                Cookie emailexist = response0.Cookies["EmailExist"];
+                Cookie emailexist = postResponse.Cookies["EmailExist"];
                 if (emailexist != null && emailexist.Value == "true")
                 {
                     apiResult.Success = false;

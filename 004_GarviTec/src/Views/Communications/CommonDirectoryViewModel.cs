@@ -336,10 +336,10 @@ namespace GarviTec.ViewModels.Communications
                     else
                     {
 
-                        var list0 = activatedresponse.Data;
-                        var list1 = response.Data;
+                        var activatedAgents = activatedresponse.Data;
+                        var deactivatedAgents = response.Data;
 
-                        var finalList = list0.Union(list1).Where(x => x.AgencyID == SelectedAgency.Id).ToList();
+                        var finalList = activatedAgents.Union(deactivatedAgents).Where(x => x.AgencyID == SelectedAgency.Id).ToList();
                         var deviceUser = finalList.Where(x => x.Id == TorrerioData.AgentId).FirstOrDefault();
                         if (deviceUser != null)
                             finalList.Remove(deviceUser);

@@ -800,11 +800,11 @@ namespace TORRERIO.Core.ViewModels
                     var response = await client.CreateEventNarrative(narrative, App.AuthToken, cancelToken.Token);
                     if (response != null && response.Success)
                     {
-                        foreach (var nar in narrative.DigitalArtifacts)
+                        foreach (var artifact in narrative.DigitalArtifacts)
                         {
-                            nar.Uri = nar.Uri == null || nar.Uri.Contains("?sv=") ? nar.Uri : nar.Uri + KeyVaultManager.GetFileAccessSignature(nar.Uri);
-                            if (nar.ThumnailUri != null && !nar.ThumnailUri.Contains("?sv="))
-                                nar.ThumnailUri = nar.ThumnailUri + KeyVaultManager.GetFileAccessSignature(nar.ThumnailUri);
+                            artifact.Uri = artifact.Uri == null || artifact.Uri.Contains("?sv=") ? artifact.Uri : artifact.Uri + KeyVaultManager.GetFileAccessSignature(artifact.Uri);
+                            if (artifact.ThumnailUri != null && !artifact.ThumnailUri.Contains("?sv="))
+                                artifact.ThumnailUri = artifact.ThumnailUri + KeyVaultManager.GetFileAccessSignature(artifact.ThumnailUri);
                         }
 
                         DateTime? time = TimeConversion.UTCtimetoLocal(narrative.TimeStamp);
@@ -843,11 +843,11 @@ namespace TORRERIO.Core.ViewModels
                     var response = await client.CreateDispositionNarrative(narrative, App.AuthToken, cancelToken.Token);
                     if (response != null && response.Success)
                     {
-                        foreach (var nar in narrative.DigitalArtifacts)
+                        foreach (var artifact in narrative.DigitalArtifacts)
                         {
-                            nar.Uri = nar.Uri == null || nar.Uri.Contains("?sv=") ? nar.Uri : nar.Uri + KeyVaultManager.GetFileAccessSignature(nar.Uri);
-                            if (nar.ThumnailUri != null && !nar.ThumnailUri.Contains("?sv="))
-                                nar.ThumnailUri = nar.ThumnailUri + KeyVaultManager.GetFileAccessSignature(nar.ThumnailUri);
+                            artifact.Uri = artifact.Uri == null || artifact.Uri.Contains("?sv=") ? artifact.Uri : artifact.Uri + KeyVaultManager.GetFileAccessSignature(artifact.Uri);
+                            if (artifact.ThumnailUri != null && !artifact.ThumnailUri.Contains("?sv="))
+                                artifact.ThumnailUri = artifact.ThumnailUri + KeyVaultManager.GetFileAccessSignature(artifact.ThumnailUri);
                         }
 
                         DateTime? time = TimeConversion.UTCtimetoLocal(narrative.TimeStamp);

@@ -25,10 +25,9 @@ namespace TORRERIO.Core.Views
 		{
 			base.OnAppearing();
 
-			var vm = this.BindingContext;
-			if (vm is MainViewMasterViewModel vm1 && vm1 != null)
+			if (this.BindingContext is MainViewMasterViewModel viewModel)
 			{
-				MessagingCenter.Subscribe<HomeTabbedViewModel, bool>(this, "Activate", (sender, args) => vm1.IsActivate = args);
+				MessagingCenter.Subscribe<HomeTabbedViewModel, bool>(this, "Activate", (sender, args) => viewModel.IsActivate = args);
 			}
 		}
 

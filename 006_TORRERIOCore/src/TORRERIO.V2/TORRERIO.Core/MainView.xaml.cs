@@ -82,7 +82,7 @@ namespace TORRERIO.Core.Views
                                 }
                                 else if (!(Application.Current.MainPage.Navigation.NavigationStack.FirstOrDefault(s => s is LeadDetailTabbedPage) is LeadDetailTabbedPage leadDetailPage))
                                     return;
-                                else if (!((leadDetailPage.BindingContext as LeadDetailViewModel) is LeadDetailViewModel leadDetailViewModel))
+                                else if (!(leadDetailPage.BindingContext is LeadDetailViewModel leadDetailViewModel))
                                     return;
                                 else
                                 {
@@ -108,7 +108,7 @@ namespace TORRERIO.Core.Views
                             {
                                 if (Application.Current.MainPage.Navigation.NavigationStack.FirstOrDefault(s => s is LeadDetailTabbedPage) is LeadDetailTabbedPage leadDetailPage)
                                 {
-                                    if ((leadDetailPage.BindingContext as LeadDetailViewModel) is LeadDetailViewModel leadDetailViewModel1)
+                                    if (leadDetailPage.BindingContext is LeadDetailViewModel leadDetailViewModel1)
                                     {
                                         if ((leadDetailViewModel1.InvestigativeLead != null) && leadDetailViewModel1.InvestigativeLead.Id.Equals(args.LeadId))
                                         {
@@ -257,9 +257,9 @@ namespace TORRERIO.Core.Views
                                     }
                                     await leadViewModel.GetInvestigativeLead(false, 0, 0);
                                 }
-                                if ((sfTabView.Items[1]?.Content as TeamView)?.BindingContext is TeamViewModel teamViewModel2)
+                                if ((sfTabView.Items[1]?.Content as TeamView)?.BindingContext is TeamViewModel teamViewModel)
                                 {
-                                    await teamViewModel2.GetInvestigativeTeamOfficers();
+                                    await teamViewModel.GetInvestigativeTeamOfficers();
                                 }
                             }
                         }

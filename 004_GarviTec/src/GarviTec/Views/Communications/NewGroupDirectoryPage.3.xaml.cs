@@ -6,7 +6,7 @@ namespace GarviTec.Views.Communications
 {
     public partial class NewGroupDirectoryPage : ContentPage
     {
-        private sealed partial class bk
+        private sealed partial class SelectedMemberTemplate
         {
             internal object[] parentValues;
 

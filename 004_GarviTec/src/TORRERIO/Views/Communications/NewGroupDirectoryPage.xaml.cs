@@ -311,7 +311,7 @@ namespace GarviTec.Views.Communications
         /// </summary>
         private object LoadSelectedItemTemplate()
         {
-            return new bk { parentValues = new object[] { this } }.LoadDataTemplate();
+            return new SelectedMemberTemplate { parentValues = new object[] { this } }.LoadDataTemplate();
         }
 
         private object GetResource(string key)

@@ -7,7 +7,7 @@ namespace TORRERIO.Core.Views
 
 	public partial class NotesPage : ContentPage
 	{
-		private sealed partial class ax
+		private sealed partial class PhotoCaptionForm
 		{
 			internal object LoadDataTemplate()
 			{

@@ -304,11 +304,10 @@ namespace TORRERIO.Core.ViewModels
         {
             var notificationGroup = obj.GetType().GetProperty("ItemData").GetValue(obj, null); // group
 
-            if (notificationGroup is Notification messages)
+            if (notificationGroup is Notification notification)
             {
-                Notification notification = (Notification)notificationGroup;
                 selectedNotification = notification;
-                if (messages.NotificationType == NotificationType.OfficerWelfareCheckTrigger)
+                if (notification.NotificationType == NotificationType.OfficerWelfareCheckTrigger)
                 {
                     if (Application.Current.Properties.ContainsKey("IsAgentActive") ? (bool)Application.Current.Properties["IsAgentActive"] : false)
                     {
@@ -320,19 +319,19 @@ namespace TORRERIO.Core.ViewModels
                         await ShowPopup("Alert", AppResource.ActivateToResponseWelfareCheckMessage, "Ok");
                     }
                 }
-                else if (messages.NotificationType == NotificationType.PrivateMessageTrigger)
+                else if (notification.NotificationType == NotificationType.PrivateMessageTrigger)
                 {
                     if (selectedNotification.RecipientId != null && Permissions.CanViewMessageList)
                     {
                         var participantId = selectedNotification.RecipientId.Value;
 
                         IsBusy = true;
-                        var messages1 = await GetPrivateMessage(App.AgentId, participantId);
+                        var privateMessages = await GetPrivateMessage(App.AgentId, participantId);
                         IsBusy = false;
 
-                        if (messages1 != null)
+                        if (privateMessages != null)
                         {
-                            await Application.Current.MainPage.Navigation.PushAsync(new GarviTec.Views.Communications.PrivateMessagePage(messages1));
+                            await Application.Current.MainPage.Navigation.PushAsync(new GarviTec.Views.Communications.PrivateMessagePage(privateMessages));
                         }
                     }
                     else
@@ -340,7 +339,7 @@ namespace TORRERIO.Core.ViewModels
                         await ShowPopup("Alert", MessagePageDeniedErrorMessage, "Ok");
                     }
                 }
-                else if (messages.NotificationType == NotificationType.PrivateChatTrigger)
+                else if (notification.NotificationType == NotificationType.PrivateChatTrigger)
                 {
                     if (selectedNotification.RecipientId != null && Permissions.CanChat)
                     {
@@ -361,7 +360,7 @@ namespace TORRERIO.Core.ViewModels
                         await ShowPopup("Alert", ChatPageDeniedErrorMessage, "Ok");
                     }
                 }
-                else if (messages.NotificationType == NotificationType.GroupChatTrigger)
+                else if (notification.NotificationType == NotificationType.GroupChatTrigger)
                 {
                     if (selectedNotification.ChatGroupId != null && Permissions.CanChat)
                     {
@@ -382,7 +381,7 @@ namespace TORRERIO.Core.ViewModels
                         await ShowPopup("Alert", GroupChatPageDeniedErrorMessage, "Ok");
                     }
                 }
-                else if (messages.NotificationType == NotificationType.InvestigativeLeadTrigger)
+                else if (notification.NotificationType == NotificationType.InvestigativeLeadTrigger)
                 {
                     if (selectedNotification.InvestigativeLeadId != null && Permissions.CheckLeadsPermissionsInMobile())
                     {
@@ -411,7 +410,7 @@ namespace TORRERIO.Core.ViewModels
                     }
 
                 }
-                else if (messages.NotificationType == NotificationType.InvestigativeTeamTrigger)
+                else if (notification.NotificationType == NotificationType.InvestigativeTeamTrigger)
                 {
                     if (selectedNotification.InvestigativeTeamId != null && Permissions.CanViewInvestigativeTeamsList)
                     {

@@ -7,7 +7,7 @@ namespace TORRERIO.Core.Views
 
 	public partial class NotesPage : ContentPage
 	{
-		private sealed partial class az
+		private sealed partial class AudioCaptionForm
 		{
 			internal object LoadDataTemplate()
 			{

@@ -150,7 +150,7 @@ namespace TORRERIO.Core.ViewModels
                         await ShowPopup("Error", AppResource.ImageGettingErrorMessage, "Ok");
                         return;
                     }
-                    var dataa = new DigitalArtifact()
+                    var digitalArtifact = new DigitalArtifact()
                     {
                         Id = Guid.NewGuid(),
                         CreatedUTC = DateTime.UtcNow,
@@ -159,7 +159,7 @@ namespace TORRERIO.Core.ViewModels
                         Size = new FileInfo(result.FullPath).Length,
                         Uri = result.FullPath
                     };
-                    DigitalArtifacts.Add(dataa);
+                    DigitalArtifacts.Add(digitalArtifact);
                 }
                 else
                 {

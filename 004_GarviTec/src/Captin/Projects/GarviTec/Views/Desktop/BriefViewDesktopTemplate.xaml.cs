@@ -89,11 +89,11 @@ namespace GarviTec.Views.Desktop
                                     {
                                         if (briefBindingCtx.FilterBriefUpdates.Any(s => s.Id != viewModel.Id && s.IsSelected))
                                         {
-                                            var test1 = briefBindingCtx.FilterBriefUpdates.FirstOrDefault(s => s.Id != viewModel.Id && s.IsSelected);
+                                            var otherSelectedBrief = briefBindingCtx.FilterBriefUpdates.FirstOrDefault(s => s.Id != viewModel.Id && s.IsSelected);
 
-                                            if (test1 != null)
+                                            if (otherSelectedBrief != null)
                                             {
-                                                test1.IsSelected = false;
+                                                otherSelectedBrief.IsSelected = false;
                                             }
                                         }
                                     }

@@ -4,7 +4,7 @@ namespace TORRERIO.Core.Views
 
 	public partial class NotesPage : ContentPage
 	{
-		private sealed partial class ax
+		private sealed partial class PhotoCaptionForm
 		{
 			internal object[] parentValues;
 		}
