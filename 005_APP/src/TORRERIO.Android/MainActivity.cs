@@ -155,7 +155,7 @@ namespace ZaltaTo.TORRERIO.Droid
 
         public bool CheckStoragePermission()
         {
-            if ((int)Build.VERSION.SdkInt >= 23 && (int)Build.VERSION.SdkInt < 33)
+            if ((int)Build.VERSION.SdkInt >= 23 && Build.VERSION.SdkInt < BuildVersionCodes.Tiramisu)
             {
                 if (CheckSelfPermission(Android.Manifest.Permission.WriteExternalStorage) != Permission.Granted ||
                     CheckSelfPermission(Android.Manifest.Permission.ReadExternalStorage) != Permission.Granted)

@@ -32,7 +32,7 @@ namespace TORRERIO.Core.Views
                     {
                         if ((briefView.Children[0] as GarviTec.Views.BriefView)?.BindingContext is GarviTec.ViewModels.BriefViewModel briefViewModel)
                         {
-                            if (tabView.SelectedIndex == 0 && Navigation.NavigationStack.LastOrDefault() is HomeTabbedView && (bool)Application.Current.Properties["IsAgentActive"])
+                            if (tabView.SelectedIndex == (int)ViewNames.TORRERIO && Navigation.NavigationStack.LastOrDefault() is HomeTabbedView && (bool)Application.Current.Properties["IsAgentActive"])
                             {
                                 await GarviTec.ViewModels.BaseViewModel.ShowPopup("Alert", ZaltaTo.TORRERIO.App.BriefMessgae, "Ok");
                             }
@@ -69,7 +69,7 @@ namespace TORRERIO.Core.Views
                             return;
                         if ((((leadsView.Children[0] as TeamTabbedView).Content as SfTabView).Items[0].Content as GarviTec.Views.LeadView).BindingContext is LeadViewModel leadViewModel)
                         {
-                            if (tabView.SelectedIndex == 1 && Navigation.NavigationStack.LastOrDefault() is HomeTabbedView)
+                            if (tabView.SelectedIndex == (int)ViewNames.LEADS && Navigation.NavigationStack.LastOrDefault() is HomeTabbedView)
                             {
                                 if (!Application.Current.MainPage.Navigation.NavigationStack.Any(s => s is LeadDetailTabbedPage))
                                 {

@@ -27,167 +27,167 @@ namespace ZaltaTo.Captin.Models.Agency
 
         public bool CanEditAgencyDetails => EffectivePermissions.IsBitSet(3) || IsSuperUserPermission;
 
-        public bool CanAddUser => EffectivePermissions.IsBitSet(4) || IsSuperUserPermission;
+        public bool CanAddUser => EffectivePermissions.IsBitSet(CaptinConstants.AddUser) || IsSuperUserPermission;
 
-        public bool CanEditUser => EffectivePermissions.IsBitSet(5) || IsSuperUserPermission;
+        public bool CanEditUser => EffectivePermissions.IsBitSet(CaptinConstants.EditUser) || IsSuperUserPermission;
 
-        public bool CanDeleteUser => EffectivePermissions.IsBitSet(6) || IsSuperUserPermission;
+        public bool CanDeleteUser => EffectivePermissions.IsBitSet(CaptinConstants.DeleteUser) || IsSuperUserPermission;
 
-        public bool CanResetUserPassword => EffectivePermissions.IsBitSet(7) || IsSuperUserPermission;
+        public bool CanResetUserPassword => EffectivePermissions.IsBitSet(CaptinConstants.ResetUserPassword) || IsSuperUserPermission;
 
-        public bool CanUnlockUser => EffectivePermissions.IsBitSet(8) || IsSuperUserPermission;
+        public bool CanUnlockUser => EffectivePermissions.IsBitSet(CaptinConstants.UnlockUser) || IsSuperUserPermission;
 
-        public bool CanLockUser => EffectivePermissions.IsBitSet(9) || IsSuperUserPermission;
+        public bool CanLockUser => EffectivePermissions.IsBitSet(CaptinConstants.LockUser) || IsSuperUserPermission;
 
-        public bool CanCreateIncidentResponseTemplate => EffectivePermissions.IsBitSet(10) || IsSuperUserPermission;
+        public bool CanCreateIncidentResponseTemplate => EffectivePermissions.IsBitSet(CaptinConstants.CreateIncidentResponseTemplate) || IsSuperUserPermission;
 
-        public bool CanEditIncidentResponseTemplate => EffectivePermissions.IsBitSet(11) || IsSuperUserPermission;
+        public bool CanEditIncidentResponseTemplate => EffectivePermissions.IsBitSet(CaptinConstants.EditIncidentResponseTemplate) || IsSuperUserPermission;
 
-        public bool CanDeleteIncidentResponseTemplate => EffectivePermissions.IsBitSet(12) || IsSuperUserPermission;
+        public bool CanDeleteIncidentResponseTemplate => EffectivePermissions.IsBitSet(CaptinConstants.DeleteIncidentResponseTemplate) || IsSuperUserPermission;
 
-        public bool CanCreateAgencyTeam => EffectivePermissions.IsBitSet(13) || IsSuperUserPermission;
+        public bool CanCreateAgencyTeam => EffectivePermissions.IsBitSet(CaptinConstants.CreateAgencyTeam) || IsSuperUserPermission;
 
-        public bool CanEditAgencyTeam => EffectivePermissions.IsBitSet(14) || IsSuperUserPermission;
+        public bool CanEditAgencyTeam => EffectivePermissions.IsBitSet(CaptinConstants.EditAgencyTeam) || IsSuperUserPermission;
 
-        public bool CanDeleteAgencyTeam => EffectivePermissions.IsBitSet(15) || IsSuperUserPermission;
+        public bool CanDeleteAgencyTeam => EffectivePermissions.IsBitSet(CaptinConstants.DeleteAgencyTeam) || IsSuperUserPermission;
 
-        public bool CanAssignMembertoAgencyTeam => EffectivePermissions.IsBitSet(16) || IsSuperUserPermission;
+        public bool CanAssignMembertoAgencyTeam => EffectivePermissions.IsBitSet(CaptinConstants.AssignMembertoAgencyTeam) || IsSuperUserPermission;
 
-        public bool CanRemoveMemberfromAgencyTeam => EffectivePermissions.IsBitSet(17) || IsSuperUserPermission;
+        public bool CanRemoveMemberfromAgencyTeam => EffectivePermissions.IsBitSet(CaptinConstants.RemoveMemberfromAgencyTeam) || IsSuperUserPermission;
 
-        public bool CanCreateAgencyTeamInvestigativeTeam => EffectivePermissions.IsBitSet(18) || IsSuperUserPermission;
+        public bool CanCreateAgencyTeamInvestigativeTeam => EffectivePermissions.IsBitSet(CaptinConstants.CreateAgencyTeamInvestigativeTeam) || IsSuperUserPermission;
 
-        public bool CanEditAgencyTeamInvestigativeTeam => EffectivePermissions.IsBitSet(19) || IsSuperUserPermission;
+        public bool CanEditAgencyTeamInvestigativeTeam => EffectivePermissions.IsBitSet(CaptinConstants.EditAgencyTeamInvestigativeTeam) || IsSuperUserPermission;
 
-        public bool CanDeleteAgencyTeamInvestigativeTeam => EffectivePermissions.IsBitSet(20) || IsSuperUserPermission;
+        public bool CanDeleteAgencyTeamInvestigativeTeam => EffectivePermissions.IsBitSet(CaptinConstants.DeleteAgencyTeamInvestigativeTeam) || IsSuperUserPermission;
 
-        public bool CanAssignMembertoAgencyTeamInvestigativeTeam => EffectivePermissions.IsBitSet(21) || IsSuperUserPermission;
+        public bool CanAssignMembertoAgencyTeamInvestigativeTeam => EffectivePermissions.IsBitSet(CaptinConstants.AssignMembertoAgencyTeamInvestigativeTeam) || IsSuperUserPermission;
 
-        public bool CanRemoveMemberfromAgencyTeamInvestigativeTeam => EffectivePermissions.IsBitSet(22) || IsSuperUserPermission;
+        public bool CanRemoveMemberfromAgencyTeamInvestigativeTeam => EffectivePermissions.IsBitSet(CaptinConstants.RemoveMemberfromAgencyTeamInvestigativeTeam) || IsSuperUserPermission;
 
-        public bool CanInviteCooperatingAgency => EffectivePermissions.IsBitSet(23) || IsSuperUserPermission;
+        public bool CanInviteCooperatingAgency => EffectivePermissions.IsBitSet(CaptinConstants.InviteCooperatingAgency) || IsSuperUserPermission;
 
-        public bool CanAcceptCooperatingAgencyInvitation => EffectivePermissions.IsBitSet(24) || IsSuperUserPermission;
+        public bool CanAcceptCooperatingAgencyInvitation => EffectivePermissions.IsBitSet(CaptinConstants.AcceptCooperatingAgencyInvitation) || IsSuperUserPermission;
 
-        public bool CanRejectCooperatingAgencyInvitation => EffectivePermissions.IsBitSet(25) || IsSuperUserPermission;
+        public bool CanRejectCooperatingAgencyInvitation => EffectivePermissions.IsBitSet(CaptinConstants.RejectCooperatingAgencyInvitation) || IsSuperUserPermission;
 
-        public bool CanCancelPendingCooperatingAgencyInvitationRequest => EffectivePermissions.IsBitSet(26) || IsSuperUserPermission;
+        public bool CanCancelPendingCooperatingAgencyInvitationRequest => EffectivePermissions.IsBitSet(CaptinConstants.CancelPendingCooperatingAgencyInvitationRequest) || IsSuperUserPermission;
 
-        public bool CanCancelCooperationAgreement => EffectivePermissions.IsBitSet(27) ||IsSuperUserPermission;
+        public bool CanCancelCooperationAgreement => EffectivePermissions.IsBitSet(CaptinConstants.CancelCooperationAgreement) ||IsSuperUserPermission;
 
-        public bool CanCreateIncident => EffectivePermissions.IsBitSet(28) || IsSuperUserPermission;
+        public bool CanCreateIncident => EffectivePermissions.IsBitSet(CaptinConstants.CreateIncident) || IsSuperUserPermission;
 
-        public bool CanCreateDigitalBriefing => EffectivePermissions.IsBitSet(29) || IsSuperUserPermission;
+        public bool CanCreateDigitalBriefing => EffectivePermissions.IsBitSet(CaptinConstants.CreateDigitalBriefing) || IsSuperUserPermission;
 
-        public bool CanEditDigitalBriefing => EffectivePermissions.IsBitSet(30) || IsSuperUserPermission;
+        public bool CanEditDigitalBriefing => EffectivePermissions.IsBitSet(CaptinConstants.EditDigitalBriefing) || IsSuperUserPermission;
 
-        public bool CanDeleteDigitalBriefing => EffectivePermissions.IsBitSet(31) || IsSuperUserPermission;
+        public bool CanDeleteDigitalBriefing => EffectivePermissions.IsBitSet(CaptinConstants.DeleteDigitalBriefing) || IsSuperUserPermission;
 
-        public bool CanCreateDigitalBriefingUpdate => EffectivePermissions.IsBitSet(32) || IsSuperUserPermission;
+        public bool CanCreateDigitalBriefingUpdate => EffectivePermissions.IsBitSet(CaptinConstants.CreateDigitalBriefingUpdate) || IsSuperUserPermission;
 
-        public bool CanEditDigitalBriefingUpdate => EffectivePermissions.IsBitSet(33) || IsSuperUserPermission;
+        public bool CanEditDigitalBriefingUpdate => EffectivePermissions.IsBitSet(CaptinConstants.EditDigitalBriefingUpdate) || IsSuperUserPermission;
 
-        public bool CanDeleteDigitalBriefingUpdate => EffectivePermissions.IsBitSet(34) || IsSuperUserPermission;
+        public bool CanDeleteDigitalBriefingUpdate => EffectivePermissions.IsBitSet(CaptinConstants.DeleteDigitalBriefingUpdate) || IsSuperUserPermission;
 
-        public bool CanCloseIncident => EffectivePermissions.IsBitSet(35) || IsSuperUserPermission;
+        public bool CanCloseIncident => EffectivePermissions.IsBitSet(CaptinConstants.CloseIncident) || IsSuperUserPermission;
 
-        public bool CanRequestOutsideAgencyTeam => EffectivePermissions.IsBitSet(36) || IsSuperUserPermission;
+        public bool CanRequestOutsideAgencyTeam => EffectivePermissions.IsBitSet(CaptinConstants.RequestOutsideAgencyTeam) || IsSuperUserPermission;
 
-        public bool CanRemoveOutsideAgencyTeam => EffectivePermissions.IsBitSet(37) || IsSuperUserPermission;
+        public bool CanRemoveOutsideAgencyTeam => EffectivePermissions.IsBitSet(CaptinConstants.RemoveOutsideAgencyTeam) || IsSuperUserPermission;
 
-        public bool CanExpandCooperatingAgencyInvolvement => EffectivePermissions.IsBitSet(38) || IsSuperUserPermission;
+        public bool CanExpandCooperatingAgencyInvolvement => EffectivePermissions.IsBitSet(CaptinConstants.ExpandCooperatingAgencyInvolvement) || IsSuperUserPermission;
 
-        public bool CanContractCooperatingAgencyInvolvement => EffectivePermissions.IsBitSet(39) || IsSuperUserPermission;
+        public bool CanContractCooperatingAgencyInvolvement => EffectivePermissions.IsBitSet(CaptinConstants.ContractCooperatingAgencyInvolvement) || IsSuperUserPermission;
 
-        public bool CanInitiateOfficerWelfareCheck => EffectivePermissions.IsBitSet(40) || IsSuperUserPermission;
+        public bool CanInitiateOfficerWelfareCheck => EffectivePermissions.IsBitSet(CaptinConstants.InitiateOfficerWelfareCheck) || IsSuperUserPermission;
 
-        public bool CanTerminateOfficerWelfareCheck => EffectivePermissions.IsBitSet(41) || IsSuperUserPermission;
+        public bool CanTerminateOfficerWelfareCheck => EffectivePermissions.IsBitSet(CaptinConstants.TerminateOfficerWelfareCheck) || IsSuperUserPermission;
 
-        public bool CanIncidentCommanderRoleMessaging => EffectivePermissions.IsBitSet(42) || IsSuperUserPermission;
+        public bool CanIncidentCommanderRoleMessaging => EffectivePermissions.IsBitSet(CaptinConstants.IncidentCommanderRoleMessaging) || IsSuperUserPermission;
 
-        public bool CanViewLeadKanbanChart => EffectivePermissions.IsBitSet(43) || IsSuperUserPermission;
+        public bool CanViewLeadKanbanChart => EffectivePermissions.IsBitSet(CaptinConstants.ViewLeadKanbanChart) || IsSuperUserPermission;
 
-        public bool CanCloseTip => EffectivePermissions.IsBitSet(44) || IsSuperUserPermission;
+        public bool CanCloseTip => EffectivePermissions.IsBitSet(CaptinConstants.CloseTip) || IsSuperUserPermission;
 
-        public bool CanPromoteTiptoLead => EffectivePermissions.IsBitSet(45) || IsSuperUserPermission;
+        public bool CanPromoteTiptoLead => EffectivePermissions.IsBitSet(CaptinConstants.PromoteTiptoLead) || IsSuperUserPermission;
 
-        public bool CanCreateLead => EffectivePermissions.IsBitSet(46) || IsSuperUserPermission;
+        public bool CanCreateLead => EffectivePermissions.IsBitSet(CaptinConstants.CreateLead) || IsSuperUserPermission;
 
-        public bool CanEditLead => EffectivePermissions.IsBitSet(47) || IsSuperUserPermission;
+        public bool CanEditLead => EffectivePermissions.IsBitSet(CaptinConstants.EditLead) || IsSuperUserPermission;
 
-        public bool CanDeleteLead => EffectivePermissions.IsBitSet(48) || IsSuperUserPermission;
+        public bool CanDeleteLead => EffectivePermissions.IsBitSet(CaptinConstants.DeleteLead) || IsSuperUserPermission;
 
-        public bool CanCloseLead => EffectivePermissions.IsBitSet(49) || IsSuperUserPermission;
+        public bool CanCloseLead => EffectivePermissions.IsBitSet(CaptinConstants.CloseLead) || IsSuperUserPermission;
 
-        public bool CanReOpenLead => EffectivePermissions.IsBitSet(50) || IsSuperUserPermission;
+        public bool CanReOpenLead => EffectivePermissions.IsBitSet(CaptinConstants.ReOpenLead) || IsSuperUserPermission;
 
-        public bool CanCreateInvestigativeTeam => EffectivePermissions.IsBitSet(51) || IsSuperUserPermission;
+        public bool CanCreateInvestigativeTeam => EffectivePermissions.IsBitSet(CaptinConstants.CreateInvestigativeTeam) || IsSuperUserPermission;
 
-        public bool CanViewInvestigativeTeamsList => EffectivePermissions.IsBitSet(52) || IsSuperUserPermission;
+        public bool CanViewInvestigativeTeamsList => EffectivePermissions.IsBitSet(CaptinConstants.ViewInvestigativeTeamsList) || IsSuperUserPermission;
 
-        public bool CanAssignOfficertoInvestigativeTeam => EffectivePermissions.IsBitSet(53) || IsSuperUserPermission;
+        public bool CanAssignOfficertoInvestigativeTeam => EffectivePermissions.IsBitSet(CaptinConstants.AssignOfficertoInvestigativeTeam) || IsSuperUserPermission;
 
-        public bool CanRemoveOfficerfromInvestigativeTeam => EffectivePermissions.IsBitSet(54) || IsSuperUserPermission;
+        public bool CanRemoveOfficerfromInvestigativeTeam => EffectivePermissions.IsBitSet(CaptinConstants.RemoveOfficerfromInvestigativeTeam) || IsSuperUserPermission;
 
-        public bool CanAssignLeadtoInvestigativeTeam => EffectivePermissions.IsBitSet(55) || IsSuperUserPermission;
+        public bool CanAssignLeadtoInvestigativeTeam => EffectivePermissions.IsBitSet(CaptinConstants.AssignLeadtoInvestigativeTeam) || IsSuperUserPermission;
 
-        public bool CanRemoveLeadfromInvestigativeTeam => EffectivePermissions.IsBitSet(56) || IsSuperUserPermission;
+        public bool CanRemoveLeadfromInvestigativeTeam => EffectivePermissions.IsBitSet(CaptinConstants.RemoveLeadfromInvestigativeTeam) || IsSuperUserPermission;
 
-        public bool CanViewLeadsList => EffectivePermissions.IsBitSet(57) || IsSuperUserPermission;
+        public bool CanViewLeadsList => EffectivePermissions.IsBitSet(CaptinConstants.ViewLeadsList) || IsSuperUserPermission;
 
-        public bool CanViewInvestigativeTeamList => EffectivePermissions.IsBitSet(58) || IsSuperUserPermission;
+        public bool CanViewInvestigativeTeamList => EffectivePermissions.IsBitSet(CaptinConstants.ViewInvestigativeTeamList) || IsSuperUserPermission;
 
-        public bool CanInvestigativeLeadCoordinatorRoleMessaging => EffectivePermissions.IsBitSet(59) || IsSuperUserPermission;
+        public bool CanInvestigativeLeadCoordinatorRoleMessaging => EffectivePermissions.IsBitSet(CaptinConstants.InvestigativeLeadCoordinatorRoleMessaging) || IsSuperUserPermission;
 
-        public bool CanViewAssignedLeadsList => EffectivePermissions.IsBitSet(60) || IsSuperUserPermission;
+        public bool CanViewAssignedLeadsList => EffectivePermissions.IsBitSet(CaptinConstants.ViewAssignedLeadsList) || IsSuperUserPermission;
 
-        public bool CanViewLead => EffectivePermissions.IsBitSet(61) || IsSuperUserPermission;
+        public bool CanViewLead => EffectivePermissions.IsBitSet(CaptinConstants.ViewLead) || IsSuperUserPermission;
 
-        public bool CanSubmitLeadforReview => EffectivePermissions.IsBitSet(62) || IsSuperUserPermission;
+        public bool CanSubmitLeadforReview => EffectivePermissions.IsBitSet(CaptinConstants.SubmitLeadforReview) || IsSuperUserPermission;
 
-        public bool CanEstablishCrimeScene => EffectivePermissions.IsBitSet(63) || IsSuperUserPermission;
+        public bool CanEstablishCrimeScene => EffectivePermissions.IsBitSet(CaptinConstants.EstablishCrimeScene) || IsSuperUserPermission;
 
-        public bool CanCloseCrimeScene => EffectivePermissions.IsBitSet(64) || IsSuperUserPermission;
+        public bool CanCloseCrimeScene => EffectivePermissions.IsBitSet(CaptinConstants.CloseCrimeScene) || IsSuperUserPermission;
 
-        public bool CanAddEvidence => EffectivePermissions.IsBitSet(65) || IsSuperUserPermission;
+        public bool CanAddEvidence => EffectivePermissions.IsBitSet(CaptinConstants.AddEvidence) || IsSuperUserPermission;
 
-        public bool CanEditEvidence => EffectivePermissions.IsBitSet(66) || IsSuperUserPermission;
+        public bool CanEditEvidence => EffectivePermissions.IsBitSet(CaptinConstants.EditEvidence) || IsSuperUserPermission;
 
-        public bool CanDeleteEvidence => EffectivePermissions.IsBitSet(67) || IsSuperUserPermission;
+        public bool CanDeleteEvidence => EffectivePermissions.IsBitSet(CaptinConstants.DeleteEvidence) || IsSuperUserPermission;
 
-        public bool CanNotesAndDocs => EffectivePermissions.IsBitSet(68) || IsSuperUserPermission;
+        public bool CanNotesAndDocs => EffectivePermissions.IsBitSet(CaptinConstants.NotesAndDocs) || IsSuperUserPermission;
 
-        public bool CanOfficerWelfareCheckParticipant => EffectivePermissions.IsBitSet(69) || IsSuperUserPermission;
+        public bool CanOfficerWelfareCheckParticipant => EffectivePermissions.IsBitSet(CaptinConstants.OfficerWelfareCheckParticipant) || IsSuperUserPermission;
 
-        public bool CanViewInvestigativeTeam => EffectivePermissions.IsBitSet(70) || IsSuperUserPermission;
+        public bool CanViewInvestigativeTeam => EffectivePermissions.IsBitSet(CaptinConstants.ViewInvestigativeTeam) || IsSuperUserPermission;
 
-        public bool CanCreateTip => EffectivePermissions.IsBitSet(71) || IsSuperUserPermission;
+        public bool CanCreateTip => EffectivePermissions.IsBitSet(CaptinConstants.CreateTip) || IsSuperUserPermission;
 
-        public bool CanEditTip => EffectivePermissions.IsBitSet(72) || IsSuperUserPermission;
+        public bool CanEditTip => EffectivePermissions.IsBitSet(CaptinConstants.EditTip) || IsSuperUserPermission;
 
-        public bool CanDeleteTip => EffectivePermissions.IsBitSet(73) || IsSuperUserPermission;
+        public bool CanDeleteTip => EffectivePermissions.IsBitSet(CaptinConstants.DeleteTip) || IsSuperUserPermission;
 
-        public bool CanViewTipList => EffectivePermissions.IsBitSet(74) || IsSuperUserPermission;
+        public bool CanViewTipList => EffectivePermissions.IsBitSet(CaptinConstants.ViewTipList) || IsSuperUserPermission;
 
-        public bool CanViewIncidentList => EffectivePermissions.IsBitSet(75) || IsSuperUserPermission;
+        public bool CanViewIncidentList => EffectivePermissions.IsBitSet(CaptinConstants.ViewIncidentList) || IsSuperUserPermission;
 
-        public bool CanViewActiveIncidents => EffectivePermissions.IsBitSet(76) || IsSuperUserPermission;
+        public bool CanViewActiveIncidents => EffectivePermissions.IsBitSet(CaptinConstants.ViewActiveIncidents) || IsSuperUserPermission;
 
-        public bool CanViewIncidentDetails => EffectivePermissions.IsBitSet(77) || IsSuperUserPermission;
+        public bool CanViewIncidentDetails => EffectivePermissions.IsBitSet(CaptinConstants.ViewIncidentDetails) || IsSuperUserPermission;
 
-        public bool CanViewOfficerMap => EffectivePermissions.IsBitSet(78) || IsSuperUserPermission;
+        public bool CanViewOfficerMap => EffectivePermissions.IsBitSet(CaptinConstants.ViewOfficerMap) || IsSuperUserPermission;
 
-        public bool CanViewInvestigativeTeamsMap => EffectivePermissions.IsBitSet(79) || IsSuperUserPermission;
+        public bool CanViewInvestigativeTeamsMap => EffectivePermissions.IsBitSet(CaptinConstants.ViewInvestigativeTeamsMap) || IsSuperUserPermission;
 
-        public bool CanViewOfficerWelfareCheckMap => EffectivePermissions.IsBitSet(80) || IsSuperUserPermission;
+        public bool CanViewOfficerWelfareCheckMap => EffectivePermissions.IsBitSet(CaptinConstants.ViewOfficerWelfareCheckMap) || IsSuperUserPermission;
 
-        public bool CanViewEvidenceMap => EffectivePermissions.IsBitSet(81) || IsSuperUserPermission;
+        public bool CanViewEvidenceMap => EffectivePermissions.IsBitSet(CaptinConstants.ViewEvidenceMap) || IsSuperUserPermission;
 
-        public bool CanViewInvestigativeLeadsMap => EffectivePermissions.IsBitSet(82) || IsSuperUserPermission;
+        public bool CanViewInvestigativeLeadsMap => EffectivePermissions.IsBitSet(CaptinConstants.ViewInvestigativeLeadsMap) || IsSuperUserPermission;
 
-        public bool CanViewCrimeSceneMap => EffectivePermissions.IsBitSet(83) || IsSuperUserPermission;
+        public bool CanViewCrimeSceneMap => EffectivePermissions.IsBitSet(CaptinConstants.ViewCrimeSceneMap) || IsSuperUserPermission;
 
-        public bool CanViewDigitalBriefing => EffectivePermissions.IsBitSet(84) || IsSuperUserPermission;
+        public bool CanViewDigitalBriefing => EffectivePermissions.IsBitSet(CaptinConstants.ViewDigitalBriefing) || IsSuperUserPermission;
 
         public bool CanViewMessageList => false;
 
@@ -197,77 +197,77 @@ namespace ZaltaTo.Captin.Models.Agency
 
         public bool CanDeleteMessage => EffectivePermissions.IsBitSet(88) || IsSuperUserPermission;
 
-        public bool CanViewDirectory => EffectivePermissions.IsBitSet(89) || IsSuperUserPermission;
+        public bool CanViewDirectory => EffectivePermissions.IsBitSet(CaptinConstants.ViewDirectory) || IsSuperUserPermission;
 
-        public bool CanPlacePhoneCallViaDirectory => EffectivePermissions.IsBitSet(90) || IsSuperUserPermission;
+        public bool CanPlacePhoneCallViaDirectory => EffectivePermissions.IsBitSet(CaptinConstants.PlacePhoneCallViaDirectory) || IsSuperUserPermission;
 
-        public bool CanMessageIC => EffectivePermissions.IsBitSet(91) || IsSuperUserPermission;
+        public bool CanMessageIC => EffectivePermissions.IsBitSet(CaptinConstants.MessageIC) || IsSuperUserPermission;
 
-        public bool CanBugReport => EffectivePermissions.IsBitSet(92) || IsSuperUserPermission;
+        public bool CanBugReport => EffectivePermissions.IsBitSet(CaptinConstants.BugReport) || IsSuperUserPermission;
 
-        public bool CanChat => EffectivePermissions.IsBitSet(93) || IsSuperUserPermission;
+        public bool CanChat => EffectivePermissions.IsBitSet(CaptinConstants.Chat) || IsSuperUserPermission;
 
-        public bool CanLiveTipsFeed => EffectivePermissions.IsBitSet(94) || IsSuperUserPermission;
+        public bool CanLiveTipsFeed => EffectivePermissions.IsBitSet(CaptinConstants.LiveTipsFeed) || IsSuperUserPermission;
 
-        public bool CanLiveDigitalArtifactsFeed => EffectivePermissions.IsBitSet(95) || IsSuperUserPermission;
+        public bool CanLiveDigitalArtifactsFeed => EffectivePermissions.IsBitSet(CaptinConstants.LiveDigitalArtifactsFeed) || IsSuperUserPermission;
 
-        public bool CanLiveCommenttoICFeed => EffectivePermissions.IsBitSet(96) || IsSuperUserPermission;
+        public bool CanLiveCommenttoICFeed => EffectivePermissions.IsBitSet(CaptinConstants.LiveCommenttoICFeed) || IsSuperUserPermission;
 
-        public bool CanLiveNotesandDocsFeed => EffectivePermissions.IsBitSet(97) || IsSuperUserPermission;
+        public bool CanLiveNotesandDocsFeed => EffectivePermissions.IsBitSet(CaptinConstants.LiveNotesandDocsFeed) || IsSuperUserPermission;
 
-        public bool CanAssignIncidentCommanderToIncident => EffectivePermissions.IsBitSet(98) || IsSuperUserPermission;
+        public bool CanAssignIncidentCommanderToIncident => EffectivePermissions.IsBitSet(CaptinConstants.AssignIncidentCommanderToIncident) || IsSuperUserPermission;
 
-        public bool CanRemoveIncidentCommanderFromIncident => EffectivePermissions.IsBitSet(99) || IsSuperUserPermission;
+        public bool CanRemoveIncidentCommanderFromIncident => EffectivePermissions.IsBitSet(CaptinConstants.RemoveIncidentCommanderFromIncident) || IsSuperUserPermission;
 
-        public bool CanAssignInvestigativeLeadsCoordinatorToIncident => EffectivePermissions.IsBitSet(100) || IsSuperUserPermission;
+        public bool CanAssignInvestigativeLeadsCoordinatorToIncident => EffectivePermissions.IsBitSet(CaptinConstants.AssignInvestigativeLeadsCoordinatorToIncident) || IsSuperUserPermission;
 
-        public bool CanRemoveInvestigativeLeadsCoordinatorFromIncident => EffectivePermissions.IsBitSet(101) || IsSuperUserPermission;
+        public bool CanRemoveInvestigativeLeadsCoordinatorFromIncident => EffectivePermissions.IsBitSet(CaptinConstants.RemoveInvestigativeLeadsCoordinatorFromIncident) || IsSuperUserPermission;
 
-        public bool CanAssignFieldOfficerToIncident => EffectivePermissions.IsBitSet(102) || IsSuperUserPermission;
+        public bool CanAssignFieldOfficerToIncident => EffectivePermissions.IsBitSet(CaptinConstants.AssignFieldOfficerToIncident) || IsSuperUserPermission;
 
-        public bool CanRemoveFieldOfficerFromIncident => EffectivePermissions.IsBitSet(103) || IsSuperUserPermission;
+        public bool CanRemoveFieldOfficerFromIncident => EffectivePermissions.IsBitSet(CaptinConstants.RemoveFieldOfficerFromIncident) || IsSuperUserPermission;
 
-        public bool CanAssignTiplineOperatorToIncident => EffectivePermissions.IsBitSet(104) || IsSuperUserPermission;
+        public bool CanAssignTiplineOperatorToIncident => EffectivePermissions.IsBitSet(CaptinConstants.AssignTiplineOperatorToIncident) || IsSuperUserPermission;
 
-        public bool CanRemoveTiplineOperatorFromIncident => EffectivePermissions.IsBitSet(105) || IsSuperUserPermission;
+        public bool CanRemoveTiplineOperatorFromIncident => EffectivePermissions.IsBitSet(CaptinConstants.RemoveTiplineOperatorFromIncident) || IsSuperUserPermission;
 
-        public bool CanCreateCustomRole => EffectivePermissions.IsBitSet(106) || IsSuperUserPermission;
+        public bool CanCreateCustomRole => EffectivePermissions.IsBitSet(CaptinConstants.CreateCustomRole) || IsSuperUserPermission;
 
-        public bool CanEditCustomRole => EffectivePermissions.IsBitSet(107) || IsSuperUserPermission;
+        public bool CanEditCustomRole => EffectivePermissions.IsBitSet(CaptinConstants.EditCustomRole) || IsSuperUserPermission;
 
-        public bool CanDeleteCustomRole => EffectivePermissions.IsBitSet(108) || IsSuperUserPermission;
+        public bool CanDeleteCustomRole => EffectivePermissions.IsBitSet(CaptinConstants.DeleteCustomRole) || IsSuperUserPermission;
 
-        public bool CanAddPermissionToCustomRole => EffectivePermissions.IsBitSet(109) || IsSuperUserPermission;
+        public bool CanAddPermissionToCustomRole => EffectivePermissions.IsBitSet(CaptinConstants.AddPermissionToCustomRole) || IsSuperUserPermission;
 
-        public bool CanRemovePermissionFromCustomRole => EffectivePermissions.IsBitSet(110) || IsSuperUserPermission;
+        public bool CanRemovePermissionFromCustomRole => EffectivePermissions.IsBitSet(CaptinConstants.RemovePermissionFromCustomRole) || IsSuperUserPermission;
 
-        public bool CanAssignUserToRole => EffectivePermissions.IsBitSet(111) || IsSuperUserPermission;
+        public bool CanAssignUserToRole => EffectivePermissions.IsBitSet(CaptinConstants.AssignUserToRole) || IsSuperUserPermission;
 
-        public bool CanRemoveUserFromRole => EffectivePermissions.IsBitSet(112) || IsSuperUserPermission;
+        public bool CanRemoveUserFromRole => EffectivePermissions.IsBitSet(CaptinConstants.RemoveUserFromRole) || IsSuperUserPermission;
 
-        public bool CanEditIncident => EffectivePermissions.IsBitSet(113) || IsSuperUserPermission;
+        public bool CanEditIncident => EffectivePermissions.IsBitSet(CaptinConstants.EditIncident) || IsSuperUserPermission;
 
-        public bool CanDeleteIncident => EffectivePermissions.IsBitSet(114) || IsSuperUserPermission;
+        public bool CanDeleteIncident => EffectivePermissions.IsBitSet(CaptinConstants.DeleteIncident) || IsSuperUserPermission;
 
-        public bool CanViewTiplineOperatorInstructions => EffectivePermissions.IsBitSet(115) || IsSuperUserPermission;
+        public bool CanViewTiplineOperatorInstructions => EffectivePermissions.IsBitSet(CaptinConstants.ViewTiplineOperatorInstructions) || IsSuperUserPermission;
 
-        public bool CanEditTiplineOperatorInstructions => EffectivePermissions.IsBitSet(116) || IsSuperUserPermission;
+        public bool CanEditTiplineOperatorInstructions => EffectivePermissions.IsBitSet(CaptinConstants.EditTiplineOperatorInstructions) || IsSuperUserPermission;
 
-        public bool CanViewTiplineOperatorMarqueeText => EffectivePermissions.IsBitSet(117) || IsSuperUserPermission;
+        public bool CanViewTiplineOperatorMarqueeText => EffectivePermissions.IsBitSet(CaptinConstants.ViewTiplineOperatorMarqueeText) || IsSuperUserPermission;
 
-        public bool CanEditTiplineOperatorMarqueeText => EffectivePermissions.IsBitSet(118) || IsSuperUserPermission;
+        public bool CanEditTiplineOperatorMarqueeText => EffectivePermissions.IsBitSet(CaptinConstants.EditTiplineOperatorMarqueeText) || IsSuperUserPermission;
 
-        public bool CanAssignOtherOfficerToIncident => EffectivePermissions.IsBitSet(119) || IsSuperUserPermission;
+        public bool CanAssignOtherOfficerToIncident => EffectivePermissions.IsBitSet(CaptinConstants.AssignOtherOfficerToIncident) || IsSuperUserPermission;
 
-        public bool CanRemoveOtherOfficerFromIncident => EffectivePermissions.IsBitSet(120) || IsSuperUserPermission;
+        public bool CanRemoveOtherOfficerFromIncident => EffectivePermissions.IsBitSet(CaptinConstants.RemoveOtherOfficerFromIncident) || IsSuperUserPermission;
 
-        public bool CanAddTiplineKeywords => EffectivePermissions.IsBitSet(121) || IsSuperUserPermission;
+        public bool CanAddTiplineKeywords => EffectivePermissions.IsBitSet(CaptinConstants.AddTiplineKeywords) || IsSuperUserPermission;
 
-        public bool CanEditTiplineKeywords => EffectivePermissions.IsBitSet(122) || IsSuperUserPermission;
+        public bool CanEditTiplineKeywords => EffectivePermissions.IsBitSet(CaptinConstants.EditTiplineKeywords) || IsSuperUserPermission;
 
-        public bool CanDeleteTiplineKeywords => EffectivePermissions.IsBitSet(123) || IsSuperUserPermission;
+        public bool CanDeleteTiplineKeywords => EffectivePermissions.IsBitSet(CaptinConstants.DeleteTiplineKeywords) || IsSuperUserPermission;
 
-        public bool CanViewTiplineKeywords => EffectivePermissions.IsBitSet(124) || IsSuperUserPermission;
+        public bool CanViewTiplineKeywords => EffectivePermissions.IsBitSet(CaptinConstants.ViewTiplineKeywords) || IsSuperUserPermission;
 
         #endregion
 
