@@ -150,31 +150,31 @@ namespace GarviTec.ViewModels.Communications
                 canCreateGroup = false;
                 try
                 {
-                // UWP platform
-                if (Device.RuntimePlatform == "UWP")
-                {
-                    string[] fileTypes = null;
-                    fileTypes = new string[] { ".jpg", ".png", ".jpeg" };
-
-                    FileData image = await CrossFilePicker.Current.PickFile(fileTypes);
-
-                    if (image != null)
+                    // UWP platform
+                    if (Device.RuntimePlatform == "UWP")
                     {
-                        GroupProfileImage = ImageSource.FromStream(() => { return (image.GetStream()); });
-                        GroupImage = image.FilePath;
-                        DataArray = image.DataArray;
-                    }
-                }
+                        string[] fileTypes = null;
+                        fileTypes = new string[] { ".jpg", ".png", ".jpeg" };
 
-                // In other platforms
-                else
-                {
-                    MediaFile image = await CrossMedia.Current.PickPhotoAsync();
-                    if (image != null)
-                    {
-                        GroupImage = image.Path;
+                        FileData image = await CrossFilePicker.Current.PickFile(fileTypes);
+
+                        if (image != null)
+                        {
+                            GroupProfileImage = ImageSource.FromStream(() => { return (image.GetStream()); });
+                            GroupImage = image.FilePath;
+                            DataArray = image.DataArray;
+                        }
                     }
-                }
+
+                    // In other platforms
+                    else
+                    {
+                        MediaFile image = await CrossMedia.Current.PickPhotoAsync();
+                        if (image != null)
+                        {
+                            GroupImage = image.Path;
+                        }
+                    }
                 }
                 catch (Exception ex)
                 {

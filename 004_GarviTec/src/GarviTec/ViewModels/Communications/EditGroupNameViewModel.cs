@@ -208,30 +208,30 @@ namespace GarviTec.ViewModels.Communications
                 canPickImage = false;
                 try
                 {
-                if (Device.RuntimePlatform != "UWP")
-                {
-                    var selectedImage = await CrossMedia.Current.PickPhotoAsync();
+                    if (Device.RuntimePlatform != "UWP")
+                    {
+                        var selectedImage = await CrossMedia.Current.PickPhotoAsync();
 
-                    if (selectedImage != null)
-                    {
-                        GroupProfileImage = selectedImage.Path;
-                        GroupImage = selectedImage.Path;
+                        if (selectedImage != null)
+                        {
+                            GroupProfileImage = selectedImage.Path;
+                            GroupImage = selectedImage.Path;
+                        }
                     }
-                }
-                else
-                {
-                    //FOR UWP
-                    string[] types = null;
-                    types = new string[2] { ".jpg", ".png" };
-                    var file = await CrossFilePicker.Current.PickFile(types);
-                    var image = file;
-                    if (image != null)
+                    else
                     {
-                        GroupProfileImage = ImageSource.FromStream(() => image.GetStream());
-                        GroupImage = image.FilePath;
-                        DataArray = image.DataArray;
+                        //FOR UWP
+                        string[] types = null;
+                        types = new string[2] { ".jpg", ".png" };
+                        var file = await CrossFilePicker.Current.PickFile(types);
+                        var image = file;
+                        if (image != null)
+                        {
+                            GroupProfileImage = ImageSource.FromStream(() => image.GetStream());
+                            GroupImage = image.FilePath;
+                            DataArray = image.DataArray;
+                        }
                     }
-                }
                 }
                 catch (Exception)
                 {
