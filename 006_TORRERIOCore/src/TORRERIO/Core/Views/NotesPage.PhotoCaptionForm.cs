@@ -9,6 +9,8 @@ namespace TORRERIO.Core.Views
 	{
 		private sealed partial class PhotoCaptionForm
 		{
+			internal object[] parentValues;
+
 			internal object LoadDataTemplate()
 			{
 				var rootGrid = new Grid
