@@ -32,7 +32,6 @@ namespace TORRERIO.Core.ViewModels
     public class MessageICViewModel : BaseViewModel
     {
         bool canSendMessage = true;
-        bool commentSent;
 
         /// <summary>
         /// isCommentIC specifies whether its the comment from briefing or commenting now
@@ -233,7 +232,7 @@ namespace TORRERIO.Core.ViewModels
                     DigitalArtifacts[i].Uri = item;
                     i++;
                 }
-                await SendCommentToIC();
+                bool commentSent = await SendCommentToIC();
                 IsBusy = false;
                 if (!commentSent)
                 {
@@ -266,9 +265,8 @@ namespace TORRERIO.Core.ViewModels
             }
         }
 
-        private async Task SendCommentToIC()
+        private async Task<bool> SendCommentToIC()
         {
-            commentSent = false;
             try
             {
                 if (App.IncidentId != default(Guid))
@@ -282,20 +280,20 @@ namespace TORRERIO.Core.ViewModels
 
                         if (response.Success)
                         {
-                            commentSent = true;
                             await ShowPopup("Alert", AppResource.MessageSentSuccessMessage, "OK");
+                            return true;
                         }
 
                         if (!response.Success)
                         {
                             await ShowPopup("Alert", AppResource.MessageLengthExceededMessage, "Ok");
-                            return;
+                            return false;
                         }
                     }
                     else
                     {
                         await ShowPopup("Alert", AppResource.MessageShouldNotBeEmptyMessage, "Ok");
-                        return;
+                        return false;
                     }
                 }
                 else
@@ -307,8 +305,10 @@ namespace TORRERIO.Core.ViewModels
             catch (Exception ex)
             {
                 await ShowPopup("Alert", ex.Message, "Ok");
-                return;
+                return false;
             }
+
+            return false;
         }
 
         /// <summary>

@@ -80,7 +80,6 @@ namespace TORRERIO.Core.ViewModels
         public ICommand CancelCommand { get; set; }
 
         private bool canSendOfficerResponse = true;
-        private bool lastSendSucceeded;
         #endregion
 
         #region Constructor
@@ -676,8 +675,7 @@ namespace TORRERIO.Core.ViewModels
         /// </summary>
         private async void SendYesCheck()
         {
-            await SendOfficerWelfareCheck(OfficerWelfareStatus.YES);
-            if (lastSendSucceeded)
+            if (await SendOfficerWelfareCheck(OfficerWelfareStatus.YES))
             {
                 ShowSuccessPopup();
             }
@@ -705,9 +703,10 @@ namespace TORRERIO.Core.ViewModels
         /// Sends the Offier welfare check
         /// </summary>
         /// <param name="officerWelfareStatus"></param>
-        private async Task SendOfficerWelfareCheck(OfficerWelfareStatus? officerWelfareStatus)
+        /// <returns>Whether the server took the answer.</returns>
+        private async Task<bool> SendOfficerWelfareCheck(OfficerWelfareStatus? officerWelfareStatus)
         {
-            lastSendSucceeded = false;
+            bool sent = false;
             try
             {
                 if (canSendOfficerResponse == true)
@@ -756,7 +755,7 @@ namespace TORRERIO.Core.ViewModels
                         {
                             IsBusy = false;
                             MessagingCenter.Send<object, bool>(this, "RemoveNotification", true);
-                            lastSendSucceeded = true;
+                            sent = true;
 
                             if (IsFeedbackGridVisible == true)
                             {
@@ -783,6 +782,8 @@ namespace TORRERIO.Core.ViewModels
                 IsBusy = false;
                 await ShowPopup("Alert", ex.Message, "Ok");
             }
+
+            return sent;
         }
 
         /// <summary>
