@@ -64,10 +64,15 @@ namespace ZaltaTo.Captin.Infrastructure.AzureKeyVault
         }
 
         /// <summary>
-        /// The signed query ("?sv=...") that makes the blob at blobUrl readable for a day (and writable with canWrite)
+        /// The signed query ("?sv=...") that makes the blob at blobUrl readable for a day (and writable with canWrite);
+        /// an address that is not a blob of the container gets none
         /// </summary>
         public static string GetFileAccessSignature(string blobUrl, bool canWrite = false)
         {
+            if (!blobUrl.StartsWith(Container.Uri.AbsoluteUri + "/"))
+            {
+                return string.Empty;
+            }
             var blob = Container.GetBlobClient(Uri.UnescapeDataString(new Uri(blobUrl).Segments[^1]));
             var permissions = canWrite ? BlobSasPermissions.Read | BlobSasPermissions.Write : BlobSasPermissions.Read;
             return blob.GenerateSasUri(permissions, DateTimeOffset.UtcNow.AddDays(1)).Query;
