@@ -79,13 +79,16 @@ namespace TORRERIO.Tests
         }
 
         [Fact]
-        public void J3_ANewPasswordWithoutASpecialCharacterIsRefused()
+        public void J3_ANewPasswordTooShortOrWithoutASpecialCharacterIsRefused()
         {
             using var session = new AppSession();
             session.WaitFor("--- LoginPage ---");
             session.Do("type Email tom.becker@metro.police").Do("type Password Welcome#2024").Do("tap Login");
             int reset = session.WaitFor("--- ResetPasswordPage ---");
-            session.Do("type newPassword Harbor2025").Do("type reEnterNewPassword Harbor2025").Do("tap Submit");
+            // a matching password that is too short keeps Submit disabled
+            session.Do("type newPassword Hb#2025").Do("type reEnterNewPassword Hb#2025");
+            session.WaitFor("( Submit ) (disabled)", session.WaitFor("Re-Enter New Password: [*******]", reset));
+            session.Do("tap Submit").Do("type newPassword Harbor2025").Do("type reEnterNewPassword Harbor2025").Do("tap Submit");
             session.WaitFor("Password must have at least one special character", reset);
 
             var tom = session.Store.OfficerByEmail("tom.becker@metro.police");

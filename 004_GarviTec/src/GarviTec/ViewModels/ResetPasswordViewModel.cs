@@ -75,11 +75,11 @@ namespace GarviTec.ViewModels
                 isNewPasswordsNotMatching = value;
                 if (IsNewPasswordsNotMatching == true)
                 {
-                    IsSubmitPasswordButtonEnabled = true;
+                    IsSubmitPasswordButtonEnabled = false;
                 }
                 else
                 {
-                    IsSubmitPasswordButtonEnabled = false;
+                    IsSubmitPasswordButtonEnabled = true;
                 }
 
                 OnPropertyChanged("IsNewPasswordsNotMatching");
@@ -92,7 +92,7 @@ namespace GarviTec.ViewModels
             get => isSubmitPasswordButtonEnabled;
             set
             {
-                isSubmitPasswordButtonEnabled = CanEnableSubmitButton();
+                isSubmitPasswordButtonEnabled = value && CanEnableSubmitButton();
                 OnPropertyChanged("IsSubmitPasswordButtonEnabled");
             }
         }
