@@ -36,9 +36,10 @@ namespace TORRERIO.Tests
             session.Until(s => s.ChatMessages.Any(m => m.SenderId == Seed.James && m.Content == "Meet at the north gate"), "James's text in the chat");
             session.Do("sleep 1000"); // the chat takes a photo only once the text's send has ended
 
+            // a photo taken with a text still typed is uploaded, and the text stays in the box
             int from = session.Transcript.Length;
-            session.Do("file " + AppSession.Photo()).Do("tap Camera");
-            session.WaitFor("?: (photo ", from);
+            session.Do("type Type a message Gate code 4411").Do("file " + AppSession.Photo()).Do("tap Camera");
+            session.WaitFor("Type a message: [Gate code 4411]", session.WaitFor("?: (photo ", from));
             session.Until(s => s.ChatMessages.Any(m => m.SenderId == Seed.James && m.RecipientId == Seed.Aisha && m.Content.StartsWith("http://127.0.0.1:10000/")),
                 "James's photo to Aisha, uploaded to the blob storage");
 
@@ -121,9 +122,10 @@ namespace TORRERIO.Tests
             session.Until(s => s.GroupMessages.Any(m => m.SenderId == Seed.James && m.Content == "Briefing at 0600"), "James's text in the group");
             session.Do("sleep 1000");
 
+            // a photo taken with a text still typed is uploaded, and the text stays in the box
             from = session.Transcript.Length;
-            session.Do("file " + AppSession.Photo()).Do("tap Camera");
-            session.WaitFor("?: (photo ", from);
+            session.Do("type Type a message Gate code 4411").Do("file " + AppSession.Photo()).Do("tap Camera");
+            session.WaitFor("Type a message: [Gate code 4411]", session.WaitFor("?: (photo ", from));
 
             // two photos picked at once from the device are both sent
             AttachTwoPhotos(session);

@@ -1214,7 +1214,7 @@ namespace GarviTec.ViewModels.Communications
         private async Task SendMessage(object textMessage)
         {
             this.IsBusy = true;
-            if (string.IsNullOrWhiteSpace(this.ChatMessage) && !textMessage.Equals(this.ChatMessage) && Device.RuntimePlatform != DevicePlatform.UWP.ToString())
+            if (!textMessage.Equals(this.ChatMessage) && Device.RuntimePlatform != DevicePlatform.UWP.ToString())
             {
                 var azureHelper = new AzureOperationHelper()
                 {
@@ -1248,7 +1248,10 @@ namespace GarviTec.ViewModels.Communications
                 GroupName = this.GroupName,
                 IncidentId = TorrerioData.IncidentId
             };
-            this.ChatMessage = string.Empty;
+            if (textMessage.Equals(this.ChatMessage))
+            {
+                this.ChatMessage = string.Empty;
+            }
             var result = await ((CaptinClientXamarinForms)DependencyInjection.Bootstrap.container.GetService(typeof(CaptinClientXamarinForms))).SendGroupChatMessageAsync(args, TorrerioData.AuthToken, this.cancelToken.Token).ConfigureAwait(true);
             if (result != null && result.Success)
             {
@@ -1267,7 +1270,10 @@ namespace GarviTec.ViewModels.Communications
 
                 this.GroupChatMessages.Add(result.Data);
                 MessagingCenter.Send<GroupChatViewModel, ObservableCollection<GroupChatMessage>>(this, "UpdateRecentGroupChatMessage", this.GroupChatMessages);
-                this.ChatMessage = string.Empty;
+                if (textMessage.Equals(this.ChatMessage))
+                {
+                    this.ChatMessage = string.Empty;
+                }
                 this.IsBusy = false;
             }
             else if (!result.Success)

@@ -997,7 +997,7 @@ namespace GarviTec.ViewModels.Communications
         private async Task SendMessage(object textMessage)
         {
             IsBusy = true;
-            if (string.IsNullOrWhiteSpace(ChatMessage) && !textMessage.Equals(ChatMessage) && Device.RuntimePlatform != Device.UWP)
+            if (!textMessage.Equals(ChatMessage) && Device.RuntimePlatform != Device.UWP)
             {
                 string blobUrl = await UploadFileInAzure(new AzureOperationHelper() { srcPath = textMessage as string }, false);
                 if (blobUrl == null)
@@ -1034,7 +1034,10 @@ namespace GarviTec.ViewModels.Communications
             };
 
             // while sending message set message box as empty.
-            ChatMessage = string.Empty;
+            if (textMessage.Equals(ChatMessage))
+            {
+                ChatMessage = string.Empty;
+            }
 
             var result = await (Bootstrap.container.GetService(typeof(CaptinClientXamarinForms)) as CaptinClientXamarinForms)
                 .SendPrivateChatMessageAsync(privateChatMessage, TorrerioData.AuthToken, cancelToken.Token);
@@ -1065,7 +1068,10 @@ namespace GarviTec.ViewModels.Communications
                     MessagingCenter.Send(this, "AddRecentChatMessage", this.PrivateChatMessages);
                 }
 
-                ChatMessage = string.Empty;
+                if (textMessage.Equals(ChatMessage))
+                {
+                    ChatMessage = string.Empty;
+                }
                 newMember = null;
                 IsBusy = false;
             }
