@@ -206,7 +206,7 @@ namespace GarviTec.ViewModels.Communications
                         {
                             Guid? senderId = PrivateChatMessages?.FirstOrDefault(s => s.SenderId != TorrerioData.AgentId)?.Sender?.Id
                               ?? PrivateChatMessages?.FirstOrDefault(s => s.RecipientId != TorrerioData.AgentId)?.Recipient?.Id;
-                            if ((PrivateChatMessages != null && PrivateChatMessages.Any() ? senderId : newMember != null ? newMember?.Id : Chat.Id) == args.UserId)
+                            if ((PrivateChatMessages != null && PrivateChatMessages.Any() ? senderId : newMember != null ? newMember?.Id : Chat?.Id) == args.UserId)
                             {
                                 PrivateChatMessages.Add(new PrivateChatMessage()
                                 {
@@ -923,7 +923,7 @@ namespace GarviTec.ViewModels.Communications
                                         Messages.Insert(0, new ImageMessage()
                                         {
                                             Source = message.Content,
-                                            Author = CurrentUser,
+                                            Author = new Author(),
                                             DateTime = time.Value,
                                         });
                                     }
