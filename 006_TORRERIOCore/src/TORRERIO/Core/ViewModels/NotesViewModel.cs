@@ -1644,32 +1644,31 @@ namespace TORRERIO.Core.ViewModels
 
                 if (isEvidenceItemChecked.ToLower() == "true")
                 {
-                    while (true)
+                    if (!await AgentLocation.CheckLocationStatus())
                     {
-                        await Task.Delay(2000);
-                        if (await AgentLocation.CheckLocationStatus())
-                        {
-                            break;
-                        }
+                        await ShowPopup("Alert", BaseViewModel.LocationErrorMessage, "Ok");
                     }
-                    EvidenceItem evidenceItem = new EvidenceItem();
-                    evidenceItem.CollectingAgentId = ZaltaTo.TORRERIO.App.AgentId;
-                    evidenceItem.Description = caption;
-
-                    #region DigitalArtifacts Object for EvidenceItem
-                    evidenceItem.DigitalArtifacts.Add(new DigitalArtifact
+                    else
                     {
-                        Id = Guid.NewGuid(),
-                        CreatedUTC = DateTime.UtcNow,
-                        Name = Path.GetFileName(blobPath),
-                        Caption = caption,
-                        Size = blobPath.Length,
-                        Uri = blobPath,
-                        FileType = "Video"
-                    });
-                    #endregion
+                        EvidenceItem evidenceItem = new EvidenceItem();
+                        evidenceItem.CollectingAgentId = ZaltaTo.TORRERIO.App.AgentId;
+                        evidenceItem.Description = caption;
 
-                    await AddEvidenceItem(evidenceItem);
+                        #region DigitalArtifacts Object for EvidenceItem
+                        evidenceItem.DigitalArtifacts.Add(new DigitalArtifact
+                        {
+                            Id = Guid.NewGuid(),
+                            CreatedUTC = DateTime.UtcNow,
+                            Name = Path.GetFileName(blobPath),
+                            Caption = caption,
+                            Size = blobPath.Length,
+                            Uri = blobPath,
+                            FileType = "Video"
+                        });
+                        #endregion
+
+                        await AddEvidenceItem(evidenceItem);
+                    }
                 }
 
                 VideoList.Insert(0, video);
@@ -1920,30 +1919,29 @@ namespace TORRERIO.Core.ViewModels
 
                         if (IsPhotoEvidenceItemChecked)
                         {
-                            while (true)
+                            if (!await AgentLocation.CheckLocationStatus())
                             {
-                                if (await AgentLocation.CheckLocationStatus())
-                                {
-                                    break;
-                                }
+                                await ShowPopup("Alert", BaseViewModel.LocationErrorMessage, "Ok");
                             }
-                            
-                            EvidenceItem evidenceItem = new EvidenceItem();
-                            evidenceItem.CollectingAgentId = App.AgentId;
-                            evidenceItem.Description = photoCaption;
-
-                            evidenceItem.DigitalArtifacts.Add(new DigitalArtifact
+                            else
                             {
-                                Id = Guid.NewGuid(),
-                                CreatedUTC = DateTime.UtcNow,
-                                Name = Path.GetFileName(recentfile),
-                                Caption = photoCaption,
-                                Size = recentfile.Length,
-                                Uri = recentfile,
-                                FileType = EnumExtension.GetDescription(FileType.Photo)
-                            });
+                                EvidenceItem evidenceItem = new EvidenceItem();
+                                evidenceItem.CollectingAgentId = App.AgentId;
+                                evidenceItem.Description = photoCaption;
 
-                            await AddEvidenceItem(evidenceItem);
+                                evidenceItem.DigitalArtifacts.Add(new DigitalArtifact
+                                {
+                                    Id = Guid.NewGuid(),
+                                    CreatedUTC = DateTime.UtcNow,
+                                    Name = Path.GetFileName(recentfile),
+                                    Caption = photoCaption,
+                                    Size = recentfile.Length,
+                                    Uri = recentfile,
+                                    FileType = EnumExtension.GetDescription(FileType.Photo)
+                                });
+
+                                await AddEvidenceItem(evidenceItem);
+                            }
                         }
 
                         await CreateOrUpdateNarrativeWithDigitalArtifact(narrativeName, EnumExtension.GetDescription(FileType.Photo));
@@ -2001,30 +1999,29 @@ namespace TORRERIO.Core.ViewModels
 
                             if (IsPhotoEvidenceItemChecked)
                             {
-                                while (true)
+                                if (!await AgentLocation.CheckLocationStatus())
                                 {
-                                    if (await AgentLocation.CheckLocationStatus())
-                                    {
-                                        break;
-                                    }
+                                    await ShowPopup("Alert", BaseViewModel.LocationErrorMessage, "Ok");
                                 }
-
-                                EvidenceItem evidenceItem = new EvidenceItem();
-                                evidenceItem.CollectingAgentId = App.AgentId;
-                                evidenceItem.Description = photoCaption;
-
-                                evidenceItem.DigitalArtifacts.Add(new DigitalArtifact
+                                else
                                 {
-                                    Id = Guid.NewGuid(),
-                                    CreatedUTC = DateTime.UtcNow,
-                                    Name = Path.GetFileName(recentfile),
-                                    Caption = photoCaption,
-                                    Size = recentfile.Length,
-                                    Uri = recentfile,
-                                    FileType = EnumExtension.GetDescription(FileType.Photo)
-                                });
+                                    EvidenceItem evidenceItem = new EvidenceItem();
+                                    evidenceItem.CollectingAgentId = App.AgentId;
+                                    evidenceItem.Description = photoCaption;
 
-                                await AddEvidenceItem(evidenceItem);
+                                    evidenceItem.DigitalArtifacts.Add(new DigitalArtifact
+                                    {
+                                        Id = Guid.NewGuid(),
+                                        CreatedUTC = DateTime.UtcNow,
+                                        Name = Path.GetFileName(recentfile),
+                                        Caption = photoCaption,
+                                        Size = recentfile.Length,
+                                        Uri = recentfile,
+                                        FileType = EnumExtension.GetDescription(FileType.Photo)
+                                    });
+
+                                    await AddEvidenceItem(evidenceItem);
+                                }
                             }
 
                             await CreateOrUpdateNarrativeWithDigitalArtifact(narrativeName, EnumExtension.GetDescription(FileType.Photo));
