@@ -183,7 +183,7 @@ namespace GarviTec.Views.Communications
         /// <param name="e">The instanceocntaining the event data.</param>
         private void SfComboBox_RemovingToken1(object sender, Syncfusion.XForms.ComboBox.MultiItemSelectionChangingEventArgs e)
         {
-            comboBox.RemovingToken += SfComboBox_RemovingToken1;
+            comboBox.RemovingToken -= SfComboBox_RemovingToken1;
         }
     }
 }
