@@ -68,6 +68,26 @@ namespace TORRERIO.Tests
         }
 
         [Fact]
+        public void J14_AChatTheOtherOfficerBeginsShowsEachOfHerMessagesAndTakesTheReply()
+        {
+            using var session = new AppSession();
+            using var aisha = new Officer(session, "aisha.khan@metro.police", "FieldTwo#2", Seed.Aisha);
+            OpenChat(session);
+            int from = session.Transcript.Length;
+            session.Do("tap Directory").Do("wait Maria Lopez").Do("pick agentStatusComboBox 2").Do("wait Aisha Khan")
+                .Do("tap Aisha Khan").Do("wait OFFICER PROFILE").Do("tap Chat");
+            session.WaitFor("--- PrivateChatPage ---", from);
+            session.Do("sleep 1000"); // the empty history has loaded
+
+            aisha.Post("SendChatMessage", new { UserId = Seed.Aisha, RecipientId = Seed.James, MessageContent = "Anyone at the gate?" });
+            session.WaitFor("?: Anyone at the gate?", from);
+            aisha.Post("SendChatMessage", new { UserId = Seed.Aisha, RecipientId = Seed.James, MessageContent = "Second from Aisha" });
+            session.WaitFor("?: Second from Aisha", from);
+            session.Do("type Type a message On my way").Do("tap Send");
+            session.Until(s => s.ChatMessages.Any(m => m.SenderId == Seed.James && m.RecipientId == Seed.Aisha && m.Content == "On my way"), "James's reply to Aisha");
+        }
+
+        [Fact]
         public void J16_TheGroupsAddButtonRefusesATakenNameThenCreatesTheGroupWithAPictureAndOpensIt()
         {
             using var session = new AppSession();

@@ -205,7 +205,8 @@ namespace GarviTec.ViewModels.Communications
                         || newMember != null && (newMember?.Id == args.UserId))
                         {
                             Guid? senderId = PrivateChatMessages?.FirstOrDefault(s => s.SenderId != TorrerioData.AgentId)?.Sender?.Id
-                              ?? PrivateChatMessages?.FirstOrDefault(s => s.RecipientId != TorrerioData.AgentId)?.Recipient?.Id;
+                              ?? PrivateChatMessages?.FirstOrDefault(s => s.RecipientId != TorrerioData.AgentId)?.Recipient?.Id
+                              ?? PrivateChatMessages?.Select(s => s.SenderId != TorrerioData.AgentId ? s.SenderId : s.RecipientId).FirstOrDefault();
                             if ((PrivateChatMessages != null && PrivateChatMessages.Any() ? senderId : newMember != null ? newMember?.Id : Chat?.Id) == args.UserId)
                             {
                                 PrivateChatMessages.Add(new PrivateChatMessage()
@@ -1022,7 +1023,8 @@ namespace GarviTec.ViewModels.Communications
             }
 
             Guid? recipientId = PrivateChatMessages?.FirstOrDefault(s => s.SenderId != TorrerioData.AgentId)?.Sender?.Id
-                       ?? PrivateChatMessages?.FirstOrDefault(s => s.RecipientId != TorrerioData.AgentId)?.Recipient?.Id;
+                       ?? PrivateChatMessages?.FirstOrDefault(s => s.RecipientId != TorrerioData.AgentId)?.Recipient?.Id
+                       ?? PrivateChatMessages?.Select(s => s.SenderId != TorrerioData.AgentId ? s.SenderId : s.RecipientId).FirstOrDefault();
 
             Guid chatID = PrivateChatMessages != null && PrivateChatMessages.Any() ? recipientId.Value : newMember.Id;
             var privateChatMessage = new PrivateChatMessageArgs
