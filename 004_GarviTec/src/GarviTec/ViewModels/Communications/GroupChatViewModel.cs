@@ -1214,7 +1214,8 @@ namespace GarviTec.ViewModels.Communications
         private async Task SendMessage(object textMessage)
         {
             this.IsBusy = true;
-            if (!textMessage.Equals(this.ChatMessage) && Device.RuntimePlatform != DevicePlatform.UWP.ToString())
+            bool isTypedText = textMessage.Equals(this.ChatMessage);
+            if (!isTypedText && Device.RuntimePlatform != DevicePlatform.UWP.ToString())
             {
                 var azureHelper = new AzureOperationHelper()
                 {
@@ -1248,7 +1249,7 @@ namespace GarviTec.ViewModels.Communications
                 GroupName = this.GroupName,
                 IncidentId = TorrerioData.IncidentId
             };
-            if (textMessage.Equals(this.ChatMessage))
+            if (isTypedText)
             {
                 this.ChatMessage = string.Empty;
             }
@@ -1270,7 +1271,7 @@ namespace GarviTec.ViewModels.Communications
 
                 this.GroupChatMessages.Add(result.Data);
                 MessagingCenter.Send<GroupChatViewModel, ObservableCollection<GroupChatMessage>>(this, "UpdateRecentGroupChatMessage", this.GroupChatMessages);
-                if (textMessage.Equals(this.ChatMessage))
+                if (isTypedText)
                 {
                     this.ChatMessage = string.Empty;
                 }

@@ -998,7 +998,8 @@ namespace GarviTec.ViewModels.Communications
         private async Task SendMessage(object textMessage)
         {
             IsBusy = true;
-            if (!textMessage.Equals(ChatMessage) && Device.RuntimePlatform != Device.UWP)
+            bool isTypedText = textMessage.Equals(ChatMessage);
+            if (!isTypedText && Device.RuntimePlatform != Device.UWP)
             {
                 string blobUrl = await UploadFileInAzure(new AzureOperationHelper() { srcPath = textMessage as string }, false);
                 if (blobUrl == null)
@@ -1036,7 +1037,7 @@ namespace GarviTec.ViewModels.Communications
             };
 
             // while sending message set message box as empty.
-            if (textMessage.Equals(ChatMessage))
+            if (isTypedText)
             {
                 ChatMessage = string.Empty;
             }
@@ -1070,7 +1071,7 @@ namespace GarviTec.ViewModels.Communications
                     MessagingCenter.Send(this, "AddRecentChatMessage", this.PrivateChatMessages);
                 }
 
-                if (textMessage.Equals(ChatMessage))
+                if (isTypedText)
                 {
                     ChatMessage = string.Empty;
                 }
